@@ -1,0 +1,10 @@
+/*
+ * Empty iOS layer over IAPBase, which IAPAppStore derives from.
+ */
+namespace Dorrimex.IAP
+{
+    public class IAPiOSBase : IAPBase
+    {
+
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using System.Collections.Generic;
+using Game.GameSettingCore;
+using GameClient;
+
+namespace Game
+{
+    public class MatchActionThree : MatchActionBase
+    {
+        public override MatchActionType Type => MatchActionType.Three;
+
+        public static int[][,] Templates = new[]
+        {
+            new int[,]
+            {
+                {1, 1, 1},
+            },
+            new int[,]
+            {
+                {1},
+                {1},
+                {1}
+            }
+        };
+
+        public override List<MatchActionBase> GetMatch()
+        {
+            // A plain line of three, with no special candy spawned.
+            var result = GetMatchByTemplates<MatchActionThree>(Templates, true, false);
+            return result;
+        }
+    }
+}

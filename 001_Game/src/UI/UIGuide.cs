@@ -1,0 +1,40 @@
+using Dorrimex;
+using Dorrimex.Analysis;
+using Dorrimex.Inspector;
+using Dorrimex.Security;
+using Dorrimex.UI;
+using Dorrimex.UI.Guide;
+using Dorrimex.Util;
+using Game;
+using System.Collections.Generic;
+
+namespace UI
+{
+    public class UIGuide : UIBehaviour<UIGuide>
+    {
+        public UIGuideMask GuideMask;
+
+        [Reorderable()]
+        public List<GuideAction> Guides;
+
+        /// <summary>
+        /// The start and complete events carry identical parameters, so the two cannot be told
+        /// apart in analytics. The level is reported one-based and needs an active game mode.
+        /// </summary>
+        public void GuideAnalysisStart(GuideAction guide)
+        {
+            AnalysisManager.Instance.Event("Guide",
+                "Type", guide.Key,
+                "Step", guide.Index,
+                "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1);
+        }
+
+        public void GuideAnalysisComplete(GuideAction guide)
+        {
+            AnalysisManager.Instance.Event("Guide",
+                "Type", guide.Key,
+                "Step", guide.Index,
+                "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1);
+        }
+    }
+}
