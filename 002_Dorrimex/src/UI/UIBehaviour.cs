@@ -19,13 +19,14 @@ namespace Dorrimex.UI
     public class UIBehaviour : MonoBehaviour
     {
         /// <summary>
-        /// Layer decides which UIController pool Show uses; Tip has an explicit value, so the
-        /// member values are not consecutive.
+        /// Layer decides which UIController pool Show uses; Layer2 screens go to the Dialog pool,
+        /// so Back pops them like dialogs.
         /// </summary>
         public enum UILayer
         {
             Menu,
             Dialog,
+            Layer2 = 2,
             Tip = 3,
         }
 
@@ -118,6 +119,7 @@ namespace Dorrimex.UI
                     UIController.Ins.Menu.Show(UIName);
                     break;
                 case UILayer.Dialog:
+                case UILayer.Layer2:
                     UIController.Ins.Dialog.Show(UIName);
                     break;
                 case UILayer.Tip:

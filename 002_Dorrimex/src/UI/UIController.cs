@@ -96,6 +96,7 @@ namespace Dorrimex.UI
                     break;
 
                 case UIBehaviour.UILayer.Dialog:
+                case UIBehaviour.UILayer.Layer2:
                     Dialog.Preload(prefab);
                     break;
 

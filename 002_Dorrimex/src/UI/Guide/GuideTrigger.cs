@@ -4,7 +4,6 @@
  */
 using System;
 using Dorrimex.Data.Persistent;
-using Dorrimex.Type;
 using Dorrimex.UI.Guide;
 using UnityEngine;
 using UnityEngine.Events;

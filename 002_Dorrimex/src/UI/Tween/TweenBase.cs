@@ -92,6 +92,7 @@ namespace Dorrimex.UI.Tween
             Stop();
           }
           break;//Once
+        case PlayType.RepeatForever:
         case PlayType.Loop:
           if (factor >= 1)
           {

@@ -1,0 +1,46 @@
+// Stand-in for Unity's audio: AudioSource plays nothing aloud but keeps its state; AudioMixer keeps its parameters.
+using System.Collections.Generic;
+using UnityEngine.Audio;
+
+namespace UnityEngine
+{
+	public sealed class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1;
+		public bool loop, playOnAwake = true;
+		public AudioMixerGroup outputAudioMixerGroup;
+		double _startedAt = -1, _pausedAt = -1;
+
+		// Audio runs on unscaled time, as it does in Unity.
+		public bool isPlaying => _startedAt >= 0 && _pausedAt < 0 && clip != null && (loop || Time._unscaled - _startedAt < clip.length);
+		public float time
+		{
+			get { if (_startedAt < 0 || clip == null) return 0; double t = (_pausedAt >= 0 ? _pausedAt : Time._unscaled) - _startedAt; return (float)(loop && clip.length > 0 ? t % clip.length : System.Math.Min(t, clip.length)); }
+			set { _startedAt = (_pausedAt >= 0 ? _pausedAt : Time._unscaled) - value; }
+		}
+		public void Play() { _startedAt = Time._unscaled; _pausedAt = -1; }
+		public void Stop() { _startedAt = -1; _pausedAt = -1; }
+		public void Pause() { if (isPlaying) _pausedAt = Time._unscaled; }
+		// A one-shot leaves the source's own clip and state alone.
+		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+
+		void OnEnable() { if (playOnAwake && clip != null && _startedAt < 0) Play(); }
+		internal override void Describe(System.Text.StringBuilder sb) { if (isPlaying) sb.Append(" playing=").Append(clip.name); }
+	}
+}
+
+namespace UnityEngine.Audio
+{
+	public class AudioMixer : Object
+	{
+		readonly Dictionary<string, float> _params = new Dictionary<string, float>();
+		public bool SetFloat(string name, float value) { _params[name] = value; return true; }
+		public bool GetFloat(string name, out float value) { _params.TryGetValue(name, out value); return true; }
+	}
+
+	public class AudioMixerGroup : Object
+	{
+		public AudioMixer audioMixer { get; internal set; }
+	}
+}
