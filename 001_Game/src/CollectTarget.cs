@@ -2,7 +2,6 @@ using UnityEngine;
 using Game;
 using UnityEngine.UI;
 using Dorrimex;
-using DG.Tweening;
 
 /// <summary>
 /// Holds the target and the image, check mark and count widgets for one collection goal.

@@ -1,5 +1,6 @@
 using System;
 using Dorrimex.Data.Json;
+using Dorrimex.Util;
 using UnityEngine;
 
 namespace Game

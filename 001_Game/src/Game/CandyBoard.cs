@@ -1,4 +1,3 @@
-using Dorrimex.Extension;
 using Dorrimex.UI;
 using Dorrimex.UI.Tween;
 using Dorrimex.Util;

@@ -6,7 +6,6 @@
  * on first read.
  */
 using Dorrimex;
-using Dorrimex.Core;
 using Dorrimex.Inspector;
 using Dorrimex.Util;
 using UnityEngine;

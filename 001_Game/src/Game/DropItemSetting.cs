@@ -2,7 +2,6 @@
  * Declares a drop item setting asset and an entry type, neither of which holds any fields.
  */
 using Dorrimex;
-using Dorrimex.Core;
 using UnityEngine;
 using System;
 namespace Game

@@ -1,6 +1,5 @@
 using System.Collections;
 using Dorrimex.Pool;
-using Dorrimex.UI.Table;
 using Dorrimex.Util;
 using UnityEngine;
 using Dorrimex.UI;

@@ -4,13 +4,10 @@ using UnityEngine;
 using UI;
 using Dorrimex.UI;
 using Dorrimex.UI.Markup;
-using GameData;
 using Dorrimex.Analysis;
-using Dorrimex.Ads;
 using Dorrimex.Net;
 using GameClient;
 using Dorrimex.Sound;
-using GameAnalytics;
 using Dorrimex.Util;
 using Dorrimex.Security;
 

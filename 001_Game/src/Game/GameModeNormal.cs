@@ -1,6 +1,5 @@
 using Dorrimex.AD;
 using Dorrimex.UI;
-using Dorrimex.LightFlow;
 using Dorrimex.Sound;
 using GameClient;
 using UnityEngine;

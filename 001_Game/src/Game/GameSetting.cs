@@ -2,7 +2,6 @@
  * Gives static access to each setting asset through its Ins singleton. It also initializes a
  * subset of those assets in a fixed order, and each one finishes before the next starts.
  */
-using Dorrimex.Core;
 using Dorrimex.Inspector;
 using UnityEngine;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@
  * unlocked position and makes sure the first level is unlocked.
  */
 using Dorrimex;
-using Dorrimex.Math;
 using Dorrimex.Security;
 using Dorrimex.Util;
 using System.Collections;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Match3;
 using Dorrimex.UI;
 using Dorrimex.Util;
 using Dorrimex.Sound;
@@ -84,7 +83,7 @@ namespace Game
                 {
                     GameModeBase.Ins.Delay(() =>
                     {
-                        MatchUtil.EliminateCandy(candy);
+                        MatchUtil.EliminateCandy(candy, 0, true, fx: true);
                         candy.Item.SpawnFx(GameSetting.Fx.EliminateColorBombTarget);
                         MonoSingleton<SfxManager>.Ins.PlayOneShot(SfxType.SE, Setting.Se);
                     }, timeAll);

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Match3;
 using Dorrimex.UI;
 using Dorrimex.Sound;
 using Dorrimex.Util;

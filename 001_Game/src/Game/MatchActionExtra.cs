@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Dorrimex.Util;
-using Game.GameSettingCore;
+using Dorrimex.Sound;
 using GameClient;
 
 namespace Game

@@ -1,4 +1,3 @@
-using Match3;
 
 namespace Game
 {

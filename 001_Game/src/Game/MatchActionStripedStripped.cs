@@ -1,5 +1,4 @@
 using UnityEngine;
-using Match3;
 using Dorrimex.Util;
 using Dorrimex.Sound;
 using Dorrimex.UI;

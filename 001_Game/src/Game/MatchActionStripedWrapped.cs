@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Dorrimex.Util;
-using Match3;
 using Dorrimex.Sound;
 using Dorrimex.UI;
 

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Match3;
 using Dorrimex.UI;
 using Dorrimex.Sound;
 using Dorrimex.Util;

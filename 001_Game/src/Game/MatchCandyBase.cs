@@ -1,17 +1,11 @@
 using System;
-using Dorrimex.Extension;
-using Dorrimex.Logic;
 using Dorrimex.Util;
-using Game.GameSettingCore;
 using GameClient;
 using UnityEngine;
 using UI;
 using Dorrimex.Sound;
-using DG.Tweening;
 using Dorrimex.UI;
 using Dorrimex.UI.Tween;
-using DG.Tweening.Core.Easing;
-using Dorrimex.UI.Panel;
 
 namespace Game
 {

@@ -53,7 +53,7 @@ namespace Game
 
             // The bomb itself is removed only after the last target is hit, so its Item stays
             // valid for the delayed fly effects.
-            MatchUtil.EliminateCandy(candyData, delay: timer, fx: true);
+            MatchUtil.EliminateCandy(candyData, timer, true, fx: true);
 
             if (timer > matchTime) matchTime = timer;
             Time = matchTime + 0.01f;

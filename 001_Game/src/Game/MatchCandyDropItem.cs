@@ -1,5 +1,4 @@
 using Dorrimex.Util;
-using Dorrimex.UI.UITweener;
 using UnityEngine;
 
 namespace Game

@@ -1,11 +1,8 @@
 using Dorrimex.UI;
 using Dorrimex.UI.Tween;
-using Dorrimex.UI.UITweener;
 using Dorrimex.Util;
 using UnityEngine;
-using Dorrimex.Hook;
 using UnityEngine.UI;
-using Dorrimex.Replay;
 using Dorrimex.Sound;
 
 namespace Game
@@ -69,7 +66,7 @@ namespace Game
         {
             base.Eliminate(candyData);
             float matchTime = GameSetting.Anime.MatchThreeTime;
-            MatchUtil.EliminateCandy(candyData, fx: true);
+            MatchUtil.EliminateCandy(candyData, 0, true, fx: true);
             Time = matchTime + 0.01f;
             return Time;
         }

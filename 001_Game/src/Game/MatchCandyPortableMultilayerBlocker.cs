@@ -39,7 +39,7 @@ namespace Game
             if (candyData.Value == 0)
             {
                 candyData.IsEliminated = true;
-                MatchUtil.EliminateCandy(candyData, fx: true);
+                MatchUtil.EliminateCandy(candyData, 0, true, fx: true);
             }
 
             return 0.01f;

@@ -36,7 +36,7 @@ namespace Game
             float spawnTime = GameSetting.Anime.SpawnTime;
             // Wrapped2 is created in the removal callback, after the candy's cell is freed, so the
             // two stages never hold the cell together.
-            MatchUtil.EliminateCandy(candyData, delay: eliminateTime, fx: true, fun: delegate (CandyData candy)
+            MatchUtil.EliminateCandy(candyData, eliminateTime, true, fx: true, onEliminate: delegate (CandyData candy)
             {
                 CandyData candyData2 = MatchCore.CreateCandyData(MatchCore.Level, type: MatchCandyType.Wrapped2, x: x, y: y, value: candyData.Value, axis: candyData.Axis);
                 candyData2.Power = candyData.Power;

@@ -31,7 +31,7 @@ namespace Game
             });
             eliminateTime = GameSetting.Anime.MatchWrappedTime > eliminateTime ? GameSetting.Anime.MatchWrappedTime : eliminateTime;
 
-            MatchUtil.EliminateCandy(candyData, delay: delayTime, fx: true);
+            MatchUtil.EliminateCandy(candyData, delayTime, true, fx: true);
 
             if (eliminateTime > delayTime) delayTime = eliminateTime;
 

@@ -313,7 +313,7 @@ namespace Game
         /// </summary>
         public static int GetRandColorIndex(LevelData level)
         {
-            var count = level != null && level.ColorLimit > 0 ? level.ColorLimit : GameSetting.Sprite.Colorful.Count - 1;
+            var count = level != null && level.ColorLimit > 0 ? (int)level.ColorLimit : GameSetting.Sprite.Colorful.Count - 1;
             var value = RandUtil.RandInt(1, count + 1);
             return value;
         }
@@ -1120,7 +1120,7 @@ namespace Game
                     CandyItems[x, y] = null;
                     Status.Candy[x, y] = null;
                     dropData.Item.ClearMoveStatus();
-                    dropData.Logic.Collect(dropData, fallToTop:false, immediately:false);
+                    dropData.Logic.Collect(dropData, clearStatus: false, wait: true);
                     dropData.Item.transform.SetAsFirstSibling();
                     
                     canCollect = true;
@@ -1743,7 +1743,7 @@ namespace Game
                 candyItem.transform.SetAsFirstSibling();
                 GameModeBase.Ins.Delay(() =>
                 {
-                    candyData.Logic.Collect(candyData, fallToTop:false, immediately:false);
+                    candyData.Logic.Collect(candyData, clearStatus: false, wait: true);
                 }, time + 0.01f);
             }
         }

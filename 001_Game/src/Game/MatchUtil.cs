@@ -478,7 +478,7 @@ namespace Game
         /// <summary>
         /// 改变
         /// </summary>
-        public static float Change(CandyData candyData, MatchCandyType type, int value, int power, int count, MatchAxisType axis)
+        public static float Change(CandyData candyData, MatchCandyType type, int value, int power, int count, MatchAxisType axis = MatchAxisType.None)
         {
             // Turns the candy into a new type. It shrinks to nothing, changes its look and scores
             // at the halfway point, then grows back. The total time is ChangeTime plus 0.01.

@@ -1,5 +1,4 @@
 using System.Collections;
-using Dorrimex.Attribute;
 using Dorrimex.Pool;
 using Dorrimex.Util;
 using UnityEngine;

@@ -4,7 +4,6 @@ using Dorrimex;
 using Dorrimex.UI;
 using Dorrimex.Util;
 using GameClient;
-using DG.Tweening;
 using UnityEngine.UI;
 using Dorrimex.Sound;
 using Dorrimex.AD;

@@ -18,6 +18,18 @@ namespace UI
         public List<GuideAction> Guides;
 
         /// <summary>
+        /// Arms each guide not yet complete, so its start trigger can start it.
+        /// </summary>
+        public void Init()
+        {
+            Guides.ForEach(guide =>
+            {
+                if (!guide.IsComplete)
+                    guide.Enable();
+            });
+        }
+
+        /// <summary>
         /// The start and complete events carry identical parameters, so the two cannot be told
         /// apart in analytics. The level is reported one-based and needs an active game mode.
         /// </summary>

@@ -20,7 +20,6 @@ using System;
 using UnityEngine.Serialization;
 using Dorrimex.Inspector;
 using Dorrimex.Util;
-using Dorrimex.Editor;
 
 namespace UI
 {

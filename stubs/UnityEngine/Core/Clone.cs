@@ -34,7 +34,7 @@ namespace UnityEngine
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializable(t.GetGenericArguments()[0]);
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsPointer || t == typeof(object)) return false;
-			if (t.IsGenericType && !t.IsGenericTypeDefinition && t.Namespace != null && t.Namespace.StartsWith("System")) return false;
+			if (t.Namespace != null && t.Namespace.StartsWith("System")) return t.IsValueType && !t.IsGenericType;
 			return (t.Attributes & TypeAttributes.Serializable) != 0 || t.IsValueType && t.Namespace == "UnityEngine";
 		}
 

@@ -8,6 +8,8 @@
  *   otherwise, for Sprite, Texture(2D), AudioClip, AnimationClip, Font, Material, AudioMixer, AudioMixerGroup: a blank placeholder
  *   named after the last part of the path (no file needed); the group "Audio/Mixer/BGM" belongs to the mixer "Audio/Mixer".
  *
+ * The start scene is a prefab too: Engine.Start(path) makes each child of its root a scene root object (names kept);
+ * pointer input needs an enabled EventSystem among them.
  * Prefab JSON, one object per GameObject (defaults omitted):
  *   "n": name   "a": 0 = inactive   "ch": [children]
  *   "r": [x,y,w,h] | [x,y] | "fill"   RectTransform anchoredPosition and sizeDelta; "fill" stretches over the parent.
@@ -195,6 +197,8 @@ namespace UnityEngine
 					if (!typeof(Component).IsAssignableFrom(type)) throw new InvalidDataException(name + " is not a component");
 					Component c = typeof(Transform).IsAssignableFrom(type) ? go._transform : p.Name.Contains("#") ? null : go.GetComponent(type);
 					if (c == null || c.GetType() != type && !typeof(Transform).IsAssignableFrom(type)) c = go.AddInternal(type);
+					foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
+						if (req.m_Type0 != null && !typeof(Transform).IsAssignableFrom(req.m_Type0) && go.GetComponent(req.m_Type0) == null) go.AddInternal(req.m_Type0);
 					if (p.Value is JObject f && f.Count > 0) ctx.Pending.Add((c, f));
 					FillNulls(c, 0);
 				}

@@ -89,9 +89,15 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class Selectable : UIBehaviour
+	// Takes pointer down/up/enter/exit as Unity's does, so a press on a control is the control's own.
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
 	{
 		[SerializeField] internal bool m_Interactable = true;
+		protected bool isPointerDown, isPointerInside;
+		public virtual void OnPointerDown(PointerEventData eventData) { isPointerDown = true; }
+		public virtual void OnPointerUp(PointerEventData eventData) { isPointerDown = false; }
+		public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; }
+		public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; }
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 		public virtual bool IsInteractable()
 		{

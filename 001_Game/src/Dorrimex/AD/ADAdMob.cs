@@ -322,6 +322,7 @@ namespace Dorrimex.AD
         private Coroutine _rewardedVideoCoroutine;
         private bool _isRewardVideoShowing;
         private bool _isRewardVideoLoading;
+        private Action<bool> _rewardCallback = delegate { };
 
         public override void SetRewardedVideo(string unitID)
         {
@@ -367,9 +368,10 @@ namespace Dorrimex.AD
                 UnityThread.ExecuteUpdate(() =>
                 {
                     AnalysisManager.Instance.Event("AD_RewardedVideo_Reward");
-                    // OnRewardVideo holds the callback that ShowRewardedVideo assigned. Within
-                    // this class it is only ever called with true, on reward; a video closed
-                    // without a reward doesn't call it.
+                    // _rewardCallback holds the callback that ShowRewardedVideo was given; it runs
+                    // before the OnRewardVideo subscribers. Within this class both are only ever
+                    // called with true, on reward; a video closed without a reward calls neither.
+                    _rewardCallback(true);
                     OnRewardVideo(true);
                 });
             };
@@ -440,10 +442,10 @@ namespace Dorrimex.AD
                 ADDebug.Log("Remove AD : RewardedVideo");
                 return;
             }
-            // Replaces every earlier OnRewardVideo subscriber. Because this runs before the
-            // showing check, a call made while a video is playing sends that video's reward to the
-            // newer callback.
-            OnRewardVideo = callback;
+            // Replaces the earlier callback; OnRewardVideo subscribers stay. Because this runs
+            // before the showing check, a call made while a video is playing sends that video's
+            // reward to the newer callback.
+            _rewardCallback = callback;
             if (_isRewardVideoShowing)
             {
                 ADDebug.Log("RewardedVideo IsShowing");

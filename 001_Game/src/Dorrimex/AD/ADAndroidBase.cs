@@ -25,11 +25,10 @@ namespace Dorrimex.AD
         {
             get
             {
-                // Created on first use from ADGlobal.DefaultADPackageName, not from ADConfig's
-                // field of the same name, and reused afterwards.
+                // Created on first use from ADConfig's DefaultADPackageName and reused afterwards.
                 if (_androidHelper == null)
                 {
-                    _androidHelper = new AndroidHelper(ADGlobal.DefaultADPackageName, "getInstance");
+                    _androidHelper = new AndroidHelper(ADConfig.Ins.DefaultADPackageName, "getInstance");
                 }
                 return _androidHelper;
             }

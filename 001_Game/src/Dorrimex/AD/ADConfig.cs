@@ -28,8 +28,7 @@ namespace Dorrimex.AD
         public bool RemoveADRewardedVideo = false;
 
         /// <summary>
-        /// The default package name equals ADGlobal.DefaultADPackageName, which is the value
-        /// ADAndroidBase actually passes to AndroidHelper.
+        /// DefaultADPackageName is the value ADAndroidBase passes to AndroidHelper.
         /// </summary>
         protected ADConfig()
         {

@@ -8,7 +8,6 @@
  */
 using System;
 using System.Collections.Generic;
-using Dorrimex.Extension;
 using UnityEngine;
 
 namespace TorviVio.CrossAd

@@ -103,9 +103,9 @@ namespace TorviVio.CrossAd
             this.CrossAdData = adData;
             // Each show restarts from the first image.
             ShowAssetIndex = 0;
+            Instance.gameObject.SetActive(true);
             InterstitialCoroutine = StartCoroutine(ShowInterstitialCoroutine());
             Time.timeScale = 0;
-            Instance.gameObject.SetActive(true);
 
             CrossAdManager.Instance.OnInterstitialShow(this.CrossAdData);
             CrossAdAnalysis.Event("Interstitial_Show", new[]{"Name",CrossAdData.Name});
