@@ -18,10 +18,12 @@ namespace UI
         public List<GuideAction> Guides;
 
         /// <summary>
-        /// Arms each guide not yet complete, so its start trigger can start it.
+        /// Hides the mask until a guide starts, and arms each guide not yet complete, so its start
+        /// trigger can start it.
         /// </summary>
         public void Init()
         {
+            GuideMask.gameObject.SetActive(false);
             Guides.ForEach(guide =>
             {
                 if (!guide.IsComplete)

@@ -1,6 +1,7 @@
 /*
  * Gives each screen a Canvas and a GraphicRaycaster. It collects the screen's child tweens once
- * and hooks the pointer-triggered ones to event listeners. Show and Back are routed to the
+ * and hooks the pointer-triggered ones to event listeners; Enable and Disable (called by the pool
+ * as the screen shows and hides) play the show and hide ones. Show and Back are routed to the
  * UIController pool that matches the screen's Layer. Awake must run CacheTweens before
  * InitAUITriggerEvent, because the trigger list is filled only there. The generic subclass adds a
  * static instance per type: the first T to awake claims it, and Ins finds or preloads one when
@@ -143,10 +144,16 @@ namespace Dorrimex.UI
 
         public virtual void Enable()
         {
+            _hideTweens.ForEach(tween => tween.Stop());
+            _showTweens.ForEach(tween => tween.Restart());
+            _showHideTweens.ForEach(tween => tween.Restart());
         }
 
         public virtual void Disable()
         {
+            _showTweens.ForEach(tween => tween.Stop());
+            _hideTweens.ForEach(tween => tween.Restart());
+            _showHideTweens.ForEach(tween => tween.PlayBackword());
         }
 
         public void CacheTweens(bool force = false)

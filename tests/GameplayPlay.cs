@@ -1,0 +1,81 @@
+// Plays a level as the Player does: boots through the start prefab in test-level mode and swipes
+// board cells by their screen positions, then lets the board settle.
+using System;
+using System.Collections.Generic;
+using CrossAd.Server;
+using Game;
+using GameClient;
+using UnityEngine;
+
+namespace Tests
+{
+    public static class Play
+    {
+        /// <summary>Boots straight into the level file (a Resources path) with a fixed random seed.</summary>
+        public static CrossAdServer Level(string path)
+        {
+            UnityEngine.Random.InitState(1);
+            var server = Boot.Start(config => { config.TestMode = true; config.TestLevel = true; config.TestLevelPath = path; });
+            Settle();
+            return server;
+        }
+
+        public static GameModeBase Mode => GameModeBase.Ins;
+        public static GameStatus Status => GameModeBase.Ins.Status;
+        public static CandyData Candy(int x, int y) => Status.Candy[x, y];
+        public static GroundData Ground(int x, int y) => Status.Ground[x, y];
+
+        /// <summary>Drags from cell (x, y), y counted from the top row, one cell towards dir, then settles.</summary>
+        public static void Swipe(int x, int y, MatchDirectionType dir)
+        {
+            Vector2 from = Engine.CenterOf(CandyBoard.Ins.Grids[x, y].gameObject);
+            Vector2 by = dir == MatchDirectionType.Left ? new Vector2(-1, 0) : dir == MatchDirectionType.Right ? new Vector2(1, 0) : dir == MatchDirectionType.Up ? new Vector2(0, 1) : new Vector2(0, -1);
+            Engine.Drag(from, from + by * 80);
+            Settle();
+        }
+
+        /// <summary>Swipes the first move the game itself finds (MatchCore.GetMoveableCandies).</summary>
+        public static void AnyMove()
+        {
+            var pair = MatchCore.GetMoveableCandies();
+            Swipe(pair[0].X, pair[0].Y, MatchCore.GetDirection(pair[0].Item, pair[1].Item));
+        }
+
+        /// <summary>Collects the first argument of every event of that kind from now on.</summary>
+        public static List<object> Record(EventEnum kind)
+        {
+            var list = new List<object>();
+            Client.Event.AddListener(kind, (e, args) => list.Add(args[0]));
+            return list;
+        }
+
+        /// <summary>Taps an active object by name or path suffix.</summary>
+        public static void Tap(string name)
+        {
+            var go = Engine.Find(name);
+            if (go == null) throw new ArgumentException("no active " + name);
+            Engine.Tap(Engine.CenterOf(go));
+        }
+
+        /// <summary>Restarts the level from the pause screen, as a player does in test-level mode.</summary>
+        public static void Restart()
+        {
+            Tap("Top/Pause");
+            Tap("Btns/RestartBtn");
+            Settle();
+        }
+
+        /// <summary>Runs frames until the board waits for a move (or the game is over) for half a second.</summary>
+        public static void Settle(float most = 30)
+        {
+            int still = 0;
+            for (float t = 0; t < most && still < 30; t += 1f / 60)
+            {
+                Engine.Frame();
+                var mode = GameModeBase.Ins;
+                bool waiting = mode != null && (mode.GamePhase == GamePhase.Gaming && mode.ActionPhase == ActionPhase.Operate && mode.CandyMoveCount == 0 || mode.GamePhase == GamePhase.Complete);
+                still = waiting ? still + 1 : 0;
+            }
+        }
+    }
+}
