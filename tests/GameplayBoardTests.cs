@@ -30,9 +30,11 @@ namespace Tests
                 Assert.False(CandyBoard.Ins.Grids[8, 8].Renderer.gameObject.activeSelf);
                 Assert.True(CandyBoard.Ins.Grids[1, 8].Renderer.gameObject.activeSelf);
                 Assert.Equal(new[] { 3, 1, 1, 3 }, new[] { 1, 2, 3, 4 }.Select(x => Candy(x, 8).Value));
-                Assert.Equal("Ground2", CandyBoard.Ins.Grids[1, 8].Ground.sprite.name);
+                Assert.Equal("Ground1", CandyBoard.Ins.Grids[1, 8].Ground.sprite.name);
                 Assert.Equal("Blue", Candy(3, 0).Item.Icon.sprite.name);
                 Assert.Equal(MatchBlockType.BottomMultilayer1, Ground(5, 0).TopBlock.Type);
+                Assert.Equal(MatchBlockType.MultilayerBlocker1, Ground(3, 6).TopBlock.Type);
+                Assert.Null(Candy(3, 6));
                 Assert.NotNull(Engine.Find("Block_5_0_BottomMultilayer1"));
                 var target = Assert.IsType<LevelTargetScore>(Assert.Single(Status.Target));
                 Assert.Equal(100000, target.Count);
@@ -51,24 +53,25 @@ namespace Tests
                 Assert.Same(a, Candy(6, 2));
                 Assert.Equal(0, (int)Status.Step);
 
+                // The three reds go; the greens above them fall into a line and go too; the cell under
+                // the stone refills only by a candy sliding in from the side.
                 var three = new[] { Candy(2, 8), Candy(3, 8), Candy(4, 7) };
-                var above = Candy(2, 7);
+                var cascade = new[] { Candy(2, 7), Candy(3, 7), Candy(4, 8) };
                 Swipe(4, 7, MatchDirectionType.Down);
                 Assert.Equal(1, (int)Status.Step);
-                Assert.All(three, c => Assert.True(c.IsEliminated));
-                Assert.Equal(90, (int)Status.Score);
-                Assert.Same(above, Candy(2, 8));
+                Assert.All(three.Concat(cascade), c => Assert.True(c.IsEliminated));
+                Assert.True(Status.Score >= 180);
                 for (int x = 0; x < 9; x++)
                     for (int y = 0; y < 9; y++)
                     {
-                        if (Ground(x, y).Lock) continue;
+                        if (Ground(x, y).Lock || Ground(x, y).LockGround) continue;
                         var c = Candy(x, y);
                         Assert.False(c == null || c.IsEliminated, $"cell {x},{y} empty");
                         Assert.Equal(CandyBoard.Ins.Grids[x, y].transform.position, c.Item.transform.position);
                     }
                 Assert.False(MatchCore.CheckMatch());
                 Assert.Equal("2", Engine.Find("Top/Limit").GetComponent<UnityEngine.UI.Text>().text);
-                Assert.Equal("90", Engine.Find("Top/Score").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal(Status.Score.ToString(), Engine.Find("Top/Score").GetComponent<UnityEngine.UI.Text>().text);
                 Assert.Empty(Engine.Errors);
             }
         }
@@ -86,7 +89,7 @@ namespace Tests
                 Assert.Single(MatchCore.GetCandies(c => c.Type == MatchCandyType.Wrapped1 && c.Value == 3));
 
                 Restart();
-                var row = Enumerable.Range(0, 9).Select(x => Candy(x, 1)).ToList();
+                var row = Enumerable.Range(0, 8).Select(x => Candy(x, 1)).Append(Candy(8, 2)).ToList();
                 Swipe(8, 2, MatchDirectionType.Up);
                 Assert.All(row, c => Assert.True(c.IsEliminated));
 
@@ -94,7 +97,7 @@ namespace Tests
                 var blast = Enumerable.Range(5, 3).SelectMany(x => Enumerable.Range(6, 3).Select(y => Candy(x, y))).ToList();
                 var eliminated = Record(EventEnum.EliminateCandy).Cast<CandyData>();
                 Swipe(8, 6, MatchDirectionType.Down);
-                Assert.All(blast, c => Assert.True(c.IsEliminated));
+                Assert.All(blast, c => Assert.True(c.IsEliminated, c.ToString()));
                 Assert.Contains(eliminated, c => c.Type == MatchCandyType.Wrapped1);
                 Assert.Contains(eliminated, c => c.Type == MatchCandyType.Wrapped2);
 

@@ -11,10 +11,9 @@ namespace Tests
 {
     public static class Play
     {
-        /// <summary>Boots straight into the level file (a Resources path) with a fixed random seed.</summary>
+        /// <summary>Boots straight into the level file (a Resources path).</summary>
         public static CrossAdServer Level(string path)
         {
-            UnityEngine.Random.InitState(1);
             var server = Boot.Start(config => { config.TestMode = true; config.TestLevel = true; config.TestLevelPath = path; });
             Settle();
             return server;
@@ -25,19 +24,23 @@ namespace Tests
         public static CandyData Candy(int x, int y) => Status.Candy[x, y];
         public static GroundData Ground(int x, int y) => Status.Ground[x, y];
 
-        /// <summary>Drags from cell (x, y), y counted from the top row, one cell towards dir, then settles.</summary>
+        /// <summary>
+        /// Drags from cell (x, y), y counted from the top row, one cell towards dir, then settles. The
+        /// random refills after it are seeded, so a swipe plays out the same way every run.
+        /// </summary>
         public static void Swipe(int x, int y, MatchDirectionType dir)
         {
+            UnityEngine.Random.InitState(x * 10 + y);
             Vector2 from = Engine.CenterOf(CandyBoard.Ins.Grids[x, y].gameObject);
             Vector2 by = dir == MatchDirectionType.Left ? new Vector2(-1, 0) : dir == MatchDirectionType.Right ? new Vector2(1, 0) : dir == MatchDirectionType.Up ? new Vector2(0, 1) : new Vector2(0, -1);
             Engine.Drag(from, from + by * 80);
             Settle();
         }
 
-        /// <summary>Swipes the first move the game itself finds (MatchCore.GetMoveableCandies).</summary>
+        /// <summary>Swipes the guided pair during a guide, else the first move the game itself finds.</summary>
         public static void AnyMove()
         {
-            var pair = MatchCore.GetMoveableCandies();
+            var pair = Status.IsInGuideProcess ? MatchCore.GetCandies(c => c.IsGuideOperateCandy) : MatchCore.GetMoveableCandies();
             Swipe(pair[0].X, pair[0].Y, MatchCore.GetDirection(pair[0].Item, pair[1].Item));
         }
 
@@ -45,7 +48,7 @@ namespace Tests
         public static List<object> Record(EventEnum kind)
         {
             var list = new List<object>();
-            Client.Event.AddListener(kind, (e, args) => list.Add(args[0]));
+            Client.Event.AddListener(kind, (e, args) => list.Add(args.Length > 0 ? args[0] : e));
             return list;
         }
 

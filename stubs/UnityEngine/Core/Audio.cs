@@ -22,8 +22,10 @@ namespace UnityEngine
 		public void Play() { _startedAt = Time._unscaled; _pausedAt = -1; }
 		public void Stop() { _startedAt = -1; _pausedAt = -1; }
 		public void Pause() { if (isPlaying) _pausedAt = Time._unscaled; }
-		// A one-shot leaves the source's own clip and state alone.
-		public void PlayOneShot(AudioClip clip, float volumeScale) { }
+		// A one-shot leaves the source's own clip and state alone; it is only recorded.
+		/// <summary>Stand-in record: the clips played as one-shots on this source, in order.</summary>
+		public readonly List<AudioClip> OneShots = new List<AudioClip>();
+		public void PlayOneShot(AudioClip clip, float volumeScale) { OneShots.Add(clip); }
 
 		void OnEnable() { if (playOnAwake && clip != null && _startedAt < 0) Play(); }
 		internal override void Describe(System.Text.StringBuilder sb) { if (isPlaying) sb.Append(" playing=").Append(clip.name); }

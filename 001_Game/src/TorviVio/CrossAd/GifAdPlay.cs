@@ -31,6 +31,12 @@ namespace TorviVio.CrossAd
             _wait = 0f;
         }
 
+        // Hiding ends the GIF, so a still image shown next time is not painted over.
+        void OnDisable()
+        {
+            _frames = null;
+        }
+
         void Update()
         {
             if (_frames == null)

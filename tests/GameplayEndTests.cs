@@ -1,0 +1,138 @@
+// How a level ends (issue 5): targets and the HUD, the win with its extra phase, the fail on the
+// last move, and the reshuffles of a board with no move; the idle hint on the way.
+using System.Linq;
+using Dorrimex.UI;
+using Dorrimex.UI.Guide;
+using Game;
+using UI;
+using UI.UIComponents;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using static Tests.Play;
+
+namespace Tests
+{
+    public class GameplayEndTests
+    {
+        [Fact] public void CountsTargetsOnTheHud() => Isolated.Run(typeof(GameplayEndTests), nameof(TargetsAndHud));
+        [Fact] public void FailsOnTheLastMoveAfterAHint() => Isolated.Run(typeof(GameplayEndTests), nameof(HintAndLose));
+        [Fact] public void ReshufflesUntilTheRealFail() => Isolated.Run(typeof(GameplayEndTests), nameof(Reshuffles));
+
+        [Fact]
+        public void WinsFromTheMapAndKeepsIt()
+        {
+            string saves = Isolated.Run(typeof(GameplayEndTests), nameof(WinLevel1));
+            Isolated.Run(typeof(GameplayEndTests), nameof(MapAfterWin), saves);
+        }
+
+        static string Text(string path) => Engine.Find(path).GetComponent<Text>().text;
+
+        public static void TargetsAndHud()
+        {
+            using (Level("Level/1_9"))
+            {
+                var hud = UIGame.Ins.UIStatus;
+                Assert.Equal(new[] { "3", "1" }, hud.TargetList.Select(t => t.Count.text));
+                Assert.Equal(("5", "0", "50"), (Text("Top/Limit"), Text("Top/Score"), Text("TargetScore/Text")));
+                Assert.False(hud.Star1.activeSelf || hud.Star2.activeSelf || hud.Star3.activeSelf);
+
+                Swipe(4, 7, MatchDirectionType.Down);
+                Assert.All(Status.Target, t => Assert.True(t.Complete, t.Type + " " + t.Value));
+                Assert.All(hud.TargetList, t => Assert.True(t.Check.activeSelf && !t.Count.gameObject.activeSelf));
+                Assert.True(hud.Star1.activeSelf && hud.Star2.activeSelf && hud.Star3.activeSelf);
+                Assert.Equal(("0", Status.Score.ToString()), (Text("Top/Limit"), Text("Top/Score")));
+                Assert.True(hud.Slider.value > 0);
+                Assert.Empty(Engine.Errors);
+            }
+        }
+
+        public static void WinLevel1()
+        {
+            using (Boot.Start())
+            {
+                Engine.Advance(3);
+                Tap("TapToStart");
+                Engine.Advance(1);
+                var level1 = GameSetting.Level.LevelDatas[0];
+                Engine.Tap(Engine.CenterOf(Object.FindObjectsOfType<UILevelBtn>().First(b => b.Level == level1).gameObject));
+                Engine.Advance(0.5f);
+                Tap("Panel/PlayBtn");
+                Settle();
+                var extra = Record(GameClient.EventEnum.GameExtra);
+                AnyMove();
+                foreach (var step in Object.FindObjectsOfType<GuideStep>())
+                    if (step.GuideObject.activeInHierarchy) Engine.Tap(Engine.CenterOf(step.GuideObject));
+                Settle();
+                for (int i = 0; i < 30 && Mode.GamePhase == GamePhase.Gaming; i++) AnyMove();
+                Settle(60);
+                Engine.Advance(1);
+                Assert.Single(extra);
+                Assert.Equal(0, Status.StepRemain);
+                Assert.Empty(MatchCore.GetCandies(c => c.Type != MatchCandyType.Normal));
+                Assert.True(level1.Pass && level1.Star1);
+                Assert.Equal((int)Status.Score, (int)level1.BestScore);
+                Assert.Contains(UIController.Ins.Current, new UIBehaviour[] { UILevelComplete.Ins, UILevelShare.Ins });
+                Assert.Equal(Status.Score.ToString(), Text("Panel/Score"));
+
+                Tap("Panel/NextBtn");
+                Engine.Advance(0.5f);
+                Assert.False(level1.NextLevel.Lock);
+                Assert.Same(level1.NextLevel, UIMenuPlay.Ins.Level);
+                Assert.True(UIMenuPlay.Ins.gameObject.activeInHierarchy);
+                Assert.Empty(Engine.Errors);
+            }
+        }
+
+        public static void MapAfterWin()
+        {
+            using (Boot.Start())
+            {
+                Engine.Advance(3);
+                Tap("TapToStart");
+                Engine.Advance(1);
+                var buttons = Object.FindObjectsOfType<UILevelBtn>().ToDictionary(b => (int)b.Level.GeneralIndex);
+                Assert.True(buttons[0].StarNum[0].activeSelf && buttons[1].UnlockObj.activeSelf && buttons[2].LockObj.activeSelf);
+                Assert.True(GameSetting.Level.LevelDatas[0].BestScore > 0);
+                Assert.Empty(Engine.Errors);
+            }
+        }
+
+        public static void HintAndLose()
+        {
+            using (Level("Level/1_2"))
+            {
+                var hinted = MatchCore.GetMatchByMove().First().Items;
+                for (int i = 0; i < 180 && hinted[0].Item.CanvasGroup.alpha == 1; i++) Engine.Frame();
+                Assert.All(hinted, c => Assert.True(c.Item.CanvasGroup.alpha < 1));
+                Assert.Equal(1f, Candy(6, 2).Item.CanvasGroup.alpha);
+                Engine.Advance(1);
+                Assert.All(hinted, c => Assert.Equal(1f, c.Item.CanvasGroup.alpha));
+
+                for (int i = 0; i < 3; i++) AnyMove();
+                Engine.Advance(1);
+                Assert.Equal((GamePhase.Complete, 0), (Mode.GamePhase, Status.StepRemain));
+                Assert.Same(UIGameFailed.Ins, UIController.Ins.Current);
+                Assert.Equal(Status.Score.ToString(), Text("Panel/Score"));
+                Assert.Empty(Engine.Errors);
+            }
+        }
+
+        public static void Reshuffles()
+        {
+            using (Boot.Start(config => { config.TestMode = true; config.TestLevel = true; config.TestLevelPath = "Level/1_10"; }))
+            {
+                Engine.Advance(4);
+                var row = Enumerable.Range(0, 5).Select(x => Candy(x, 4)).ToList();
+                Assert.Equal(GamePhase.Gaming, Mode.GamePhase);
+                Assert.InRange((int)Status.RefreshCount, 1, 4);
+                Engine.Advance(1.5f);
+                Assert.NotEqual(row, Enumerable.Range(0, 5).Select(x => Candy(x, 4)));
+                Engine.Advance(10);
+                Assert.Equal(5, (int)Status.RefreshCount);
+                Assert.Same(UIGameRealFailed.Ins, UIController.Ins.Current);
+                Assert.Empty(Engine.Errors);
+            }
+        }
+    }
+}
