@@ -22,8 +22,7 @@ namespace UnityEngine
 		public void Play() { _startedAt = Time._unscaled; _pausedAt = -1; }
 		public void Stop() { _startedAt = -1; _pausedAt = -1; }
 		public void Pause() { if (isPlaying) _pausedAt = Time._unscaled; }
-		// A one-shot leaves the source's own clip and state alone; it is only recorded.
-		/// <summary>Stand-in record: the clips played as one-shots on this source, in order.</summary>
+		// A one-shot leaves the source's own clip and state alone. Stand-in record: its clips, in order.
 		public readonly List<AudioClip> OneShots = new List<AudioClip>();
 		public void PlayOneShot(AudioClip clip, float volumeScale) { OneShots.Add(clip); }
 
