@@ -4,7 +4,6 @@ using System;
 using CrossAd.Server;
 using GameClient;
 using TorviVio.CrossAd;
-using UnityEngine;
 
 namespace Tests
 {
@@ -26,6 +25,9 @@ namespace Tests
             Engine.Frame();
             return server;
         }
+
+        /// <summary>Starts in test-level mode, straight into the level file (a Resources path).</summary>
+        public static CrossAdServer TestLevel(string path) => Start(config => { config.TestMode = true; config.TestLevel = true; config.TestLevelPath = path; });
 
         /// <summary>After Start: runs the loading through, taps to start and waits for the map.</summary>
         public static void ToMap()

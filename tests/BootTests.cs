@@ -1,12 +1,6 @@
 // The start (issue 4): through the start prefab to the level map, or in test-level mode straight
 // into a level, as the Player runs it.
-using System.Linq;
 using Dorrimex.Sound;
-using Game;
-using UI;
-using UI.UIComponents;
-using UnityEngine;
-using Xunit;
 
 namespace Tests
 {
@@ -46,7 +40,7 @@ namespace Tests
 
         public static void BootToTestLevel()
         {
-            using (Boot.Start(config => { config.TestMode = true; config.TestLevel = true; config.TestLevelPath = "Level/1_1"; }))
+            using (Boot.TestLevel("Level/1_1"))
             {
                 Engine.Advance(5);
                 Assert.Null(Engine.Find("UILoading"));

@@ -2,12 +2,8 @@
 // the map through their prefabs.
 using Dorrimex.AD;
 using Dorrimex.Sound;
-using Dorrimex.UI;
-using Game;
 using GameClient;
-using UI;
-using UnityEngine;
-using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
@@ -22,36 +18,34 @@ namespace Tests
         [Fact]
         public void RateShowsOnceADayAndLeadsToStoreOrFeedback() => Isolated.Run(typeof(DialogsTests), nameof(Rate));
 
-        static bool Shown(string name) => Engine.Find(name) != null;
-
         public static void Settings()
         {
             using (Boot.Start())
             {
                 Boot.ToMap();
-                Tap.On("SettingsBtn");
+                Tap("SettingsBtn");
                 Assert.Same(UISettings.Ins, UIController.Ins.Dialog.Current);
                 Assert.False(UISettings.Ins.SoundsOff.activeSelf);
 
-                Tap.On("UISettings/Panel/SoundsBtn");
+                Tap("UISettings/Panel/SoundsBtn");
                 Assert.True(UISettings.Ins.SoundsOff.activeSelf);
                 Assert.False(PlayerData.Ins.VolumeSE.Value);
                 Assert.Equal(0, SfxManager.Ins.GetVolume(SfxType.SE));
-                Tap.On("UISettings/Panel/MusicBtn");
+                Tap("UISettings/Panel/MusicBtn");
                 Assert.True(UISettings.Ins.MusicOff.activeSelf);
                 Assert.False(PlayerData.Ins.VolumeBGM.Value);
                 Assert.Equal(0, SfxManager.Ins.GetVolume(SfxType.BGM));
-                Tap.On("UISettings/Panel/MusicBtn");
+                Tap("UISettings/Panel/MusicBtn");
                 Assert.False(UISettings.Ins.MusicOff.activeSelf);
                 Assert.Equal(1, SfxManager.Ins.GetVolume(SfxType.BGM));
 
-                Tap.On("UISettings/Panel/RateBtn");
+                Tap("UISettings/Panel/RateBtn");
                 Assert.True(Shown("UIRate"));
-                Tap.On("UIRate/Panel/RateBtn");
+                Tap("UIRate/Panel/RateBtn");
                 Assert.Equal(ADConfig.Ins.AppMarketUrl, Application.LastOpenedURL);
-                Tap.On("UIRate/Panel/CloseBtn");
+                Tap("UIRate/Panel/CloseBtn");
                 Assert.False(Shown("UIRate"));
-                Tap.On("UISettings/Panel/CloseBtn");
+                Tap("UISettings/Panel/CloseBtn");
                 Assert.False(Shown("UISettings"));
                 Assert.Same(UIScrollMap.Ins, UIController.Ins.Current);
                 Assert.Empty(Engine.Errors);
@@ -63,18 +57,18 @@ namespace Tests
             using (Boot.Start())
             {
                 Boot.ToMap();
-                Tap.On("GemsBtn");
+                Tap("GemsBtn");
                 Assert.True(Shown("UIGemsShop"));
-                Tap.On("UIGemsShop/Panel/CloseBtn");
+                Tap("UIGemsShop/Panel/CloseBtn");
                 Assert.False(Shown("UIGemsShop"));
 
-                Tap.On("BoostBtn");
-                Tap.On("UIBoostShop/Panel/InfoBtn");
+                Tap("BoostBtn");
+                Tap("UIBoostShop/Panel/InfoBtn");
                 Assert.True(Shown("UIBoostInfo") && Shown("UIBoostShop"));
-                Tap.On("UIBoostInfo/Panel/CloseBtn");
+                Tap("UIBoostInfo/Panel/CloseBtn");
                 Assert.False(Shown("UIBoostInfo"));
                 Assert.True(Shown("UIBoostShop"));
-                Tap.On("UIBoostShop/Panel/CloseBtn");
+                Tap("UIBoostShop/Panel/CloseBtn");
                 Assert.False(Shown("UIBoostShop"));
                 Assert.Same(UIScrollMap.Ins, UIController.Ins.Current);
                 Assert.Empty(Engine.Errors);
@@ -91,30 +85,30 @@ namespace Tests
                 Assert.False(Shown("UIRateView"));
                 Client.Event.Send(EventEnum.CheckRateShow, from);
                 Assert.True(Shown("UIRateView"));
-                Tap.On("UIRateView/Panel/CloseBtn");
+                Tap("UIRateView/Panel/CloseBtn");
                 Assert.False(Shown("UIRateView"));
                 Client.Event.Send(EventEnum.CheckRateShow, from + 1);
                 Assert.False(Shown("UIRateView"));
 
                 // More than three stars go to the store.
                 UIRateView.Ins.Show();
-                Tap.On("Stars/Star5");
-                Tap.On("UIRateView/Panel/Submit");
+                Tap("Stars/Star5");
+                Tap("UIRateView/Panel/Submit");
                 Assert.Equal(ADConfig.Ins.AppMarketUrl, Application.LastOpenedURL);
                 Assert.False(Shown("UIRateView"));
 
                 // Three or fewer go to the feedback screen, whose contact buttons open their addresses.
                 UIRateView.Ins.Show();
-                Tap.On("Stars/Star2");
+                Tap("Stars/Star2");
                 Assert.True(Shown("Star2/On") && !Shown("Star3/On"));
-                Tap.On("UIRateView/Panel/Submit");
+                Tap("UIRateView/Panel/Submit");
                 Assert.False(Shown("UIRateView"));
                 Assert.Equal(2, UIFeedBackView.Ins.StarNum);
-                Tap.On("UIFeedBackView/Panel/Facebook");
+                Tap("UIFeedBackView/Panel/Facebook");
                 Assert.Equal("https://www.facebook.com/", Application.LastOpenedURL);
-                Tap.On("UIFeedBackView/Panel/Messenger");
+                Tap("UIFeedBackView/Panel/Messenger");
                 Assert.Equal("https://m.me/", Application.LastOpenedURL);
-                Tap.On("UIFeedBackView/Panel/CloseBtn");
+                Tap("UIFeedBackView/Panel/CloseBtn");
                 Assert.False(Shown("UIFeedBackView"));
                 Assert.Empty(Engine.Errors);
             }

@@ -3,8 +3,6 @@
 using Dorrimex.Data.Persistent;
 using Dorrimex.MapEditor;
 using Dorrimex.Security;
-using UnityEngine;
-using Xunit;
 
 namespace Tests
 {

@@ -2,8 +2,6 @@
 using System.Collections.Generic;
 using Dorrimex.Data.Persistent;
 using Dorrimex.UI.Guide;
-using UnityEngine;
-using Xunit;
 
 namespace Tests
 {

@@ -1,12 +1,9 @@
 // The framework's helpers (issue 2): ResPath, ToMarkup, UIParticleScaler and the Gradient effect.
 using System.Collections.Generic;
 using System.IO;
-using Dorrimex.UI;
 using Dorrimex.UI.Markup;
 using Dorrimex.Update;
-using UnityEngine;
 using UnityEngine.UI;
-using Xunit;
 
 namespace Tests
 {

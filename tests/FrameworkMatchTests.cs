@@ -1,9 +1,4 @@
 // The match actions' shapes (issue 3), each action run on its own on a small board of colours.
-using System.Collections.Generic;
-using System.Linq;
-using Game;
-using UnityEngine;
-using Xunit;
 
 namespace Tests
 {

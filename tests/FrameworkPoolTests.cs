@@ -1,7 +1,5 @@
 // The framework's pooling (issue 2): PoolManager's pools spawn, despawn, reuse and preload copies.
 using Dorrimex.Pool;
-using UnityEngine;
-using Xunit;
 
 namespace Tests
 {

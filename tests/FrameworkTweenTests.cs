@@ -1,7 +1,5 @@
 // The framework's tweens (issue 2): driven by TweenManager on the engine's frames.
 using Dorrimex.UI.Tween;
-using UnityEngine;
-using Xunit;
 
 namespace Tests
 {

@@ -2,10 +2,7 @@
 // test scene and screens in tests/Data.
 using System;
 using System.IO;
-using Dorrimex.UI;
 using Dorrimex.UI.Tween;
-using UnityEngine;
-using Xunit;
 
 namespace Tests
 {

@@ -1,11 +1,6 @@
 // Gameplay on the board (issue 5): each level file played by swipes from the start prefab in
 // test-level mode. Cells are (x, y) with y counted from the top row; colours 1..5.
-using System.Collections.Generic;
-using System.Linq;
-using Game;
 using GameClient;
-using UnityEngine;
-using Xunit;
 using static Tests.Play;
 
 namespace Tests
@@ -39,7 +34,7 @@ namespace Tests
                 var target = Assert.IsType<LevelTargetScore>(Assert.Single(Status.Target));
                 Assert.Equal(100000, target.Count);
                 Assert.Equal((3, 200, 400, 600), ((int)Mode.Level.StepLimit, (int)Mode.Level.Score1, (int)Mode.Level.Score2, (int)Mode.Level.Score3));
-                Assert.Equal("3", Engine.Find("Top/Limit").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("3", Text("Top/Limit"));
                 Assert.Empty(Engine.Errors);
             }
         }
@@ -70,8 +65,8 @@ namespace Tests
                         Assert.Equal(CandyBoard.Ins.Grids[x, y].transform.position, c.Item.transform.position);
                     }
                 Assert.False(MatchCore.CheckMatch());
-                Assert.Equal("2", Engine.Find("Top/Limit").GetComponent<UnityEngine.UI.Text>().text);
-                Assert.Equal(Status.Score.ToString(), Engine.Find("Top/Score").GetComponent<UnityEngine.UI.Text>().text);
+                Assert.Equal("2", Text("Top/Limit"));
+                Assert.Equal(Status.Score.ToString(), Text("Top/Score"));
                 Assert.Empty(Engine.Errors);
             }
         }

@@ -1,14 +1,6 @@
 // How a level ends (issue 5): targets and the HUD, the win with its extra phase, the fail on the
 // last move, and the reshuffles of a board with no move; the idle hint on the way.
-using System.Linq;
-using Dorrimex.UI;
 using Dorrimex.UI.Guide;
-using Game;
-using UI;
-using UI.UIComponents;
-using UnityEngine;
-using UnityEngine.UI;
-using Xunit;
 using static Tests.Play;
 
 namespace Tests
@@ -25,8 +17,6 @@ namespace Tests
             string saves = Isolated.Run(typeof(GameplayEndTests), nameof(WinLevel1));
             Isolated.Run(typeof(GameplayEndTests), nameof(MapAfterWin), saves);
         }
-
-        static string Text(string path) => Engine.Find(path).GetComponent<Text>().text;
 
         public static void TargetsAndHud()
         {
@@ -51,12 +41,9 @@ namespace Tests
         {
             using (Boot.Start())
             {
-                Engine.Advance(3);
-                Tap("TapToStart");
-                Engine.Advance(1);
+                Boot.ToMap();
                 var level1 = GameSetting.Level.LevelDatas[0];
-                Engine.Tap(Engine.CenterOf(Object.FindObjectsOfType<UILevelBtn>().First(b => b.Level == level1).gameObject));
-                Engine.Advance(0.5f);
+                OpenLevel(0);
                 Tap("Panel/PlayBtn");
                 Settle();
                 var extra = Record(GameClient.EventEnum.GameExtra);
@@ -88,9 +75,7 @@ namespace Tests
         {
             using (Boot.Start())
             {
-                Engine.Advance(3);
-                Tap("TapToStart");
-                Engine.Advance(1);
+                Boot.ToMap();
                 var buttons = Object.FindObjectsOfType<UILevelBtn>().ToDictionary(b => (int)b.Level.GeneralIndex);
                 Assert.True(buttons[0].StarNum[0].activeSelf && buttons[1].UnlockObj.activeSelf && buttons[2].LockObj.activeSelf);
                 Assert.True(GameSetting.Level.LevelDatas[0].BestScore > 0);
@@ -120,7 +105,7 @@ namespace Tests
 
         public static void Reshuffles()
         {
-            using (Boot.Start(config => { config.TestMode = true; config.TestLevel = true; config.TestLevelPath = "Level/1_10"; }))
+            using (Boot.TestLevel("Level/1_10"))
             {
                 Engine.Advance(4);
                 var row = Enumerable.Range(0, 5).Select(x => Candy(x, 4)).ToList();

@@ -1,11 +1,8 @@
 // Plays a level as the Player does: boots through the start prefab in test-level mode and swipes
-// board cells by their screen positions, then lets the board settle.
-using System;
+// board cells by their screen positions, then lets the board settle; taps and reads the screens.
 using System.Collections.Generic;
 using CrossAd.Server;
-using Game;
 using GameClient;
-using UnityEngine;
 
 namespace Tests
 {
@@ -14,7 +11,7 @@ namespace Tests
         /// <summary>Boots straight into the level file (a Resources path).</summary>
         public static CrossAdServer Level(string path)
         {
-            var server = Boot.Start(config => { config.TestMode = true; config.TestLevel = true; config.TestLevelPath = path; });
+            var server = Boot.TestLevel(path);
             Settle();
             return server;
         }
@@ -52,12 +49,39 @@ namespace Tests
             return list;
         }
 
-        /// <summary>Taps an active object by name or path suffix.</summary>
-        public static void Tap(string name)
+        /// <summary>Taps an active object as a player would: by name or path suffix (e.g. "UIRate/Panel/CloseBtn").</summary>
+        public static void Tap(string path)
         {
-            var go = Engine.Find(name);
-            if (go == null) throw new ArgumentException("no active " + name);
+            var go = Engine.Find(path);
+            Assert.True(go != null, "nothing active at " + path);
             Engine.Tap(Engine.CenterOf(go));
+        }
+
+        public static bool Shown(string name) => Engine.Find(name) != null;
+
+        public static string Text(string path) => Engine.Find(path).GetComponent<UnityEngine.UI.Text>().text;
+
+        /// <summary>From the map (all levels open) through the play menu of the level at that index.</summary>
+        public static void OpenLevel(int index)
+        {
+            var level = GameSetting.Level.LevelDatas[index];
+            Engine.Tap(Engine.CenterOf(Object.FindObjectsOfType<UILevelBtn>().First(b => b.Level == level).gameObject));
+            Engine.Advance(0.5f);
+            Assert.Same(level, UIMenuPlay.Ins.Level);
+        }
+
+        /// <summary>Level 10 (Level/1_9) is won by one swipe; the result screen is closed again.</summary>
+        public static void WinLevel10()
+        {
+            OpenLevel(9);
+            Tap("UIMenuPlay/Panel/PlayBtn");
+            Settle();
+            Swipe(4, 7, MatchDirectionType.Down);
+            Engine.Advance(3);
+            Assert.Same(UILevelComplete.Ins, UIController.Ins.Current);
+            Tap("UILevelComplete/Panel/CloseBtn");
+            Engine.Advance(1);
+            if (Shown("UIRateView")) Tap("UIRateView/Panel/CloseBtn");
         }
 
         /// <summary>Restarts the level from the pause screen, as a player does in test-level mode.</summary>

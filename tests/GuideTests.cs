@@ -1,14 +1,8 @@
 // The guide (issue 8): armed at boot, it leads a new player through level 1 (Level/0_1) by the
 // UIGuide prefab's guide, is saved when done and does not come back after a restart.
 using System.Collections.Generic;
-using System.Linq;
 using Dorrimex.Analysis;
 using Dorrimex.UI.Guide;
-using Game;
-using UI;
-using UI.UIComponents;
-using UnityEngine;
-using Xunit;
 
 namespace Tests
 {
@@ -28,9 +22,8 @@ namespace Tests
         static void PlayLevel1()
         {
             Boot.ToMap();
-            var button = Object.FindObjectsOfType<UILevelBtn>().First(b => b.Level.GeneralIndex == 0);
-            Engine.Tap(Engine.CenterOf(button.gameObject));
-            Tap.On("UIMenuPlay/Panel/PlayBtn");
+            Play.OpenLevel(0);
+            Play.Tap("UIMenuPlay/Panel/PlayBtn");
             Engine.Advance(1);
         }
 
@@ -61,7 +54,7 @@ namespace Tests
                 Assert.Equal(1, guide.Index);
                 Assert.True(status.IsInGuideProcess);
 
-                Tap.On("Step2/Tip");
+                Play.Tap("Step2/Tip");
                 Assert.True(guide.IsComplete);
                 Assert.False(status.IsInGuideProcess);
                 Assert.False(UIGuideMask.Ins.gameObject.activeInHierarchy);

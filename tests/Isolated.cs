@@ -5,7 +5,6 @@ using System.IO;
 using System.Reflection;
 using System.Runtime.ExceptionServices;
 using System.Runtime.Loader;
-using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 

@@ -1,14 +1,8 @@
 // The level screens (issue 6): the map, the level popup, pause, failed and complete, reached by
 // taps from the start prefab as a player reaches them.
-using System.Linq;
 using Dorrimex.Sound;
-using Dorrimex.UI;
-using Game;
 using GameClient;
-using UI;
-using UI.UIComponents;
-using UnityEngine;
-using Xunit;
+using static Tests.Play;
 
 namespace Tests
 {
@@ -37,8 +31,6 @@ namespace Tests
 
         static UILevelBtn Button(int index) => Object.FindObjectsOfType<UILevelBtn>().First(b => b.gameObject.activeInHierarchy && b.Level.GeneralIndex == index);
 
-        static bool Shown(string name) => Engine.Find(name) != null;
-
         /// <summary>The map is the screen on top: no dialog and no game over it.</summary>
         static bool OnMap => UIScrollMap.Ins.gameObject.activeInHierarchy && UIController.Ins.Dialog.ShowCount == 0 && !Shown("UIGame");
 
@@ -46,18 +38,16 @@ namespace Tests
         static void PlayLevel1()
         {
             Engine.Tap(Engine.CenterOf(Button(0).gameObject));
-            Tap.On("UIMenuPlay/Panel/PlayBtn");
+            Tap("UIMenuPlay/Panel/PlayBtn");
             Play.Settle();
             if (Play.Status.IsInGuideProcess)
             {
                 Play.AnyMove();
-                Tap.On("Step2/Tip");
+                Tap("Step2/Tip");
             }
         }
 
         static bool[] Stars(int count) => new[] { count > 0, count > 1, count > 2 };
-
-        static string Text(string path) => Engine.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
         /// <summary>Plays moves until the level is won or lost and its screen shows.</summary>
         static void PlayOut()
@@ -84,7 +74,7 @@ namespace Tests
                 Assert.Equal("300", UIMenuPlay.Ins.TargetScoreText.text);
                 Assert.True(UIMenuPlay.Ins.TargetScore.activeSelf);
                 Assert.All(UIMenuPlay.Ins.StarNum, s => Assert.False(s.activeSelf));
-                Tap.On("UIMenuPlay/Panel/CloseBtn");
+                Tap("UIMenuPlay/Panel/CloseBtn");
                 Assert.False(Shown("UIMenuPlay"));
                 Assert.True(OnMap);
 
@@ -101,8 +91,8 @@ namespace Tests
                 Assert.False(UIScrollMap.Ins.gameObject.activeInHierarchy);
                 Assert.Same(GameSetting.Level.LevelDatas[0], GameModeBase.Ins.Level);
                 Assert.Equal(GamePhase.Gaming, GameModeBase.Ins.GamePhase);
-                Tap.On("Top/Pause");
-                Tap.On("Btns/QuitBtn");
+                Tap("Top/Pause");
+                Tap("Btns/QuitBtn");
                 Assert.True(OnMap);
                 Assert.Equal(scrolled, scroll.verticalNormalizedPosition, 3);
                 Assert.Empty(Engine.Errors);
@@ -116,34 +106,34 @@ namespace Tests
             {
                 Boot.ToMap();
                 PlayLevel1();
-                Tap.On("Top/Pause");
+                Tap("Top/Pause");
                 Assert.True(Shown("UIGamePause"));
                 Assert.Equal((GamePhase.Pause, 0f), (Play.Mode.GamePhase, Time.timeScale));
                 Assert.False(UIGamePause.Ins.SoundsOff.activeSelf || UIGamePause.Ins.MusicOff.activeSelf);
-                Tap.On("Btns/ResumeBtn");
+                Tap("Btns/ResumeBtn");
                 Assert.False(Shown("UIGamePause"));
                 Assert.Equal((GamePhase.Gaming, 1f), (Play.Mode.GamePhase, Time.timeScale));
                 Play.AnyMove();
                 Assert.Equal(2, (int)Play.Status.Step);
 
-                Tap.On("Top/Pause");
-                Tap.On("UIGamePause/Panel/SoundsBtn");
+                Tap("Top/Pause");
+                Tap("UIGamePause/Panel/SoundsBtn");
                 Assert.True(UIGamePause.Ins.SoundsOff.activeSelf);
                 Assert.Equal((false, 0f), (PlayerData.Ins.VolumeSE.Value, SfxManager.Ins.GetVolume(SfxType.SE)));
-                Tap.On("UIGamePause/Panel/MusicBtn");
+                Tap("UIGamePause/Panel/MusicBtn");
                 Assert.True(UIGamePause.Ins.MusicOff.activeSelf);
                 Assert.Equal((false, 0f), (PlayerData.Ins.VolumeBGM.Value, SfxManager.Ins.GetVolume(SfxType.BGM)));
 
                 // Restart leaves the level for the map and reopens the level's popup.
-                Tap.On("Btns/RestartBtn");
+                Tap("Btns/RestartBtn");
                 Assert.True(UIScrollMap.Ins.gameObject.activeInHierarchy && !Shown("UIGame"));
                 Assert.True(Shown("UIMenuPlay"));
                 Assert.Same(GameSetting.Level.LevelDatas[0], UIMenuPlay.Ins.Level);
-                Tap.On("UIMenuPlay/Panel/PlayBtn");
+                Tap("UIMenuPlay/Panel/PlayBtn");
                 Play.Settle();
                 Assert.Equal(0, (int)Play.Status.Step);
-                Tap.On("Top/Pause");
-                Tap.On("Btns/QuitBtn");
+                Tap("Top/Pause");
+                Tap("Btns/QuitBtn");
                 Assert.True(OnMap);
                 Assert.Empty(Engine.Errors);
             }
@@ -156,9 +146,9 @@ namespace Tests
                 Boot.ToMap();
                 Assert.Equal((0f, 0f), (SfxManager.Ins.GetVolume(SfxType.SE), SfxManager.Ins.GetVolume(SfxType.BGM)));
                 PlayLevel1();
-                Tap.On("Top/Pause");
+                Tap("Top/Pause");
                 Assert.True(UIGamePause.Ins.SoundsOff.activeSelf && UIGamePause.Ins.MusicOff.activeSelf);
-                Tap.On("UIGamePause/Panel/SoundsBtn");
+                Tap("UIGamePause/Panel/SoundsBtn");
                 Assert.False(UIGamePause.Ins.SoundsOff.activeSelf);
                 Assert.Equal((true, 1f), (PlayerData.Ins.VolumeSE.Value, SfxManager.Ins.GetVolume(SfxType.SE)));
                 Assert.Empty(Engine.Errors);
@@ -186,7 +176,7 @@ namespace Tests
                 Assert.Equal(Play.Status.Score.ToString(), level1.BestScore.ToString());
                 Assert.Equal(Stars(Play.Status.Star), UILevelShare.Ins.StarNum.Select(s => s.activeSelf));
 
-                Tap.On("UILevelShare/Panel/CloseBtn");
+                Tap("UILevelShare/Panel/CloseBtn");
                 Assert.True(OnMap);
                 Assert.Equal(new object[] { 0 }, rate);
                 Assert.Same(level1.NextLevel, Play.Mode.Level);
@@ -209,18 +199,18 @@ namespace Tests
                 Assert.True(level1.Star1 && Button(1).UnlockObj.activeSelf && Button(2).LockObj.activeSelf);
                 Engine.Tap(Engine.CenterOf(Button(0).gameObject));
                 Assert.Equal(Button(0).StarNum.Select(s => s.activeSelf), UIMenuPlay.Ins.StarNum.Select(s => s.activeSelf));
-                Tap.On("UIMenuPlay/Panel/CloseBtn");
+                Tap("UIMenuPlay/Panel/CloseBtn");
 
                 var rate = Play.Record(EventEnum.CheckRateShow);
                 Engine.Tap(Engine.CenterOf(Button(1).gameObject));
-                Tap.On("UIMenuPlay/Panel/PlayBtn");
+                Tap("UIMenuPlay/Panel/PlayBtn");
                 Play.Settle();
                 PlayOut();
                 Assert.True(Shown("UILevelComplete"));
                 Assert.Equal(Play.Status.Score.ToString(), Text("UILevelComplete/Panel/Score"));
                 Assert.Equal(Stars(Play.Status.Star), UILevelComplete.Ins.StarNum.Select(s => s.activeSelf));
 
-                Tap.On("UILevelComplete/Panel/NextBtn");
+                Tap("UILevelComplete/Panel/NextBtn");
                 Assert.False(Shown("UILevelComplete") || Shown("UIGame"));
                 Assert.True(Shown("UIMenuPlay"));
                 Assert.Same(GameSetting.Level.LevelDatas[2], UIMenuPlay.Ins.Level);
@@ -239,7 +229,7 @@ namespace Tests
                 Boot.ToMap();
                 var level3 = GameSetting.Level.LevelDatas[2];
                 Engine.Tap(Engine.CenterOf(Button(2).gameObject));
-                Tap.On("UIMenuPlay/Panel/PlayBtn");
+                Tap("UIMenuPlay/Panel/PlayBtn");
                 Play.Settle();
                 PlayOut();
                 Assert.True(Shown("UIGameFailed"));
@@ -247,7 +237,7 @@ namespace Tests
                 Assert.Equal(level3.BestScore.ToString(), Text("UIGameFailed/Panel/BestScore"));
                 Assert.True(level3.BestScore > 0);
 
-                Tap.On("UIGameFailed/Panel/AddMovesBtn");
+                Tap("UIGameFailed/Panel/AddMovesBtn");
                 Engine.Advance(0.5f);
                 Assert.False(Shown("UIGameFailed"));
                 Assert.Equal((GamePhase.Gaming, 5), (Play.Mode.GamePhase, Play.Status.StepRemain));
@@ -256,13 +246,13 @@ namespace Tests
                 PlayOut();
                 Assert.True(Shown("UIGameFailed"));
 
-                Tap.On("UIGameFailed/Panel/RestartBtn");
+                Tap("UIGameFailed/Panel/RestartBtn");
                 Assert.True(UIScrollMap.Ins.gameObject.activeInHierarchy && !Shown("UIGame"));
                 Assert.Same(level3, UIMenuPlay.Ins.Level);
-                Tap.On("UIMenuPlay/Panel/PlayBtn");
+                Tap("UIMenuPlay/Panel/PlayBtn");
                 Play.Settle();
                 PlayOut();
-                Tap.On("UIGameFailed/Panel/CloseBtn");
+                Tap("UIGameFailed/Panel/CloseBtn");
                 Assert.True(OnMap);
                 Assert.True(level3.Lock == false && !level3.Pass);
                 Assert.Empty(Engine.Errors);
@@ -272,17 +262,17 @@ namespace Tests
         /// <summary>A board with no move left to make after five reshuffles fails for good.</summary>
         public static void RealFail()
         {
-            using (Boot.Start(config => { config.TestMode = true; config.TestLevel = true; config.TestLevelPath = "Level/1_10"; }))
+            using (Boot.TestLevel("Level/1_10"))
             {
                 Engine.Advance(20);
                 Assert.True(Shown("UIGameRealFailed"));
                 Assert.Equal(Play.Status.Score.ToString(), Text("UIGameRealFailed/Panel/Score"));
                 Assert.Equal(Play.Mode.Level.BestScore.ToString(), Text("UIGameRealFailed/Panel/BestScore"));
-                Tap.On("UIGameRealFailed/Panel/RestartBtn");
+                Tap("UIGameRealFailed/Panel/RestartBtn");
                 Assert.False(Shown("UIGameRealFailed"));
                 Assert.Equal((GamePhase.Gaming, 0), (Play.Mode.GamePhase, (int)Play.Status.RefreshCount));
                 Engine.Advance(20);
-                Tap.On("UIGameRealFailed/Panel/CloseBtn");
+                Tap("UIGameRealFailed/Panel/CloseBtn");
                 Assert.False(Shown("UIGameRealFailed"));
                 Assert.Equal(GamePhase.Gaming, Play.Mode.GamePhase);
                 Assert.Empty(Engine.Errors);

@@ -1,15 +1,8 @@
 // Ads, rewarded videos and the store (issue 7), through the game's screens over the ad SDK stand-in.
-using System.Linq;
 using Dorrimex.AD;
 using Dorrimex.IAP;
-using Dorrimex.UI;
-using Game;
 using GoogleMobileAds.Api;
-using UI;
-using UI.UIComponents;
-using UnityEngine;
 using UnityEngine.UI;
-using Xunit;
 using static Tests.Play;
 
 namespace Tests
@@ -27,29 +20,6 @@ namespace Tests
         }
 
         static int Count(string kind) => MobileAds.Shown.Count(k => k == kind);
-
-        /// <summary>From the map (all levels open) through the play menu of the level at that index.</summary>
-        internal static void OpenLevel(int index)
-        {
-            var level = GameSetting.Level.LevelDatas[index];
-            Engine.Tap(Engine.CenterOf(Object.FindObjectsOfType<UILevelBtn>().First(b => b.Level == level).gameObject));
-            Engine.Advance(0.5f);
-            Assert.Same(level, UIMenuPlay.Ins.Level);
-        }
-
-        /// <summary>Level 10 (Level/1_9) is won by one swipe; the result screen is closed again.</summary>
-        static void WinLevel10()
-        {
-            OpenLevel(9);
-            Tap("UIMenuPlay/Panel/PlayBtn");
-            Settle();
-            Swipe(4, 7, MatchDirectionType.Down);
-            Engine.Advance(3);
-            Assert.Same(UILevelComplete.Ins, UIController.Ins.Current);
-            Tap("UILevelComplete/Panel/CloseBtn");
-            Engine.Advance(1);
-            if (Engine.Find("UIRateView") != null) Tap("UIRateView/Panel/CloseBtn");
-        }
 
         public static void Ads()
         {

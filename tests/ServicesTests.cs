@@ -3,15 +3,9 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using Dorrimex.Analysis;
 using Dorrimex.Sound;
-using Dorrimex.UI;
-using Game;
 using TorviVio.CrossAd;
-using UI;
-using UnityEngine;
-using Xunit;
 using static Tests.Play;
 
 namespace Tests
@@ -82,22 +76,15 @@ namespace Tests
                 {
                     Boot.ToMap();
                     // Level 10 is won by one swipe, level 3 is lost, level 1 starts with its guide.
-                    ServicesAdsTests.OpenLevel(9);
-                    Tap("UIMenuPlay/Panel/PlayBtn");
-                    Settle();
-                    Swipe(4, 7, MatchDirectionType.Down);
-                    Engine.Advance(3);
-                    Tap("UILevelComplete/Panel/CloseBtn");
-                    Engine.Advance(1);
-                    if (Engine.Find("UIRateView") != null) Tap("UIRateView/Panel/CloseBtn");
-                    ServicesAdsTests.OpenLevel(2);
+                    WinLevel10();
+                    OpenLevel(2);
                     Tap("UIMenuPlay/Panel/PlayBtn");
                     Settle();
                     for (int i = 0; i < 3; i++) AnyMove();
                     Engine.Advance(1);
                     Tap("UIGameFailed/Panel/CloseBtn");
                     Engine.Advance(0.5f);
-                    ServicesAdsTests.OpenLevel(0);
+                    OpenLevel(0);
                     Tap("UIMenuPlay/Panel/PlayBtn");
                     Engine.Advance(1);
 
@@ -204,7 +191,7 @@ namespace Tests
                 Boot.ToMap();
                 var bgm = SfxManager.Ins.BGMSource;
                 Assert.Equal((true, GameSetting.Sound.BGM_Menu), (bgm.isPlaying, bgm.clip));
-                ServicesAdsTests.OpenLevel(0);
+                OpenLevel(0);
                 Tap("UIMenuPlay/Panel/PlayBtn");
                 Engine.Advance(3);
                 Assert.Equal((true, GameSetting.Sound.BGM_Game), (bgm.isPlaying, bgm.clip));

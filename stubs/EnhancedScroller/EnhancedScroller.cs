@@ -150,7 +150,6 @@ namespace EnhancedUI.EnhancedScroller
             {
                 if (_activeCells.ContainsKey(dataIndex)) continue;
                 var cell = Delegate.GetCellView(this, dataIndex, dataIndex);
-                cell.dataIndex = dataIndex;
                 cell.transform.SetParent(content, false);
                 // Cells stack down from the content's top edge.
                 cell.transform.localPosition = new Vector3(contentRect.center.x, contentRect.yMax - _offsets[dataIndex] - _sizes[dataIndex] / 2f, 0f);

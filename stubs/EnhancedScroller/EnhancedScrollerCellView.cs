@@ -1,5 +1,4 @@
 // Stand-in for EnhancedUI.EnhancedScroller.EnhancedScrollerCellView: a cell the scroller lays out and recycles.
-using System;
 using UnityEngine;
 
 namespace EnhancedUI.EnhancedScroller
@@ -8,8 +7,5 @@ namespace EnhancedUI.EnhancedScroller
     {
         /// <summary>Cells are recycled only into requests for a prefab of the same identifier.</summary>
         public string cellIdentifier;
-
-        [NonSerialized]
-        public int dataIndex;
     }
 }

@@ -11,12 +11,10 @@ namespace GoogleMobileAds.Api
         public event EventHandler<CustomNativeEventArgs> OnCustomNativeTemplateAdLoaded;
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
-        public string AdUnitId { get; private set; }
         private readonly bool _unified;
 
         private AdLoader(Builder builder)
         {
-            AdUnitId = builder.AdUnitId;
             _unified = builder.Unified;
         }
 
@@ -31,12 +29,10 @@ namespace GoogleMobileAds.Api
 
         public class Builder
         {
-            internal readonly string AdUnitId;
             internal bool Unified;
 
             public Builder(string adUnitId)
             {
-                AdUnitId = adUnitId;
             }
 
             public Builder ForUnifiedNativeAd()

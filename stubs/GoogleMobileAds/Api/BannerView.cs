@@ -11,9 +11,6 @@ namespace GoogleMobileAds.Api
         public event EventHandler<EventArgs> OnAdClosed;
         public event EventHandler<EventArgs> OnAdLeavingApplication;
 
-        public string AdUnitId { get; private set; }
-        public AdSize AdSize { get; private set; }
-
         internal bool Visible { get; private set; }
         private bool _loaded;
         private bool _hidden;
@@ -21,15 +18,11 @@ namespace GoogleMobileAds.Api
 
         public BannerView(string adUnitId, AdSize adSize, AdPosition position)
         {
-            AdUnitId = adUnitId;
-            AdSize = adSize;
             MobileAds.Banners.Add(this);
         }
 
         public BannerView(string adUnitId, AdSize adSize, int x, int y)
         {
-            AdUnitId = adUnitId;
-            AdSize = adSize;
             MobileAds.Banners.Add(this);
         }
 
@@ -42,12 +35,6 @@ namespace GoogleMobileAds.Api
                 Refresh();
                 if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
             });
-        }
-
-        public void Show()
-        {
-            _hidden = false;
-            Refresh();
         }
 
         public void Hide()

@@ -36,6 +36,57 @@ namespace GoogleMobileAds.Api
         }
     }
 
+    /// <summary>
+    /// What the interstitial and the rewarded video share: an ad loads on the next frame; shown, it
+    /// opens, plays and closes a frame later, and is used up (the next one has to be loaded).
+    /// </summary>
+    public abstract class FullScreenAd
+    {
+        public event EventHandler<EventArgs> OnAdLoaded;
+        public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
+        public event EventHandler<EventArgs> OnAdOpening;
+        public event EventHandler<EventArgs> OnAdClosed;
+        public event EventHandler<EventArgs> OnAdLeavingApplication;
+
+        private bool _loaded;
+
+        protected void Load()
+        {
+            MobileAds.Post(() =>
+            {
+                _loaded = true;
+                if (OnAdLoaded != null) OnAdLoaded(this, EventArgs.Empty);
+            });
+        }
+
+        public bool IsLoaded()
+        {
+            return _loaded;
+        }
+
+        protected void Show(string kind, Action opened, Action ended)
+        {
+            if (!_loaded) return;
+            _loaded = false;
+            MobileAds.Record(kind);
+            MobileAds.Post(() =>
+            {
+                if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
+                opened();
+                MobileAds.Post(() =>
+                {
+                    ended();
+                    if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+                });
+            });
+        }
+
+        public string MediationAdapterClassName()
+        {
+            return _loaded ? "AdMobAdapter" : null;
+        }
+    }
+
     /// <summary>Flushes the ad events once per frame from a hidden object.</summary>
     internal class AdFrameQueue : MonoBehaviour
     {

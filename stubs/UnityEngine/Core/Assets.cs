@@ -1,5 +1,4 @@
 // Stand-in for Unity's asset types: Texture2D, Sprite, AudioClip, TextAsset, Font, AnimationClip, Material.
-using System;
 using System.Text;
 
 namespace UnityEngine
@@ -20,21 +19,16 @@ namespace UnityEngine
 		public Texture2D(int width, int height, TextureFormat format, bool mipChain) : this(width, height) { }
 		Texture2D() { }
 		public void SetPixel(int x, int y, Color color) { }
-		public void LoadRawTextureData(byte[] data) { }
 		public void Apply() { }
 	}
 
 	public sealed class Sprite : Object
 	{
 		[SerializeField] internal Texture2D m_Texture;
-		[SerializeField] internal Rect m_Rect = new Rect(0, 0, 100, 100);
-		[SerializeField] internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 		public Texture2D texture => m_Texture;
-		public Rect rect => m_Rect;
-		public Vector2 pivot => m_Pivot;
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
 		{
-			return new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), _name = texture != null ? texture.name : "" };
+			return new Sprite { m_Texture = texture, _name = texture != null ? texture.name : "" };
 		}
 	}
 
@@ -59,7 +53,6 @@ namespace UnityEngine
 	{
 		internal byte[] _bytes = new byte[0];
 		public string text => _bytes.Length >= 3 && _bytes[0] == 0xEF && _bytes[1] == 0xBB && _bytes[2] == 0xBF ? Encoding.UTF8.GetString(_bytes, 3, _bytes.Length - 3) : Encoding.UTF8.GetString(_bytes);
-		public byte[] bytes => _bytes;
 		public override string ToString() => text;
 	}
 }

@@ -7,21 +7,14 @@ namespace UnityEngine
 	public sealed class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1;
 		public bool loop, playOnAwake = true;
 		public AudioMixerGroup outputAudioMixerGroup;
-		double _startedAt = -1, _pausedAt = -1;
+		double _startedAt = -1;
 
 		// Audio runs on unscaled time, as it does in Unity.
-		public bool isPlaying => _startedAt >= 0 && _pausedAt < 0 && clip != null && (loop || Time._unscaled - _startedAt < clip.length);
-		public float time
-		{
-			get { if (_startedAt < 0 || clip == null) return 0; double t = (_pausedAt >= 0 ? _pausedAt : Time._unscaled) - _startedAt; return (float)(loop && clip.length > 0 ? t % clip.length : System.Math.Min(t, clip.length)); }
-			set { _startedAt = (_pausedAt >= 0 ? _pausedAt : Time._unscaled) - value; }
-		}
-		public void Play() { _startedAt = Time._unscaled; _pausedAt = -1; }
-		public void Stop() { _startedAt = -1; _pausedAt = -1; }
-		public void Pause() { if (isPlaying) _pausedAt = Time._unscaled; }
+		public bool isPlaying => _startedAt >= 0 && clip != null && (loop || Time._unscaled - _startedAt < clip.length);
+		public void Play() { _startedAt = Time._unscaled; }
+		public void Stop() { _startedAt = -1; }
 		// A one-shot leaves the source's own clip and state alone. Stand-in record: its clips, in order.
 		public readonly List<AudioClip> OneShots = new List<AudioClip>();
 		public void PlayOneShot(AudioClip clip, float volumeScale) { OneShots.Add(clip); }

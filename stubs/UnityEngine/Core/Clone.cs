@@ -38,7 +38,7 @@ namespace UnityEngine
 			return (t.Attributes & TypeAttributes.Serializable) != 0 || t.IsValueType && t.Namespace == "UnityEngine";
 		}
 
-		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays, Action<Transform> place = null)
+		internal static Object Instantiate(Object original, Transform parent, bool worldPositionStays)
 		{
 			if (original is null || original._destroyed) throw new ArgumentException("The Object you want to instantiate is null.");
 			if (original is ScriptableObject so)
@@ -60,7 +60,6 @@ namespace UnityEngine
 			var root = Copy(source, out var map);
 			root._name = source._name + "(Clone)";
 			Enliven(root, parent, worldPositionStays);
-			place?.Invoke(root._transform);
 			Engine.SyncTree(root);
 			return original is GameObject ? root : map[original];
 		}
@@ -77,7 +76,7 @@ namespace UnityEngine
 
 		static GameObject CopyTree(GameObject s, Transform parent, Dictionary<Object, Object> map, List<(Component, Component)> pairs)
 		{
-			var d = new GameObject(s._name, true) { _activeSelf = s._activeSelf, tag = s.tag, layer = s.layer };
+			var d = new GameObject(s._name, true) { _activeSelf = s._activeSelf };
 			d.hideFlags = s.hideFlags;
 			map[s] = d;
 			foreach (var c in s._components)

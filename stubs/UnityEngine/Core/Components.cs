@@ -1,6 +1,5 @@
 // Stand-in for Unity's built-in components: Camera, Canvas, CanvasGroup, Renderer, ParticleSystem, Animation.
 using System;
-using System.Collections.Generic;
 using System.Text;
 
 namespace UnityEngine
@@ -12,11 +11,8 @@ namespace UnityEngine
 		public Vector3 WorldToScreenPoint(Vector3 position) => position;
 	}
 
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
-
 	public sealed class Canvas : Behaviour
 	{
-		public RenderMode renderMode;
 		public bool overrideSorting;
 		public int sortingOrder;
 		public int sortingLayerID;
@@ -42,7 +38,7 @@ namespace UnityEngine
 		{
 			foreach (var r in Engine._roots.ToArray())
 				foreach (var c in r._go.GetComponentsInChildren<Canvas>())
-					if (c.renderMode != RenderMode.WorldSpace && c.isRootCanvas && c.transform is RectTransform rt)
+					if (c.isRootCanvas && c.transform is RectTransform rt)
 					{
 						rt.m_LocalPosition = rt._parent == null ? new Vector3(Screen.width / 2f, Screen.height / 2f) : rt._parent.InverseTransformPoint(new Vector3(Screen.width / 2f, Screen.height / 2f));
 						rt.m_SizeDelta = new Vector2(Screen.width, Screen.height);
@@ -70,27 +66,19 @@ namespace UnityEngine
 		bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera);
 	}
 
-	public sealed class CanvasGroup : Behaviour, ICanvasRaycastFilter
+	public sealed class CanvasGroup : Behaviour
 	{
 		public float alpha = 1;
-		public bool interactable = true;
-		public bool blocksRaycasts = true;
-		public bool ignoreParentGroups;
-		public bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) => blocksRaycasts;
 		internal override void Describe(StringBuilder sb) { if (alpha < 1) sb.Append($" alpha={alpha:0.##}"); }
 	}
 
 	public class Renderer : Component
 	{
-		public bool enabled = true;
 		public int sortingOrder;
 		public int sortingLayerID;
-		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
 	}
 
-	public sealed class ParticleSystemRenderer : Renderer { }
-
-	// Emits nothing; keeps play state and the durations its modules report.
+	// Emits nothing; keeps the durations its modules report.
 	public sealed class ParticleSystem : Component
 	{
 		[Serializable]
@@ -112,30 +100,18 @@ namespace UnityEngine
 		[SerializeField] internal float m_Duration = 1;
 		[SerializeField] internal bool m_Loop;
 		[SerializeField] internal MinMaxCurve m_StartLifetime = 1;
-		double _playedAt = -1;
 
 		public MainModule main => new MainModule { _ps = this };
-		public float duration => m_Duration;
-		public bool loop { get { return m_Loop; } set { m_Loop = value; } }
-		public float time => _playedAt < 0 ? 0 : (float)(Time._time - _playedAt);
-		public bool isPlaying => _playedAt >= 0 && gameObject.activeInHierarchy && (m_Loop || time < m_Duration + m_StartLifetime.constantMax);
-
-		public void Play() => Play(true);
-		public void Play(bool withChildren) { foreach (var ps in Targets(withChildren)) ps._playedAt = Time._time; }
-		public void Stop() { foreach (var ps in Targets(true)) ps._playedAt = -1; }
-		ParticleSystem[] Targets(bool withChildren) => withChildren ? GetComponentsInChildren<ParticleSystem>(true) : new[] { this };
+		public void Play(bool withChildren) { }
 	}
 
-	// Legacy Animation: plays nothing frame by frame; keeps the clip and whether it is playing for the clip's length.
+	// Legacy Animation: plays nothing; keeps its clip.
 	public sealed class Animation : Behaviour
 	{
 		public AnimationClip clip;
 		public bool playAutomatically = true;
-		double _playedAt = -1;
-		public bool isPlaying => _playedAt >= 0 && clip != null && Time._time - _playedAt < clip.length;
-		public bool Play() { _playedAt = Time._time; return clip != null; }
-		public void Stop() { _playedAt = -1; }
-		void OnEnable() { if (playAutomatically && clip != null) Play(); }
+		public bool Play() => clip != null;
+		public void Stop() { }
 	}
 
 	public sealed class AudioListener : Behaviour
@@ -174,12 +150,9 @@ namespace UnityEngine
 
 namespace UnityEngine.SceneManagement
 {
-	public enum LoadSceneMode { Single, Additive }
+	public enum LoadSceneMode { Single }
 
-	public struct Scene
-	{
-		public string name => "Main";
-	}
+	public struct Scene { }
 
 	public static class SceneManager
 	{

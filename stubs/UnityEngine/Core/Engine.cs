@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Text;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
-using UnityEngine.UI;
 
 namespace UnityEngine
 {
@@ -19,7 +18,6 @@ namespace UnityEngine
 		internal static readonly List<Transform> _roots = new List<Transform>();
 		static readonly List<Behaviour> _live = new List<Behaviour>();
 		static readonly List<Object> _pendingDestroy = new List<Object>();
-		static readonly List<(Object obj, double time)> _timedDestroy = new List<(Object, double)>();
 		static double _fixedAccum;
 
 		/// <summary>Exceptions thrown by the game's messages and coroutines (logged and swallowed, as Unity does).</summary>
@@ -61,7 +59,6 @@ namespace UnityEngine
 			Coroutines.Run(true);
 			ProcessDestroys();
 			PlayerPrefs.Flush();
-			Input.EndFrame();
 		}
 
 		/// <summary>Runs frames until the given virtual seconds (unscaled) have passed.</summary>
@@ -254,17 +251,14 @@ namespace UnityEngine
 
 		// ---- destroy ----
 
-		internal static void Destroy(Object obj, float t)
+		internal static void Destroy(Object obj)
 		{
 			if (obj is null || obj._destroyed) return;
-			if (t <= 0) _pendingDestroy.Add(obj);
-			else _timedDestroy.Add((obj, Time._time + t));
+			_pendingDestroy.Add(obj);
 		}
 
 		static void ProcessDestroys()
 		{
-			for (int i = _timedDestroy.Count - 1; i >= 0; i--)
-				if (_timedDestroy[i].time <= Time._time + 1e-6) { _pendingDestroy.Add(_timedDestroy[i].obj); _timedDestroy.RemoveAt(i); }
 			while (_pendingDestroy.Count > 0)
 			{
 				var list = _pendingDestroy.ToArray();

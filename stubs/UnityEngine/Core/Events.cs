@@ -70,7 +70,6 @@ namespace UnityEngine.Events
 	public class UnityEvent : UnityEventBase
 	{
 		public void AddListener(UnityAction call) => _calls.Add(call);
-		public void RemoveListener(UnityAction call) => _calls.Remove(call);
 		public void Invoke() { InvokeAll(new object[0]); foreach (UnityAction d in _calls.ToArray()) d(); }
 	}
 
@@ -78,7 +77,6 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0> : UnityEventBase
 	{
 		public void AddListener(UnityAction<T0> call) => _calls.Add(call);
-		public void RemoveListener(UnityAction<T0> call) => _calls.Remove(call);
 		public void Invoke(T0 arg0) { InvokeAll(new object[] { arg0 }); foreach (UnityAction<T0> d in _calls.ToArray()) d(arg0); }
 	}
 }

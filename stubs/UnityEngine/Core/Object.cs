@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
+	public enum HideFlags { HideInHierarchy = 1 }
 	public enum SendMessageOptions { RequireReceiver, DontRequireReceiver }
 
 	public class Object
@@ -33,22 +33,14 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public static implicit operator bool(Object o) => IsAlive(o);
 
-		public static void Destroy(Object obj) => Engine.Destroy(obj, 0);
-		public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
-		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
+		public static void Destroy(Object obj) => Engine.Destroy(obj);
 		public static void DontDestroyOnLoad(Object target) { }
 
 		public static Object Instantiate(Object original) => Clone.Instantiate(original, null, false);
 		public static Object Instantiate(Object original, Transform parent) => Clone.Instantiate(original, parent, false);
 		public static Object Instantiate(Object original, Transform parent, bool worldPositionStays) => Clone.Instantiate(original, parent, worldPositionStays);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Instantiate(original, position, rotation, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-			=> Clone.Instantiate(original, parent, false, t => { t.position = position; t.rotation = rotation; });
-		public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
 		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Instantiate((Object)original, parent);
 		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object => (T)Instantiate((Object)original, parent, worldPositionStays);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Instantiate((Object)original, position, rotation);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object => (T)Instantiate((Object)original, position, rotation, parent);
 
 		public static T FindObjectOfType<T>() where T : Object => (T)FindObjectOfType(typeof(T));
 		public static Object FindObjectOfType(Type type) { var a = FindObjectsOfType(type); return a.Length > 0 ? a[0] : null; }
@@ -73,8 +65,6 @@ namespace UnityEngine
 		internal Transform _transform;
 		internal bool _activeSelf = true;
 		internal bool _asset;
-		public string tag = "Untagged";
-		public int layer;
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, false) { }
@@ -123,8 +113,7 @@ namespace UnityEngine
 				return _transform;
 			}
 			foreach (RequireComponent req in type.GetCustomAttributes(typeof(RequireComponent), true))
-				foreach (var rt in new[] { req.m_Type0, req.m_Type1 })
-					if (rt != null && GetComponent(rt) == null) AddComponent(rt);
+				if (req.m_Type0 != null && GetComponent(req.m_Type0) == null) AddComponent(req.m_Type0);
 			var c = AddInternal(type);
 			PrefabLoader.FillNulls(c, 0);
 			Engine.Sync(c);
@@ -138,12 +127,10 @@ namespace UnityEngine
 			return null;
 		}
 		public T GetComponent<T>() => (T)(object)GetComponent(typeof(T));
-		public Component[] GetComponents(Type type) => Engine.Collect(this, type, 0, true).ToArray();
 		public T[] GetComponents<T>() => Engine.Collect(this, typeof(T), 0, true).ConvertAll(c => (T)(object)c).ToArray();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
 		public Component GetComponentInChildren(Type type, bool includeInactive = false) { var l = Engine.Collect(this, type, 1, includeInactive); return l.Count > 0 ? l[0] : null; }
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => Engine.Collect(this, typeof(T), 1, includeInactive).ConvertAll(c => (T)(object)c).ToArray();
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => Engine.Collect(this, type, 1, includeInactive).ToArray();
 		public T GetComponentInParent<T>() => (T)(object)GetComponentInParent(typeof(T));
 		public Component GetComponentInParent(Type type) { var l = Engine.Collect(this, type, -1, false); return l.Count > 0 ? l[0] : null; }
 
@@ -173,19 +160,12 @@ namespace UnityEngine
 		internal override void SetName(string value) { if (_go != null) _go.name = value; else _name = value; }
 		public GameObject gameObject => _go;
 		public Transform transform => _go?._transform;
-		public string tag { get { return _go.tag; } set { _go.tag = value; } }
-		public Component GetComponent(Type type) => _go.GetComponent(type);
 		public T GetComponent<T>() => _go.GetComponent<T>();
-		public Component[] GetComponents(Type type) => _go.GetComponents(type);
 		public T[] GetComponents<T>() => _go.GetComponents<T>();
 		public T GetComponentInChildren<T>(bool includeInactive = false) => _go.GetComponentInChildren<T>(includeInactive);
-		public Component GetComponentInChildren(Type type, bool includeInactive = false) => _go.GetComponentInChildren(type, includeInactive);
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false) => _go.GetComponentsInChildren<T>(includeInactive);
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive = false) => _go.GetComponentsInChildren(type, includeInactive);
 		public T GetComponentInParent<T>() => _go.GetComponentInParent<T>();
-		public Component GetComponentInParent(Type type) => _go.GetComponentInParent(type);
 		public void SendMessage(string methodName, SendMessageOptions options) => _go.SendMessage(methodName, options);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => _go.SendMessage(methodName, value, options);
 	}
 
 	public class Behaviour : Component
@@ -209,31 +189,19 @@ namespace UnityEngine
 		public void StopAllCoroutines() => Coroutines.StopAll(this);
 	}
 
-	public class ScriptableObject : Object
-	{
-		public static ScriptableObject CreateInstance(Type type)
-		{
-			var so = (ScriptableObject)Activator.CreateInstance(type, true);
-			so._name = "";
-			PrefabLoader.FillNulls(so, 0);
-			Engine.AwakeAsset(so);
-			return so;
-		}
-		public static T CreateInstance<T>() where T : ScriptableObject => (T)CreateInstance(typeof(T));
-	}
+	public class ScriptableObject : Object { }
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
 	[AttributeUsage(AttributeTargets.Field)] public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
-	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } public AddComponentMenu(string menuName, int order) { } }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class MultilineAttribute : Attribute { }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string menuName; }
+	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
-		public Type m_Type0, m_Type1;
+		public Type m_Type0;
 		public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-		public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
 	}
 }
 

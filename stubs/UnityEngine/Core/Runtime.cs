@@ -38,43 +38,24 @@ namespace UnityEngine
 		public static float dpi => 320;
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	public struct Touch
-	{
-		public int fingerId;
-		public Vector2 position, deltaPosition;
-		public TouchPhase phase;
-	}
-
 	// One pointer (mouse button 0 / finger 0), moved by the Engine driver.
 	public static class Input
 	{
-		internal static Vector2 _pos, _prev;
+		internal static Vector2 _pos;
 		internal static bool _pressed;
-		static int _downFrame = -1, _upFrame = -1;
+		static int _upFrame = -1;
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static Vector3 mousePosition => _pos;
-		public static bool GetMouseButton(int button) => button == 0 && _pressed;
-		public static bool GetMouseButtonDown(int button) => button == 0 && _downFrame == Time.frameCount;
-		public static bool GetMouseButtonUp(int button) => button == 0 && _upFrame == Time.frameCount;
 		public static int touchCount => _pressed || _upFrame == Time.frameCount ? 1 : 0;
-		public static Touch GetTouch(int index)
-		{
-			if (index >= touchCount) throw new ArgumentException("Index out of bounds.");
-			var phase = _downFrame == Time.frameCount ? TouchPhase.Began : _upFrame == Time.frameCount ? TouchPhase.Ended : _pos != _prev ? TouchPhase.Moved : TouchPhase.Stationary;
-			return new Touch { position = _pos, deltaPosition = _pos - _prev, phase = phase };
-		}
 
-		internal static void Press(Vector2 p) { _pos = p; _pressed = true; _downFrame = Time.frameCount + 1; }
+		internal static void Press(Vector2 p) { _pos = p; _pressed = true; }
 		internal static void MoveTo(Vector2 p) { _pos = p; }
 		internal static void Release() { _pressed = false; _upFrame = Time.frameCount + 1; }
-		internal static void EndFrame() { _prev = _pos; }
 	}
 
-	public enum RuntimePlatform { OSXEditor = 0, WindowsEditor = 7, IPhonePlayer = 8, Android = 11 }
-	public enum SystemLanguage { Chinese = 6, English = 10, Unknown = 42 }
-	public enum DeviceType { Unknown, Handheld, Console, Desktop }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11 }
+	public enum SystemLanguage { English = 10 }
+	public enum DeviceType { Handheld = 1 }
 
 	public static class Application
 	{
@@ -110,11 +91,6 @@ namespace UnityEngine
 			LastOpenedURL = url;
 			Debug.Log("OpenURL: " + url);
 		}
-		public static void Quit()
-		{
-			PlayerPrefs.Save();
-			Debug.Log("Application.Quit");
-		}
 		public static bool RequestAdvertisingIdentifierAsync(AdvertisingIdentifierCallback delegateMethod)
 		{
 			delegateMethod?.Invoke("", false, "Advertising identifier is not available");
@@ -140,7 +116,6 @@ namespace UnityEngine
 	{
 		static void Write(string kind, object message) => Console.Out.WriteLine(kind + message);
 		public static void Log(object message) => Write("", message);
-		public static void LogWarning(object message) => Write("Warning: ", message);
 		public static void LogError(object message) => Write("Error: ", message);
 		public static void LogException(Exception exception)
 		{
@@ -155,7 +130,6 @@ namespace UnityEngine
 		class Store
 		{
 			public Dictionary<string, int> Int = new Dictionary<string, int>();
-			public Dictionary<string, float> Float = new Dictionary<string, float>();
 			public Dictionary<string, string> String = new Dictionary<string, string>();
 		}
 		static Store _store;
@@ -171,17 +145,14 @@ namespace UnityEngine
 				return _store;
 			}
 		}
-		static void Remove(string key) { S.Int.Remove(key); S.Float.Remove(key); S.String.Remove(key); }
+		static void Remove(string key) { S.Int.Remove(key); S.String.Remove(key); }
 
 		public static void SetInt(string key, int value) { Remove(key); S.Int[key] = value; _dirty = true; }
-		public static void SetFloat(string key, float value) { Remove(key); S.Float[key] = value; _dirty = true; }
 		public static void SetString(string key, string value) { Remove(key); S.String[key] = value; _dirty = true; }
 		public static int GetInt(string key, int defaultValue = 0) => S.Int.TryGetValue(key, out var v) ? v : defaultValue;
-		public static float GetFloat(string key, float defaultValue = 0) => S.Float.TryGetValue(key, out var v) ? v : defaultValue;
 		public static string GetString(string key, string defaultValue = "") => S.String.TryGetValue(key, out var v) ? v : defaultValue;
-		public static bool HasKey(string key) => S.Int.ContainsKey(key) || S.Float.ContainsKey(key) || S.String.ContainsKey(key);
+		public static bool HasKey(string key) => S.Int.ContainsKey(key) || S.String.ContainsKey(key);
 		public static void DeleteKey(string key) { Remove(key); _dirty = true; }
-		public static void DeleteAll() { _store = new Store(); _dirty = true; }
 		public static void Save()
 		{
 			if (_store == null) return;

@@ -40,7 +40,6 @@ namespace UnityEngine
 		public Matrix4x4 localToWorldMatrix => (_parent == null ? Matrix4x4.identity : _parent.localToWorldMatrix) * Matrix4x4.TRS(m_LocalPosition, m_LocalRotation, m_LocalScale);
 
 		public Transform parent { get { return _parent; } set { SetParent(value, true); } }
-		public Transform root => _parent == null ? this : _parent.root;
 		public int childCount => _children.Count;
 		public Transform GetChild(int index) => _children[index];
 		public IEnumerator GetEnumerator() => _children.ToArray().GetEnumerator();
@@ -105,9 +104,6 @@ namespace UnityEngine
 		[SerializeField] internal Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 
 		public Vector2 sizeDelta { get { return m_SizeDelta; } set { m_SizeDelta = value; } }
-		public Vector2 pivot { get { return m_Pivot; } set { m_Pivot = value; } }
-		public Vector2 anchorMin { get { return m_AnchorMin; } set { var p = anchoredPosition; m_AnchorMin = value; anchoredPosition = p; } }
-		public Vector2 anchorMax { get { return m_AnchorMax; } set { var p = anchoredPosition; m_AnchorMax = value; anchoredPosition = p; } }
 
 		Rect ParentRect => _parent is RectTransform p ? p.rect : new Rect(0, 0, 0, 0);
 		Vector2 AnchorRef

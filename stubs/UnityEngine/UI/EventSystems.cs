@@ -17,15 +17,7 @@ namespace UnityEngine.EventSystems
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
-	public abstract class AbstractEventData
-	{
-		protected bool m_Used;
-		public virtual void Use() { m_Used = true; }
-		public virtual void Reset() { m_Used = false; }
-		public virtual bool used => m_Used;
-	}
-
-	public class BaseEventData : AbstractEventData
+	public class BaseEventData
 	{
 		public BaseEventData(EventSystem eventSystem) { }
 	}
@@ -33,17 +25,10 @@ namespace UnityEngine.EventSystems
 	public struct RaycastResult
 	{
 		public GameObject gameObject;
-		public BaseRaycaster module;
-		public float distance, index;
-		public int depth, sortingLayer, sortingOrder;
-		public Vector3 worldPosition;
-		public Vector2 screenPosition;
-		public override string ToString() => gameObject == null ? "" : "Name: " + gameObject.name;
 	}
 
 	public class PointerEventData : BaseEventData
 	{
-		public enum InputButton { Left, Right, Middle }
 		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { eligibleForClick = false; pointerId = -1; }
 		public GameObject pointerEnter { get; set; }
 		public GameObject lastPress { get; private set; }
@@ -63,7 +48,6 @@ namespace UnityEngine.EventSystems
 		public int clickCount { get; set; }
 		public bool useDragThreshold { get; set; }
 		public bool dragging { get; set; }
-		public InputButton button { get; set; }
 		public bool IsPointerMoving() => delta.sqrMagnitude > 0;
 	}
 
@@ -100,7 +84,7 @@ namespace UnityEngine.EventSystems
 				try { functor(h, eventData); }
 				catch (Exception e) { Debug.LogException(e); }
 			}
-			return list.Count > 0 && !eventData.used;
+			return list.Count > 0;
 		}
 
 		public static GameObject ExecuteHierarchy<T>(GameObject root, BaseEventData eventData, EventFunction<T> callbackFunction) where T : IEventSystemHandler
@@ -124,15 +108,8 @@ namespace UnityEngine.EventSystems
 	{
 		protected virtual void Awake() { }
 		protected virtual void OnEnable() { }
-		protected virtual void Start() { }
 		protected virtual void OnDisable() { }
-		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() => isActiveAndEnabled;
-	}
-
-	public abstract class BaseRaycaster : UIBehaviour
-	{
-		public virtual Camera eventCamera => null;
 	}
 
 	// Sends the one pointer of the Input stand-in to the topmost raycast target, as the touch input module does.
@@ -162,7 +139,6 @@ namespace UnityEngine.EventSystems
 			_wasPressed = pressed;
 			if (_data == null) _data = new PointerEventData(this) { pointerId = 0 };
 			var d = _data;
-			d.Reset();
 			Vector2 pos = Input._pos;
 			d.delta = down ? Vector2.zero : pos - d.position;
 			d.position = pos;

@@ -13,7 +13,6 @@ namespace UnityEngine.UI
 		[SerializeField] internal Color m_Color = Color.white;
 		[SerializeField] internal bool m_RaycastTarget = true;
 		public virtual Color color { get { return m_Color; } set { m_Color = value; } }
-		public virtual bool raycastTarget { get { return m_RaycastTarget; } set { m_RaycastTarget = value; } }
 		public Canvas canvas
 		{
 			get
@@ -28,21 +27,12 @@ namespace UnityEngine.UI
 		public virtual bool Raycast(Vector2 sp, Camera eventCamera)
 		{
 			if (!isActiveAndEnabled) return false;
-			bool ignoreParentGroups = false, go = true;
+			bool go = true;
 			for (var t = transform; t != null; t = go ? t._parent : null)
 				foreach (var c in t._go._components.ToArray())
 				{
 					if (c is Canvas cv && cv.overrideSorting) go = false;
-					if (!(c is ICanvasRaycastFilter f)) continue;
-					if (c is Behaviour b && !b.enabled) continue;
-					bool valid = true;
-					if (c is CanvasGroup g)
-					{
-						if (!ignoreParentGroups && g.ignoreParentGroups) { ignoreParentGroups = true; valid = f.IsRaycastLocationValid(sp, eventCamera); }
-						else if (!ignoreParentGroups) valid = f.IsRaycastLocationValid(sp, eventCamera);
-					}
-					else valid = f.IsRaycastLocationValid(sp, eventCamera);
-					if (!valid) return false;
+					if (c is ICanvasRaycastFilter f && (!(c is Behaviour b) || b.enabled) && !f.IsRaycastLocationValid(sp, eventCamera)) return false;
 				}
 			return true;
 		}
@@ -50,20 +40,16 @@ namespace UnityEngine.UI
 
 	public abstract class MaskableGraphic : Graphic { }
 
-	public class Image : MaskableGraphic, ICanvasRaycastFilter
+	public class Image : MaskableGraphic
 	{
-		public enum Type { Simple, Sliced, Tiled, Filled }
+		public enum Type { Simple }
 		[SerializeField] internal Sprite m_Sprite;
 		[SerializeField] internal Type m_Type;
-		[SerializeField] internal float m_FillAmount = 1;
 		public Sprite sprite { get { return m_Sprite; } set { m_Sprite = value; } }
 		public Type type { get { return m_Type; } set { m_Type = value; } }
-		public float fillAmount { get { return m_FillAmount; } set { m_FillAmount = Mathf.Clamp01(value); } }
-		public virtual bool IsRaycastLocationValid(Vector2 sp, Camera eventCamera) => true;
 		internal override void Describe(StringBuilder sb)
 		{
 			if (m_Sprite != null) sb.Append(" img=").Append(m_Sprite.name);
-			if (m_Type == Type.Filled && m_FillAmount < 1) sb.Append($" fill={m_FillAmount:0.##}");
 			if (m_Color.a <= 0) sb.Append(" a=0");
 		}
 	}
@@ -74,8 +60,6 @@ namespace UnityEngine.UI
 		public Texture texture { get { return m_Texture; } set { m_Texture = value; } }
 		internal override void Describe(StringBuilder sb) { if (m_Texture != null) sb.Append(" tex=").Append(m_Texture.name); }
 	}
-
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 
 	public class Text : MaskableGraphic
 	{
@@ -89,28 +73,11 @@ namespace UnityEngine.UI
 		}
 	}
 
-	// Takes pointer down/up/enter/exit as Unity's does, so a press on a control is the control's own.
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
+	// Takes pointer down/up as Unity's does, so a press on a control is the control's own.
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler
 	{
-		[SerializeField] internal bool m_Interactable = true;
-		protected bool isPointerDown, isPointerInside;
-		public virtual void OnPointerDown(PointerEventData eventData) { isPointerDown = true; }
-		public virtual void OnPointerUp(PointerEventData eventData) { isPointerDown = false; }
-		public virtual void OnPointerEnter(PointerEventData eventData) { isPointerInside = true; }
-		public virtual void OnPointerExit(PointerEventData eventData) { isPointerInside = false; }
-		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
-		public virtual bool IsInteractable()
-		{
-			if (!m_Interactable) return false;
-			for (var t = transform; t != null; t = t._parent)
-				foreach (var c in t._go._components)
-					if (c is CanvasGroup g && g.enabled)
-					{
-						if (!g.interactable) return false;
-						if (g.ignoreParentGroups) return true;
-					}
-			return true;
-		}
+		public virtual void OnPointerDown(PointerEventData eventData) { }
+		public virtual void OnPointerUp(PointerEventData eventData) { }
 	}
 
 	public class Button : Selectable, IPointerClickHandler
@@ -120,53 +87,16 @@ namespace UnityEngine.UI
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
-			if (eventData.button != PointerEventData.InputButton.Left || !IsActive() || !IsInteractable()) return;
+			if (!IsActive()) return;
 			m_OnClick.Invoke();
 		}
-		internal override void Describe(StringBuilder sb) => sb.Append(IsInteractable() ? " [btn]" : " [btn off]");
+		internal override void Describe(StringBuilder sb) => sb.Append(" [btn]");
 	}
 
 	public class Slider : Selectable
 	{
-		[Serializable] public class SliderEvent : UnityEvent<float> { }
-		public enum Direction { LeftToRight, RightToLeft, BottomToTop, TopToBottom }
-		[SerializeField] internal float m_MinValue, m_MaxValue = 1, m_Value;
-		public RectTransform fillRect, handleRect;
-		public Direction direction;
-		public SliderEvent onValueChanged = new SliderEvent();
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-		public virtual float value { get { return m_Value; } set { Set(value, true); } }
-		protected override void OnEnable() => UpdateVisuals(m_Value);
-
-		protected virtual void Set(float input, bool sendCallback)
-		{
-			float v = Mathf.Clamp(input, m_MinValue, m_MaxValue);
-			UpdateVisuals(v);
-			if (m_Value == v) return;
-			m_Value = v;
-			if (sendCallback) onValueChanged.Invoke(v);
-		}
-
-		// The fill stretches to the value along the slider, as Unity's anchors do.
-		void UpdateVisuals(float v)
-		{
-			float n = Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, v);
-			int axis = direction == Direction.LeftToRight || direction == Direction.RightToLeft ? 0 : 1;
-			bool reverse = direction == Direction.RightToLeft || direction == Direction.TopToBottom;
-			if (fillRect != null)
-			{
-				Vector2 min = Vector2.zero, max = Vector2.one;
-				if (reverse) min[axis] = 1 - n; else max[axis] = n;
-				fillRect.anchorMin = min; fillRect.anchorMax = max;
-			}
-			if (handleRect != null)
-			{
-				Vector2 min = Vector2.zero, max = Vector2.one;
-				min[axis] = max[axis] = reverse ? 1 - n : n;
-				handleRect.anchorMin = min; handleRect.anchorMax = max;
-			}
-		}
+		[SerializeField] internal float m_Value;
+		public virtual float value { get { return m_Value; } set { m_Value = Mathf.Clamp01(value); } }
 		internal override void Describe(StringBuilder sb) => sb.Append($" value={value:0.###}");
 	}
 
@@ -262,18 +192,10 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public abstract class LayoutGroup : UIBehaviour
+	// Places its active children in a grid of cellSize from the upper left, row by row.
+	public class GridLayoutGroup : UIBehaviour
 	{
-		public TextAnchor childAlignment;
-	}
-
-	// Places its active children in a grid of cellSize + spacing from the upper left, row by row.
-	public class GridLayoutGroup : LayoutGroup
-	{
-		public enum Constraint { Flexible, FixedColumnCount, FixedRowCount }
-		public Vector2 cellSize = new Vector2(100, 100), spacing;
-		public Constraint constraint;
-		public int constraintCount = 2;
+		public Vector2 cellSize = new Vector2(100, 100);
 
 		protected virtual void LateUpdate()
 		{
@@ -282,28 +204,19 @@ namespace UnityEngine.UI
 			var kids = new List<RectTransform>();
 			foreach (Transform c in transform) if (c.gameObject.activeSelf && c is RectTransform k) kids.Add(k);
 			if (kids.Count == 0) return;
-			int cols;
-			if (constraint == Constraint.FixedColumnCount) cols = constraintCount;
-			else if (constraint == Constraint.FixedRowCount) cols = Mathf.CeilToInt(kids.Count / (float)Math.Max(1, constraintCount));
-			else cols = Math.Max(1, Mathf.FloorToInt((r.width + spacing.x + 0.001f) / (cellSize.x + spacing.x)));
-			cols = Math.Max(1, Math.Min(cols, kids.Count));
-			int rows = Mathf.CeilToInt(kids.Count / (float)cols);
-			float w = cols * cellSize.x + (cols - 1) * spacing.x, h = rows * cellSize.y + (rows - 1) * spacing.y;
-			int ax = (int)childAlignment % 3, ay = (int)childAlignment / 3;
-			float x0 = r.x + (r.width - w) * ax * 0.5f;
-			float y0 = r.yMax - (r.height - h) * ay * 0.5f;
+			int cols = Math.Max(1, Math.Min(Mathf.FloorToInt((r.width + 0.001f) / cellSize.x), kids.Count));
 			for (int i = 0; i < kids.Count; i++)
 			{
 				var k = kids[i];
 				k.m_AnchorMin = k.m_AnchorMax = k.m_Pivot = new Vector2(0.5f, 0.5f);
 				k.m_SizeDelta = cellSize;
-				k.m_LocalPosition = new Vector3(x0 + (i % cols) * (cellSize.x + spacing.x) + cellSize.x / 2, y0 - (i / cols) * (cellSize.y + spacing.y) - cellSize.y / 2, k.m_LocalPosition.z);
+				k.m_LocalPosition = new Vector3(r.x + (i % cols) * cellSize.x + cellSize.x / 2, r.yMax - (i / cols) * cellSize.y - cellSize.y / 2, k.m_LocalPosition.z);
 			}
 		}
 	}
 
 	// A Canvas's graphics get pointer events only through an enabled GraphicRaycaster on that Canvas, as in Unity.
-	public class GraphicRaycaster : BaseRaycaster
+	public class GraphicRaycaster : UIBehaviour
 	{
 		internal static void RaycastScene(Vector2 sp, List<RaycastResult> results)
 		{
@@ -323,26 +236,23 @@ namespace UnityEngine.UI
 					if (!(go.transform is RectTransform rt) || !rt.ScreenRect.Contains(sp)) continue;
 					if (!g.Raycast(sp, null)) continue;
 					var sorting = Canvas.SortingOf(go.transform);
-					hits.Add((new RaycastResult { gameObject = go, module = rc, screenPosition = sp, worldPosition = new Vector3(sp.x, sp.y), depth = index, sortingLayer = sorting.sortingLayerID, sortingOrder = sorting.sortingOrder }, sorting.sortingLayerID, sorting.sortingOrder, index));
+					hits.Add((new RaycastResult { gameObject = go }, sorting.sortingLayerID, sorting.sortingOrder, index));
 					break;
 				}
 			}
 			hits.Sort((a, b) => a.layer != b.layer ? b.layer.CompareTo(a.layer) : a.order != b.order ? b.order.CompareTo(a.order) : b.index.CompareTo(a.index));
-			for (int i = 0; i < hits.Count; i++) { var r = hits[i].r; r.index = i; results.Add(r); }
+			foreach (var h in hits) results.Add(h.r);
 		}
 	}
 
 	public abstract class BaseMeshEffect : UIBehaviour
 	{
-		public Graphic graphic => GetComponent<Graphic>();
 		public abstract void ModifyMesh(VertexHelper vh);
 	}
 
 	public struct UIVertex
 	{
-		public Vector3 position;
 		public Color32 color;
-		public Vector2 uv0;
 	}
 
 	// The vertices a graphic would draw; nothing is drawn.

@@ -20,11 +20,7 @@ namespace Dorrimex.UI.Tween
     /// </summary>
     public static TweenPosition Position(TweenPosition tween, Transform transform, Vector3 from, Vector3 to, float duration, AnimationCurve curve = null)
     {
-      tween.Component = transform;
-      tween.From = from;
-      tween.To = to;
-      Setup(tween, duration, curve);
-      return tween;
+      return Start(tween, transform, from, to, duration, curve);
     }
 
     public static TweenRotation Rotation(Transform transform, Vector3 from, Vector3 to, float duration, AnimationCurve curve = null)
@@ -43,16 +39,19 @@ namespace Dorrimex.UI.Tween
 
     public static TweenScale Scale(TweenScale tween, Transform transform, Vector3 from, Vector3 to, float duration, AnimationCurve curve = null)
     {
-      tween.Component = transform;
-      tween.From = from;
-      tween.To = to;
-      Setup(tween, duration, curve);
-      return tween;
+      return Start(tween, transform, from, to, duration, curve);
     }
 
     public static TweenCanvasGroupAlpha CanvasAlpha(TweenCanvasGroupAlpha tween, CanvasGroup canvasGroup, float from, float to, float duration, AnimationCurve curve = null)
     {
-      tween.Component = canvasGroup;
+      return Start(tween, canvasGroup, from, to, duration, curve);
+    }
+
+    static T Start<T, TValue, TComponent>(T tween, TComponent component, TValue from, TValue to, float duration, AnimationCurve curve)
+      where T: TweenBase<TValue, TComponent>
+      where TComponent: Component
+    {
+      tween.Component = component;
       tween.From = from;
       tween.To = to;
       Setup(tween, duration, curve);
