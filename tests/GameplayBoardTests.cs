@@ -13,6 +13,7 @@ namespace Tests
         [Fact] public void FiresSpecialPairs() => Isolated.Run(typeof(GameplayBoardTests), nameof(SpecialPairs));
         [Fact] public void DamagesBlockers() => Isolated.Run(typeof(GameplayBoardTests), nameof(Blockers));
         [Fact] public void CollectsDropItems() => Isolated.Run(typeof(GameplayBoardTests), nameof(DropItems));
+        [Fact] public void CountsHiddenItemsHitByEffects() => Isolated.Run(typeof(GameplayBoardTests), nameof(HiddenItems));
         [Fact] public void CarriesCandiesThroughTeleporters() => Isolated.Run(typeof(GameplayBoardTests), nameof(Teleporters));
         [Fact] public void CountsDownToAFail() => Isolated.Run(typeof(GameplayBoardTests), nameof(CountDown));
 
@@ -186,6 +187,19 @@ namespace Tests
                 Swipe(3, 8, MatchDirectionType.Right);
                 Assert.True(drop.IsEliminated);
                 Assert.Equal(1, Status.Target[0].Value);
+                Assert.Empty(Engine.Errors);
+            }
+        }
+
+        public static void HiddenItems()
+        {
+            using (Level("Level/1_11"))
+            {
+                var hidden = Candy(4, 5);
+                Swipe(3, 8, MatchDirectionType.Right);
+                Assert.True(hidden.IsEliminated);
+                Assert.True(Status.Target[0].Complete);
+                Assert.Equal(GamePhase.Complete, Mode.GamePhase);
                 Assert.Empty(Engine.Errors);
             }
         }
