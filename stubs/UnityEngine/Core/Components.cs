@@ -109,7 +109,6 @@ namespace UnityEngine
 	public sealed class Animation : Behaviour
 	{
 		public AnimationClip clip;
-		public bool playAutomatically = true;
 		public bool Play() => clip != null;
 		public void Stop() { }
 	}

@@ -15,7 +15,6 @@ namespace UnityEngine.EventSystems
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IDropHandler : IEventSystemHandler { void OnDrop(PointerEventData eventData); }
 
 	public class BaseEventData
 	{
@@ -29,24 +28,20 @@ namespace UnityEngine.EventSystems
 
 	public class PointerEventData : BaseEventData
 	{
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { eligibleForClick = false; pointerId = -1; }
+		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public GameObject pointerEnter { get; set; }
 		public GameObject lastPress { get; private set; }
 		GameObject m_PointerPress;
 		public GameObject pointerPress { get { return m_PointerPress; } set { if (m_PointerPress != value) { lastPress = m_PointerPress; m_PointerPress = value; } } }
-		public GameObject rawPointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
 		public RaycastResult pointerCurrentRaycast { get; set; }
-		public RaycastResult pointerPressRaycast { get; set; }
 		public List<GameObject> hovered = new List<GameObject>();
 		public bool eligibleForClick { get; set; }
-		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
 		public Vector2 pressPosition { get; set; }
 		public float clickTime { get; set; }
 		public int clickCount { get; set; }
-		public bool useDragThreshold { get; set; }
 		public bool dragging { get; set; }
 		public bool IsPointerMoving() => delta.sqrMagnitude > 0;
 	}
@@ -65,7 +60,6 @@ namespace UnityEngine.EventSystems
 		public static EventFunction<IBeginDragHandler> beginDragHandler { get; } = (h, d) => h.OnBeginDrag(Cast<PointerEventData>(d));
 		public static EventFunction<IDragHandler> dragHandler { get; } = (h, d) => h.OnDrag(Cast<PointerEventData>(d));
 		public static EventFunction<IEndDragHandler> endDragHandler { get; } = (h, d) => h.OnEndDrag(Cast<PointerEventData>(d));
-		public static EventFunction<IDropHandler> dropHandler { get; } = (h, d) => h.OnDrop(Cast<PointerEventData>(d));
 
 		static List<T> Handlers<T>(GameObject go) where T : IEventSystemHandler
 		{
@@ -137,7 +131,7 @@ namespace UnityEngine.EventSystems
 			bool pressed = Input._pressed, down = pressed && !_wasPressed, up = !pressed && _wasPressed;
 			if (!pressed && !up) return;
 			_wasPressed = pressed;
-			if (_data == null) _data = new PointerEventData(this) { pointerId = 0 };
+			if (_data == null) _data = new PointerEventData(this);
 			var d = _data;
 			Vector2 pos = Input._pos;
 			d.delta = down ? Vector2.zero : pos - d.position;
@@ -157,9 +151,7 @@ namespace UnityEngine.EventSystems
 			d.eligibleForClick = true;
 			d.delta = Vector2.zero;
 			d.dragging = false;
-			d.useDragThreshold = true;
 			d.pressPosition = d.position;
-			d.pointerPressRaycast = d.pointerCurrentRaycast;
 			if (d.pointerEnter != over) { Enter(d, over); d.pointerEnter = over; }
 			var pressed = ExecuteEvents.ExecuteHierarchy(over, d, ExecuteEvents.pointerDownHandler) ?? ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
 			float time = Time.unscaledTime;
@@ -167,7 +159,6 @@ namespace UnityEngine.EventSystems
 			else d.clickCount = 1;
 			d.clickTime = time;
 			d.pointerPress = pressed;
-			d.rawPointerPress = over;
 			d.pointerDrag = ExecuteEvents.GetEventHandler<IDragHandler>(over);
 			if (d.pointerDrag != null) ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.initializePotentialDrag);
 		}
@@ -178,11 +169,8 @@ namespace UnityEngine.EventSystems
 			var upHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(over);
 			if (d.pointerPress != null && d.pointerPress == upHandler && d.eligibleForClick)
 				ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerClickHandler);
-			else if (d.pointerDrag != null && d.dragging)
-				ExecuteEvents.ExecuteHierarchy(over, d, ExecuteEvents.dropHandler);
 			d.eligibleForClick = false;
 			d.pointerPress = null;
-			d.rawPointerPress = null;
 			if (d.pointerDrag != null && d.dragging) ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.endDragHandler);
 			d.dragging = false;
 			d.pointerDrag = null;
@@ -218,7 +206,7 @@ namespace UnityEngine.EventSystems
 		void Drag(PointerEventData d)
 		{
 			if (d.pointerDrag == null || !d.IsPointerMoving()) return;
-			if (!d.dragging && (!d.useDragThreshold || (d.pressPosition - d.position).sqrMagnitude >= pixelDragThreshold * pixelDragThreshold))
+			if (!d.dragging && (d.pressPosition - d.position).sqrMagnitude >= pixelDragThreshold * pixelDragThreshold)
 			{
 				ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.beginDragHandler);
 				d.dragging = true;
@@ -229,7 +217,6 @@ namespace UnityEngine.EventSystems
 				ExecuteEvents.Execute(d.pointerPress, d, ExecuteEvents.pointerUpHandler);
 				d.eligibleForClick = false;
 				d.pointerPress = null;
-				d.rawPointerPress = null;
 			}
 			ExecuteEvents.Execute(d.pointerDrag, d, ExecuteEvents.dragHandler);
 		}

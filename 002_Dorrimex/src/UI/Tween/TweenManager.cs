@@ -1,7 +1,7 @@
 /*
  * Drives every playing tween: each frame message calls the matching behaviour method of every
  * registered tween, which applies it only when its UpdateType fits. The manager object is made on
- * first use and kept across scenes; once the application quits Ins stays null.
+ * first use and kept across scenes.
  */
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,13 +11,12 @@ namespace Dorrimex.UI.Tween
   public class TweenManager : MonoBehaviour
   {
     private static TweenManager _ins;
-    private static bool _isQuitting;
 
     public static TweenManager Ins
     {
       get
       {
-        if (_ins == null && !_isQuitting)
+        if (_ins == null)
         {
           var go = new GameObject("TweenManager");
           DontDestroyOnLoad(go);
@@ -65,11 +64,6 @@ namespace Dorrimex.UI.Tween
       {
         if (tween != null) tween.FixedUpdateBehaviour();
       }
-    }
-
-    public void OnApplicationQuit()
-    {
-      _isQuitting = true;
     }
 
     public void OnDestroy()
