@@ -240,14 +240,30 @@ namespace Tests
         {
             // A player of 1.0.4: levels saved under their old slots, level 3 the highest open.
             Seed(("PlayCount", 4), ("Coin", 250), ("Diamond", 7), ("VolumeBGM", 0),
-                ("0_Lock", 0), ("0_Pass", 1), ("0_BestScore", 120), ("0_Star1", 1), ("1_Lock", 0), ("1_BestScore", 30));
+                ("0_Lock", 0), ("0_Pass", 1), ("0_BestScore", 120), ("0_Star1", 1), ("0_Star2", 1), ("1_Lock", 0), ("1_BestScore", 90000));
+            UnityEngine.Random.InitState(1);
             using (Boot.Start())
             {
                 Boot.ToMap();
-                // Moved to the level keys (the levels in memory take them at the next start).
-                Assert.Equal((120, 1, 1, 30), (PlayerPrefs.GetInt("Level_1_1_BestScore"), PlayerPrefs.GetInt("Level_1_1_Pass"),
+                // Moved to the level keys, and the levels in memory show them in the same run.
+                Assert.Equal((120, 1, 1, 90000), (PlayerPrefs.GetInt("Level_1_1_BestScore"), PlayerPrefs.GetInt("Level_1_1_Pass"),
                     PlayerPrefs.GetInt("Level_1_1_Star1"), PlayerPrefs.GetInt("Level_1_2_BestScore")));
                 var levels = GameSetting.Level.LevelDatas;
+                var button = UnityEngine.Object.FindObjectsOfType<UILevelBtn>().First(b => b.gameObject.activeInHierarchy && b.Level == levels[1]);
+                Assert.Equal(new[] { true, true, false }, button.StarNum.Select(s => s.activeSelf));
+                Engine.Tap(Engine.CenterOf(button.gameObject));
+                Assert.Equal(new[] { true, true, false }, UIMenuPlay.Ins.StarNum.Select(s => s.activeSelf));
+                Tap("UIMenuPlay/Panel/CloseBtn");
+
+                // A lower score lost on level 3 leaves the moved best score.
+                OpenLevel(2);
+                Tap("UIMenuPlay/Panel/PlayBtn");
+                Settle();
+                for (int i = 0; i < 40 && Mode.GamePhase == GamePhase.Gaming; i++) AnyMove();
+                Engine.Advance(2);
+                Assert.Equal("90000", Text("UIGameFailed/Panel/BestScore"));
+                Assert.Equal(90000, PlayerPrefs.GetInt("Level_1_2_BestScore"));
+                Tap("UIGameFailed/Panel/CloseBtn");
                 Assert.All(levels.Take(3), l => Assert.False(l.Lock));
                 Assert.All(levels.Skip(3), l => Assert.True(l.Lock));
                 Assert.Equal("1.0.5", PlayerPrefs.GetString("VersionUpdate_CurrentVersion"));
@@ -269,7 +285,7 @@ namespace Tests
             {
                 Boot.ToMap();
                 var levels = GameSetting.Level.LevelDatas;
-                Assert.Equal(("Level_1_1", 120, true, true, 30), (levels[1].Key, (int)levels[1].BestScore, (bool)levels[1].Pass, (bool)levels[1].Star1, (int)levels[2].BestScore));
+                Assert.Equal(("Level_1_1", 120, true, true, 90000), (levels[1].Key, (int)levels[1].BestScore, (bool)levels[1].Pass, (bool)levels[1].Star1, (int)levels[2].BestScore));
                 Assert.Equal(new[] { false, false, false, true }, levels.Take(4).Select(l => (bool)l.Lock));
                 Assert.Equal((250, 7, 6), (PlayerData.Ins.Coin.Value, PlayerData.Ins.Diamond.Value, PlayerData.Ins.PlayCount.Value));
                 Assert.Equal((0f, 0f), (SfxManager.Ins.GetVolume(SfxType.SE), SfxManager.Ins.GetVolume(SfxType.BGM)));

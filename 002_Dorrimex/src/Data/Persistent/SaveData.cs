@@ -1,7 +1,8 @@
 /*
  * Reads and writes saved values by key on PlayerPrefs: bools are kept as 0/1 ints, ints as
  * themselves, anything else as a string. A key never written gives the default passed
- * in. With Type Auto every write is flushed to disk at once.
+ * in. With Type Auto every write is flushed to disk at once. A write also reaches the live
+ * SaveParam bound to that key, so the value in memory is the one saved.
  */
 using UnityEngine;
 
@@ -53,6 +54,7 @@ namespace Dorrimex.Data.Persistent
             {
                 PlayerPrefs.SetString(key, obj == null ? string.Empty : obj.ToString());
             }
+            SaveParam<T>.GetCallback(key)(value);
             if (Type == SaveType.Auto)
             {
                 PlayerPrefs.Save();

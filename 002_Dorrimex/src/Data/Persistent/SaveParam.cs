@@ -1,8 +1,8 @@
 /*
  * A saved value bound to one key: built with the key and a default, it loads the saved value
  * once and writes every new Value straight back through SaveData. It converts implicitly to its
- * value and prints as it. GetCallback lets code that wrote the key through SaveData directly push
- * the new value into the live param, so the copy in memory matches the save.
+ * value and prints as it. GetCallback pushes a value written to the key through SaveData directly
+ * into the live param (SaveData.Set does so on every write), so the copy in memory matches the save.
  */
 using System;
 using System.Collections.Generic;
