@@ -18,14 +18,14 @@ namespace Tests
             int finished = 0;
             // Each kind is started through another of the starting forms.
             var move = Tween.Position(go.transform, Vector3.zero, new Vector3(100, 0, 0), 1);
-            move.EaseType = EaseType.InQuad;
+            move.EaseType = EaseType.Linear;
             move.OnFinish.AddListener(() => finished++);
             TweenScale.Begin(go, new Vector3(3, 3, 3), 1);
             go.transform.Rotate(new Vector3(0, 0, 90), 1);
             TweenCanvasGroupAlpha.Begin(go.AddComponent<TweenCanvasGroupAlpha>(), go, 0, 1);
 
             Engine.Advance(0.5f);
-            Assert.InRange(go.transform.position.x, 22f, 28f);     // InQuad: 0.5 gives a quarter
+            Assert.InRange(go.transform.position.x, 47f, 53f);
             Assert.InRange(go.transform.localScale.x, 1.9f, 2.1f);
             Assert.InRange(go.transform.eulerAngles.z, 43f, 47f);
             Assert.InRange(group.alpha, 0.45f, 0.55f);

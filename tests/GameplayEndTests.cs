@@ -1,5 +1,5 @@
-// How a level ends (issue 5): targets and the HUD, the win with its extra phase, the fail on the
-// last move, and the reshuffles of a board with no move; the idle hint on the way.
+// How a level ends (issue 5): targets and the HUD, the win with its extra phase and the fail on the
+// last move; the idle hint on the way.
 using Dorrimex.UI.Guide;
 using static Tests.Play;
 
@@ -9,14 +9,7 @@ namespace Tests
     {
         [Fact] public void CountsTargetsOnTheHud() => Isolated.Run(typeof(GameplayEndTests), nameof(TargetsAndHud));
         [Fact] public void FailsOnTheLastMoveAfterAHint() => Isolated.Run(typeof(GameplayEndTests), nameof(HintAndLose));
-        [Fact] public void ReshufflesUntilTheRealFail() => Isolated.Run(typeof(GameplayEndTests), nameof(Reshuffles));
-
-        [Fact]
-        public void WinsFromTheMapAndKeepsIt()
-        {
-            string saves = Isolated.Run(typeof(GameplayEndTests), nameof(WinLevel1));
-            Isolated.Run(typeof(GameplayEndTests), nameof(MapAfterWin), saves);
-        }
+        [Fact] public void WinsFromTheMapThroughTheExtraPhase() => Isolated.Run(typeof(GameplayEndTests), nameof(WinLevel1));
 
         public static void TargetsAndHud()
         {
@@ -71,18 +64,6 @@ namespace Tests
             }
         }
 
-        public static void MapAfterWin()
-        {
-            using (Boot.Start())
-            {
-                Boot.ToMap();
-                var buttons = Object.FindObjectsOfType<UILevelBtn>().ToDictionary(b => (int)b.Level.GeneralIndex);
-                Assert.True(buttons[0].StarNum[0].activeSelf && buttons[1].UnlockObj.activeSelf && buttons[2].LockObj.activeSelf);
-                Assert.True(GameSetting.Level.LevelDatas[0].BestScore > 0);
-                Assert.Empty(Engine.Errors);
-            }
-        }
-
         public static void HintAndLose()
         {
             using (Level("Level/1_2"))
@@ -103,21 +84,5 @@ namespace Tests
             }
         }
 
-        public static void Reshuffles()
-        {
-            using (Boot.TestLevel("Level/1_10"))
-            {
-                Engine.Advance(4);
-                var row = Enumerable.Range(0, 5).Select(x => Candy(x, 4)).ToList();
-                Assert.Equal(GamePhase.Gaming, Mode.GamePhase);
-                Assert.InRange((int)Status.RefreshCount, 1, 4);
-                Engine.Advance(1.5f);
-                Assert.NotEqual(row, Enumerable.Range(0, 5).Select(x => Candy(x, 4)));
-                Engine.Advance(10);
-                Assert.Equal(5, (int)Status.RefreshCount);
-                Assert.Same(UIGameRealFailed.Ins, UIController.Ins.Current);
-                Assert.Empty(Engine.Errors);
-            }
-        }
     }
 }

@@ -1,6 +1,8 @@
 // Plays a level as the Player does: boots through the start prefab in test-level mode and swipes
 // board cells by their screen positions, then lets the board settle; taps and reads the screens.
+using System;
 using System.Collections.Generic;
+using System.IO;
 using CrossAd.Server;
 using GameClient;
 
@@ -57,6 +59,17 @@ namespace Tests
             Engine.Tap(Engine.CenterOf(go));
         }
 
+        /// <summary>Keeps what the program logs (Debug.Log) from now on, for the rest of the run.</summary>
+        public static StringWriter Log()
+        {
+            var log = new StringWriter();
+            Console.SetOut(log);
+            return log;
+        }
+
+        /// <summary>How many of the [Analysis] lines in the log (with IsDebug on) start with that text.</summary>
+        public static int Analysed(StringWriter log, string line) => log.ToString().Split('\n').Count(l => l.StartsWith("<color=green>[Analysis]</color>\t" + line));
+
         public static bool Shown(string name) => Engine.Find(name) != null;
 
         public static string Text(string path) => Engine.Find(path).GetComponent<UnityEngine.UI.Text>().text;
@@ -65,7 +78,7 @@ namespace Tests
         public static void OpenLevel(int index)
         {
             var level = GameSetting.Level.LevelDatas[index];
-            Engine.Tap(Engine.CenterOf(Object.FindObjectsOfType<UILevelBtn>().First(b => b.Level == level).gameObject));
+            Engine.Tap(Engine.CenterOf(UnityEngine.Object.FindObjectsOfType<UILevelBtn>().First(b => b.Level == level).gameObject));
             Engine.Advance(0.5f);
             Assert.Same(level, UIMenuPlay.Ins.Level);
         }

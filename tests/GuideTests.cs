@@ -1,7 +1,5 @@
 // The guide (issue 8): armed at boot, it leads a new player through level 1 (Level/0_1) by the
 // UIGuide prefab's guide, is saved when done and does not come back after a restart.
-using System.Collections.Generic;
-using Dorrimex.Analysis;
 using Dorrimex.UI.Guide;
 
 namespace Tests
@@ -17,8 +15,6 @@ namespace Tests
 
         static Vector2 Cell(int x, int y) => Engine.CenterOf(GameModeBase.Ins.Status.Candy[x, y].Item.gameObject);
 
-        static int GuideEvents => ((AnalysisInstance)AnalysisManager.Instance).EventCount.GetValueOrDefault("Guide");
-
         static void PlayLevel1()
         {
             Boot.ToMap();
@@ -29,7 +25,8 @@ namespace Tests
 
         public static void FirstPlay()
         {
-            using (Boot.Start())
+            var log = Play.Log();
+            using (Boot.Start(config => config.TestMode = true))
             {
                 PlayLevel1();
                 var guide = UIGuide.Ins.Guides[0];
@@ -39,7 +36,7 @@ namespace Tests
                 Assert.Equal(4, UIGuideMask.Ins.GuideMaskItems.Count);
                 var arrow = Assert.Single(guide.GetComponentsInChildren<ParticleSystem>());
                 Assert.Equal((Vector3)((Cell(5, 4) + Cell(5, 5)) / 2), arrow.transform.position);
-                Assert.Equal(1, GuideEvents);
+                Assert.Equal(1, Play.Analysed(log, "Guide\t"));
 
                 // Each of these swaps would match, but only the two operable candies may be swapped:
                 // one starts on a highlighted candy that is not operable, one on the mask.
@@ -58,20 +55,21 @@ namespace Tests
                 Assert.True(guide.IsComplete);
                 Assert.False(status.IsInGuideProcess);
                 Assert.False(UIGuideMask.Ins.gameObject.activeInHierarchy);
-                Assert.Equal(2, GuideEvents);
+                Assert.Equal(2, Play.Analysed(log, "Guide\t"));
                 Assert.Empty(Engine.Errors);
             }
         }
 
         public static void AfterRestart()
         {
-            using (Boot.Start())
+            var log = Play.Log();
+            using (Boot.Start(config => config.TestMode = true))
             {
                 PlayLevel1();
                 Assert.True(UIGuide.Ins.Guides[0].IsComplete);
                 Assert.False(GameModeBase.Ins.Status.IsInGuideProcess);
                 Assert.False(UIGuideMask.Ins.gameObject.activeInHierarchy);
-                Assert.Equal(0, GuideEvents);
+                Assert.Equal(0, Play.Analysed(log, "Guide\t"));
 
                 // Not armed: any matching swap is taken.
                 Engine.Drag(Cell(4, 4), Cell(4, 5));

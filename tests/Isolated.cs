@@ -28,11 +28,13 @@ namespace Tests
         /// <summary>
         /// Runs the public static method of the test class in a new program start; returns the save
         /// folder (a new empty one unless given, so a second run can start on the first one's saves).
+        /// The console is put back afterwards, so a run may keep its log (Play.Log).
         /// </summary>
         public static string Run(Type type, string method, string saveDir = null)
         {
             saveDir = saveDir ?? Directory.CreateTempSubdirectory("match3-").FullName;
             Environment.SetEnvironmentVariable("MATCH3_SAVE_DIR", saveDir);
+            var console = Console.Out;
             var context = new Context();
             try
             {
@@ -45,6 +47,7 @@ namespace Tests
             }
             finally
             {
+                Console.SetOut(console);
                 context.Unload();
             }
             return saveDir;

@@ -27,7 +27,7 @@ namespace Tests
         }
 
         [Fact]
-        public void RealFailShowsTheScoreAndRestarts() => Isolated.Run(typeof(ScreensTests), nameof(RealFail));
+        public void ReshufflesUntilTheRealFailThatShowsTheScoreAndRestarts() => Isolated.Run(typeof(ScreensTests), nameof(RealFail));
 
         static UILevelBtn Button(int index) => Object.FindObjectsOfType<UILevelBtn>().First(b => b.gameObject.activeInHierarchy && b.Level.GeneralIndex == index);
 
@@ -259,13 +259,20 @@ namespace Tests
             }
         }
 
-        /// <summary>A board with no move left to make after five reshuffles fails for good.</summary>
+        /// <summary>A board with no move left is reshuffled; after five reshuffles it fails for good.</summary>
         public static void RealFail()
         {
             using (Boot.TestLevel("Level/1_10"))
             {
-                Engine.Advance(20);
-                Assert.True(Shown("UIGameRealFailed"));
+                Engine.Advance(4);
+                var row = Enumerable.Range(0, 5).Select(x => Play.Candy(x, 4)).ToList();
+                Assert.Equal(GamePhase.Gaming, Play.Mode.GamePhase);
+                Assert.InRange((int)Play.Status.RefreshCount, 1, 4);
+                Engine.Advance(1.5f);
+                Assert.NotEqual(row, Enumerable.Range(0, 5).Select(x => Play.Candy(x, 4)));
+                Engine.Advance(10);
+                Assert.Equal(5, (int)Play.Status.RefreshCount);
+                Assert.Same(UIGameRealFailed.Ins, UIController.Ins.Current);
                 Assert.Equal(Play.Status.Score.ToString(), Text("UIGameRealFailed/Panel/Score"));
                 Assert.Equal(Play.Mode.Level.BestScore.ToString(), Text("UIGameRealFailed/Panel/BestScore"));
                 Tap("UIGameRealFailed/Panel/RestartBtn");

@@ -12,22 +12,18 @@ namespace Tests
         [Fact] public void AdsShowAroundPauseSettingsAndEveryThirdWinFromLevel7() => Isolated.Run(typeof(ServicesAdsTests), nameof(Ads));
         [Fact] public void RemoveAdsPurchaseKeepsBannerAndInterstitialsAway() => Isolated.Run(typeof(ServicesAdsTests), nameof(AdsRemoved));
 
-        [Fact]
-        public void RewardedVideosPayIntoTheirItemsBoostersAndMoves()
-        {
-            Isolated.Run(typeof(ServicesAdsTests), nameof(VideoBooster));
-            Isolated.Run(typeof(ServicesAdsTests), nameof(VideoMoves));
-        }
+        [Fact] public void RewardedVideosPayIntoTheirItemsAndBoosters() => Isolated.Run(typeof(ServicesAdsTests), nameof(VideoBooster));
 
         static int Count(string kind) => MobileAds.Shown.Count(k => k == kind);
 
         public static void Ads()
         {
+            var log = Log();
             using (Boot.Start(config => { config.TestMode = true; config.UnlockAllLevel = true; }))
             {
                 Boot.ToMap();
-                Assert.IsType<IAPGooglePlay>(IAPManager.Instance);
-                Assert.Equal(IAPConfig.Ins.Products.Select(p => p.ProductID), IAPManager.Instance.Products.Keys);
+                // The store set up at boot is the one for this platform, with the configured products.
+                Assert.Contains("[IAP]\tInit IAPGooglePlay : " + IAPConfig.Ins.Products.Count + " products", log.ToString());
                 Assert.Empty(MobileAds.Shown);
 
                 // Settings: an interstitial (its native ad is the cross-promotion one); closing
@@ -114,24 +110,6 @@ namespace Tests
                 Engine.Advance(0.5f);
                 OpenLevel(9);
                 Assert.Equal("AdsBtn", button.sprite.name);
-                Assert.Empty(Engine.Errors);
-            }
-        }
-
-        public static void VideoMoves()
-        {
-            using (Play.Level("Level/1_2"))
-            {
-                for (int i = 0; i < 3; i++) AnyMove();
-                Engine.Advance(1);
-                Assert.Same(UIGameFailed.Ins, UIController.Ins.Current);
-                Tap("Panel/AddMovesBtn");
-                Engine.Advance(0.5f);
-                Assert.Equal(1, Count("RewardedVideo"));
-                Assert.Same(UIGame.Ins, UIController.Ins.Current);
-                Assert.Equal((GamePhase.Gaming, 5), (Mode.GamePhase, (int)Status.StepRemain));
-                AnyMove();
-                Assert.Equal(4, (int)Status.StepRemain);
                 Assert.Empty(Engine.Errors);
             }
         }

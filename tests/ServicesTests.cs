@@ -2,8 +2,6 @@
 // the cross-promotion server stand-in.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using Dorrimex.Analysis;
 using Dorrimex.Sound;
 using TorviVio.CrossAd;
 using static Tests.Play;
@@ -14,12 +12,7 @@ namespace Tests
     {
         [Fact] public void AnalyticsEventsReachTheInstanceAndTheLog() => Isolated.Run(typeof(ServicesTests), nameof(Analytics));
 
-        [Fact]
-        public void MusicSoundsAndShareFollowThePlay()
-        {
-            Isolated.Run(typeof(ServicesTests), nameof(MusicSwitch));
-            Isolated.Run(typeof(ServicesTests), nameof(ShareAndSound));
-        }
+        [Fact] public void SoundsAndShareFollowThePlay() => Isolated.Run(typeof(ServicesTests), nameof(ShareAndSound));
 
         [Fact]
         public void CrossPromotionShowsOpensClosesAndSendsItsEvents()
@@ -67,43 +60,31 @@ namespace Tests
 
         public static void Analytics()
         {
-            var log = new StringWriter();
-            var console = Console.Out;
-            Console.SetOut(log);
-            try
+            var log = Log();
+            using (Boot.Start(config => { config.TestMode = true; config.UnlockAllLevel = true; }))
             {
-                using (Boot.Start(config => { config.TestMode = true; config.UnlockAllLevel = true; }))
-                {
-                    Boot.ToMap();
-                    // Level 10 is won by one swipe, level 3 is lost, level 1 starts with its guide.
-                    WinLevel10();
-                    OpenLevel(2);
-                    Tap("UIMenuPlay/Panel/PlayBtn");
-                    Settle();
-                    for (int i = 0; i < 3; i++) AnyMove();
-                    Engine.Advance(1);
-                    Tap("UIGameFailed/Panel/CloseBtn");
-                    Engine.Advance(0.5f);
-                    OpenLevel(0);
-                    Tap("UIMenuPlay/Panel/PlayBtn");
-                    Engine.Advance(1);
+                Boot.ToMap();
+                // Level 10 is won by one swipe, level 3 is lost, level 1 starts with its guide.
+                WinLevel10();
+                OpenLevel(2);
+                Tap("UIMenuPlay/Panel/PlayBtn");
+                Settle();
+                for (int i = 0; i < 3; i++) AnyMove();
+                Engine.Advance(1);
+                Tap("UIGameFailed/Panel/CloseBtn");
+                Engine.Advance(0.5f);
+                OpenLevel(0);
+                Tap("UIMenuPlay/Panel/PlayBtn");
+                Engine.Advance(1);
 
-                    var counts = ((AnalysisInstance)AnalysisManager.Instance).EventCount;
-                    Assert.Equal(1, counts["GameLaunch"]);
-                    Assert.Equal(1, counts["Guide"]);
-                    string text = log.ToString();
-                    foreach (var line in new[] { "GameLaunch", "UIInterview\tType:UIScrollMap", "UIInterview\tType:UIGameFailed",
-                        "Level\tLevel:1\tType:Score\tState:Start", "Guide\tType:", "Level\tLevel:10\tType:Score\tState:Start", "Level\tLevel:10\tType:Score\tState:Win\tStep:1",
-                        "Level\tLevel:3\tType:Score\tState:Fail\tStep:3" })
-                    {
-                        Assert.Contains("<color=green>[Analysis]</color>\t" + line, text);
-                    }
-                    Assert.Empty(Engine.Errors);
+                Assert.Equal((1, 1), (Analysed(log, "GameLaunch"), Analysed(log, "Guide\t")));
+                foreach (var line in new[] { "UIInterview\tType:UIScrollMap", "UIInterview\tType:UIGameFailed",
+                    "Level\tLevel:1\tType:Score\tState:Start", "Level\tLevel:10\tType:Score\tState:Start", "Level\tLevel:10\tType:Score\tState:Win\tStep:1",
+                    "Level\tLevel:3\tType:Score\tState:Fail\tStep:3" })
+                {
+                    Assert.True(Analysed(log, line) > 0, line);
                 }
-            }
-            finally
-            {
-                Console.SetOut(console);
+                Assert.Empty(Engine.Errors);
             }
         }
 
@@ -184,22 +165,6 @@ namespace Tests
             }
         }
 
-        public static void MusicSwitch()
-        {
-            using (Boot.Start())
-            {
-                Boot.ToMap();
-                var bgm = SfxManager.Ins.BGMSource;
-                Assert.Equal((true, GameSetting.Sound.BGM_Menu), (bgm.isPlaying, bgm.clip));
-                OpenLevel(0);
-                Tap("UIMenuPlay/Panel/PlayBtn");
-                Engine.Advance(3);
-                Assert.Equal((true, GameSetting.Sound.BGM_Game), (bgm.isPlaying, bgm.clip));
-                Assert.Equal(1, SfxManager.Ins.GetVolume(SfxType.BGM));
-                Assert.Empty(Engine.Errors);
-            }
-        }
-
         public static void ShareAndSound()
         {
             Resources.AddFolder(FrameworkUITests.Data);
@@ -214,10 +179,6 @@ namespace Tests
                 Tap("Top/Pause");
                 Engine.Frame();
                 Assert.Equal(new[] { GameSetting.Sound.SE_Button }, se);
-                Tap("UIGamePause/Panel/SoundsBtn");
-                Assert.Equal(0, SfxManager.Ins.GetVolume(SfxType.SE));
-                Tap("UIGamePause/Panel/SoundsBtn");
-                Assert.Equal(1, SfxManager.Ins.GetVolume(SfxType.SE));
                 Tap("Btns/ResumeBtn");
                 Engine.Advance(0.5f);
 

@@ -16,9 +16,6 @@ namespace Dorrimex.UI.Tween
   public enum EaseType
   {
     Linear,
-    InQuad,
-    OutQuad,
-    InOutQuad,
   }
 
   public enum AutoPlayType
