@@ -74,6 +74,16 @@ namespace Tests
 
         public static string Text(string path) => Engine.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
+        /// <summary>The map's shown button of the level at that index.</summary>
+        public static UILevelBtn Button(int index) => UnityEngine.Object.FindObjectsOfType<UILevelBtn>().First(b => b.gameObject.activeInHierarchy && b.Level.GeneralIndex == index);
+
+        /// <summary>Plays moves until the level is won or lost and its screen shows.</summary>
+        public static void PlayOut()
+        {
+            for (int i = 0; i < 40 && Mode.GamePhase == GamePhase.Gaming; i++) AnyMove();
+            Engine.Advance(2);
+        }
+
         /// <summary>From the map (all levels open) through the play menu of the level at that index.</summary>
         public static void OpenLevel(int index)
         {

@@ -29,8 +29,6 @@ namespace Tests
         [Fact]
         public void ReshufflesUntilTheRealFailThatShowsTheScoreAndRestarts() => Isolated.Run(typeof(ScreensTests), nameof(RealFail));
 
-        static UILevelBtn Button(int index) => Object.FindObjectsOfType<UILevelBtn>().First(b => b.gameObject.activeInHierarchy && b.Level.GeneralIndex == index);
-
         /// <summary>The map is the screen on top: no dialog and no game over it.</summary>
         static bool OnMap => UIScrollMap.Ins.gameObject.activeInHierarchy && UIController.Ins.Dialog.ShowCount == 0 && !Shown("UIGame");
 
@@ -48,13 +46,6 @@ namespace Tests
         }
 
         static bool[] Stars(int count) => new[] { count > 0, count > 1, count > 2 };
-
-        /// <summary>Plays moves until the level is won or lost and its screen shows.</summary>
-        static void PlayOut()
-        {
-            for (int i = 0; i < 40 && Play.Mode.GamePhase == GamePhase.Gaming; i++) Play.AnyMove();
-            Engine.Advance(2);
-        }
 
         public static void Map()
         {

@@ -210,9 +210,8 @@ namespace Tests
                 Assert.Equal((120, 1, 1, 90000), (PlayerPrefs.GetInt("Level_1_1_BestScore"), PlayerPrefs.GetInt("Level_1_1_Pass"),
                     PlayerPrefs.GetInt("Level_1_1_Star1"), PlayerPrefs.GetInt("Level_1_2_BestScore")));
                 var levels = GameSetting.Level.LevelDatas;
-                var button = UnityEngine.Object.FindObjectsOfType<UILevelBtn>().First(b => b.gameObject.activeInHierarchy && b.Level == levels[1]);
-                Assert.Equal(new[] { true, true, false }, button.StarNum.Select(s => s.activeSelf));
-                Engine.Tap(Engine.CenterOf(button.gameObject));
+                Assert.Equal(new[] { true, true, false }, Button(1).StarNum.Select(s => s.activeSelf));
+                Engine.Tap(Engine.CenterOf(Button(1).gameObject));
                 Assert.Equal(new[] { true, true, false }, UIMenuPlay.Ins.StarNum.Select(s => s.activeSelf));
                 Tap("UIMenuPlay/Panel/CloseBtn");
 
@@ -220,8 +219,7 @@ namespace Tests
                 OpenLevel(2);
                 Tap("UIMenuPlay/Panel/PlayBtn");
                 Settle();
-                for (int i = 0; i < 40 && Mode.GamePhase == GamePhase.Gaming; i++) AnyMove();
-                Engine.Advance(2);
+                PlayOut();
                 Assert.Equal("90000", Text("UIGameFailed/Panel/BestScore"));
                 Assert.Equal(90000, PlayerPrefs.GetInt("Level_1_2_BestScore"));
                 Tap("UIGameFailed/Panel/CloseBtn");
