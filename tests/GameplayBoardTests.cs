@@ -7,8 +7,20 @@ namespace Tests
 {
     public class GameplayBoardTests
     {
-        [Fact] public void LoadsALevelFile() => Isolated.Run(typeof(GameplayBoardTests), nameof(Load));
-        [Fact] public void SwapsMatchesAndRefills() => Isolated.Run(typeof(GameplayBoardTests), nameof(SwapMatchRefill));
+        [Fact]
+        public void LoadsALevelFile()
+        {
+            Isolated.Run(typeof(GameplayBoardTests), nameof(Load));
+            Isolated.Run(typeof(GameplayBoardTests), nameof(EvenWidth));
+        }
+
+        [Fact]
+        public void SwapsMatchesAndRefills()
+        {
+            Isolated.Run(typeof(GameplayBoardTests), nameof(SwapMatchRefill));
+            Isolated.Run(typeof(GameplayBoardTests), nameof(RefillInOneStep));
+        }
+
         [Fact] public void MakesAndFiresSpecials() => Isolated.Run(typeof(GameplayBoardTests), nameof(Specials));
         [Fact] public void FiresSpecialPairs() => Isolated.Run(typeof(GameplayBoardTests), nameof(SpecialPairs));
         [Fact] public void DamagesBlockers() => Isolated.Run(typeof(GameplayBoardTests), nameof(Blockers));
@@ -36,6 +48,24 @@ namespace Tests
                 Assert.Equal(100000, target.Count);
                 Assert.Equal((3, 200, 400, 600), ((int)Mode.Level.StepLimit, (int)Mode.Level.Score1, (int)Mode.Level.Score2, (int)Mode.Level.Score3));
                 Assert.Equal("3", Text("Top/Limit"));
+
+                // A restart builds a new board mask and releases the old one.
+                var mask = CandyBoard.Ins.CandyMask.sprite;
+                Restart();
+                Assert.True(mask == null && CandyBoard.Ins.CandyMask.sprite != null);
+                Assert.Empty(Engine.Errors);
+            }
+        }
+
+        public static void EvenWidth()
+        {
+            Resources.AddFolder(FrameworkUITests.Data);
+            using (Level("BdEven"))
+            {
+                // The ground tiles make a checker pattern at an even width too.
+                var grids = CandyBoard.Ins.Grids;
+                Assert.Equal(new[] { "Ground2", "Ground1", "Ground1", "Ground2" },
+                    new[] { grids[0, 0], grids[1, 0], grids[0, 1], grids[1, 1] }.Select(g => g.Ground.sprite.name));
                 Assert.Empty(Engine.Errors);
             }
         }
@@ -68,6 +98,20 @@ namespace Tests
                 Assert.False(MatchCore.CheckMatch());
                 Assert.Equal("2", Text("Top/Limit"));
                 Assert.Equal(Status.Score.ToString(), Text("Top/Score"));
+                Assert.Empty(Engine.Errors);
+            }
+        }
+
+        public static void RefillInOneStep()
+        {
+            // The drop resolved in one step (DropAlgorithmTest off): the refills fall down their
+            // columns, and on the way no candy leaves the board's columns.
+            using (Boot.Start(config => { config.TestMode = config.TestLevel = true; config.TestLevelPath = "Level/1_2"; config.DropAlgorithmTest = false; }))
+            {
+                Settle();
+                float left = CandyBoard.Ins.Grids[0, 0].transform.position.x, right = CandyBoard.Ins.Grids[8, 0].transform.position.x;
+                Swipe(4, 7, MatchDirectionType.Down, () => Assert.All(Object.FindObjectsOfType<CandyItem>(), c => Assert.InRange(c.transform.position.x, left - 1, right + 1)));
+                Assert.Equal(1, (int)Status.Step);
                 Assert.Empty(Engine.Errors);
             }
         }

@@ -13,17 +13,19 @@ namespace Tests
 
         public static void TargetsAndHud()
         {
-            using (Level("Level/1_9"))
+            // Level 10 with one move and its score goal listed first, before the collect goals.
+            Resources.AddFolder(FrameworkUITests.Data);
+            using (Level("SvLastMove"))
             {
                 var hud = UIGame.Ins.UIStatus;
                 Assert.Equal(new[] { "3", "1" }, hud.TargetList.Select(t => t.Count.text));
-                Assert.Equal(("5", "0", "50"), (Text("Top/Limit"), Text("Top/Score"), Text("TargetScore/Text")));
+                Assert.Equal(("1", "0", "50"), (Text("Top/Limit"), Text("Top/Score"), Text("TargetScore/Text")));
                 Assert.False(hud.Star1.activeSelf || hud.Star2.activeSelf || hud.Star3.activeSelf);
 
                 Swipe(4, 7, MatchDirectionType.Down);
                 Assert.All(Status.Target, t => Assert.True(t.Complete, t.Type + " " + t.Value));
                 Assert.All(hud.TargetList, t => Assert.True(t.Check.activeSelf && !t.Count.gameObject.activeSelf));
-                Assert.True(hud.Star1.activeSelf && hud.Star2.activeSelf && hud.Star3.activeSelf);
+                Assert.Equal((true, true, false), (hud.Star1.activeSelf, hud.Star2.activeSelf, hud.Star3.activeSelf));
                 Assert.Equal(("0", Status.Score.ToString()), (Text("Top/Limit"), Text("Top/Score")));
                 Assert.True(hud.Slider.value > 0);
                 Assert.Empty(Engine.Errors);

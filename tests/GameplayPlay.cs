@@ -24,16 +24,17 @@ namespace Tests
         public static GroundData Ground(int x, int y) => Status.Ground[x, y];
 
         /// <summary>
-        /// Drags from cell (x, y), y counted from the top row, one cell towards dir, then settles. The
-        /// random refills after it are seeded, so a swipe plays out the same way every run.
+        /// Drags from cell (x, y), y counted from the top row, one cell towards dir, then settles
+        /// (running eachFrame after every frame). The random refills after it are seeded, so a swipe
+        /// plays out the same way every run.
         /// </summary>
-        public static void Swipe(int x, int y, MatchDirectionType dir)
+        public static void Swipe(int x, int y, MatchDirectionType dir, Action eachFrame = null)
         {
             UnityEngine.Random.InitState(x * 10 + y);
             Vector2 from = Engine.CenterOf(CandyBoard.Ins.Grids[x, y].gameObject);
             Vector2 by = dir == MatchDirectionType.Left ? new Vector2(-1, 0) : dir == MatchDirectionType.Right ? new Vector2(1, 0) : dir == MatchDirectionType.Up ? new Vector2(0, 1) : new Vector2(0, -1);
             Engine.Drag(from, from + by * 80);
-            Settle();
+            Settle(30, eachFrame);
         }
 
         /// <summary>Swipes the guided pair during a guide, else the first move the game itself finds.</summary>
@@ -116,12 +117,13 @@ namespace Tests
         }
 
         /// <summary>Runs frames until the board waits for a move (or the game is over) for half a second.</summary>
-        public static void Settle(float most = 30)
+        public static void Settle(float most = 30, Action eachFrame = null)
         {
             int still = 0;
             for (float t = 0; t < most && still < 30; t += 1f / 60)
             {
                 Engine.Frame();
+                eachFrame?.Invoke();
                 var mode = GameModeBase.Ins;
                 bool waiting = mode != null && (mode.GamePhase == GamePhase.Gaming && mode.ActionPhase == ActionPhase.Operate && mode.CandyMoveCount == 0 || mode.GamePhase == GamePhase.Complete);
                 still = waiting ? still + 1 : 0;

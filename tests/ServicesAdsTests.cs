@@ -74,6 +74,9 @@ namespace Tests
                 Engine.Advance(0.5f);
                 Tap("Btns/ResumeBtn");
                 Engine.Advance(0.5f);
+                // The big native banner the settings screen can show stays away as well.
+                ((ADAdMob)ADManager.Instance).ShowNativeBanner(Vector3.zero);
+                Engine.Frame();
                 Assert.Empty(MobileAds.Shown);
                 Assert.False(MobileAds.BannerVisible);
                 Assert.True(ADManager.Instance.IsRewardedVideoReady());
@@ -110,6 +113,13 @@ namespace Tests
                 Engine.Advance(0.5f);
                 OpenLevel(9);
                 Assert.Equal("AdsBtn", button.sprite.name);
+
+                // On Android the plugin's answer reaches the callback the video was shown with.
+                var android = new GameObject("ADAndroid").AddComponent<ADAndroidBase>();
+                bool? rewarded = null;
+                android.ShowRewardedVideo(success => rewarded = success);
+                android.gameObject.SendMessage("OnJavaShowRewardedVideo", "0", SendMessageOptions.RequireReceiver);
+                Assert.True(rewarded);
                 Assert.Empty(Engine.Errors);
             }
         }

@@ -12,9 +12,9 @@ public class Boosters : MonoBehaviour
 
     void OnEnable()
     {
-        StartCoroutine(StartPlay());
+        var play = StartCoroutine(StartPlay());
         this.ExecuteDelay(()=> {
-            StopCoroutine(StartPlay());
+            StopCoroutine(play);
         }, 2,true);
     }
 

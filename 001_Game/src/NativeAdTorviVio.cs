@@ -92,11 +92,11 @@ public class NativeAdTorviVio : MonoBehaviour
                     MainImage.texture = (Texture)AdTex;
                     if (AdTex != null)
                     {
-                        // Fits the texture inside the frame and keeps its aspect ratio: a tall or
-                        // square texture fills the frame height, a wide one fills its width.
-                        // Example: in a 400x300 frame, a 200x400 texture becomes 150x300 and an
-                        // 800x200 texture becomes 400x100.
-                        if (AdTex.height >= AdTex.width)
+                        // Fits the texture inside the frame and keeps its aspect ratio: a texture
+                        // no wider for its height than the frame fills the frame height, a wider
+                        // one fills its width. Example: in a 400x300 frame, a 200x400 texture
+                        // becomes 150x300 and an 800x200 texture becomes 400x100.
+                        if (AdTex.width * Heigh <= AdTex.height * Width)
                         {
                             RectImage.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Heigh);
                             RectImage.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Heigh * AdTex.width / AdTex.height);

@@ -103,9 +103,13 @@ public class UIGameStatus : MonoBehaviour
         rect = Slider.gameObject.GetComponent<RectTransform>();
         ShowLevelStart();
         ShowTarget();
-        // It subscribes to UIGameFailed rather than UIGameRealFailed, and it is added in Start
-        // with no matching removal.
+        // It subscribes to UIGameFailed rather than UIGameRealFailed; OnDestroy removes it.
         UIGameFailed.OnGameAddExtra += FreshTarget;
+    }
+
+    void OnDestroy()
+    {
+        UIGameFailed.OnGameAddExtra -= FreshTarget;
     }
 
     private void OnEnable()
@@ -349,6 +353,8 @@ public class UIGameStatus : MonoBehaviour
 
             for (int i = 0; i < targets.Count; i++)
             {
+                // TargetList holds icons for the collect goals only, so each goal looks up its own.
+                var icon = TargetList.FindIndex(t => t.Target == targets[i]);
                 switch (targets[i].Type)
                 {
                     case LevelTargetType.Score:
@@ -367,15 +373,13 @@ public class UIGameStatus : MonoBehaviour
                         TargetIngr.SetActive(true);
 
 
-                        // TargetList is indexed by the status target index. The bounds check
-                        // guards against it being shorter, for example after a hidden-item goal.
-                        if (i < TargetList.Count)
+                        if (icon >= 0)
                         {
-                            TargetList[i].Count.text = ((int)(Level.Targets[i].Count - targets[i].Value)).ToString();
+                            TargetList[icon].Count.text = ((int)(Level.Targets[i].Count - targets[i].Value)).ToString();
                             if (targets[i].Complete)
                             {
-                                TargetList[i].Count.gameObject.SetActive(false);
-                                TargetList[i].Check.gameObject.SetActive(true);
+                                TargetList[icon].Count.gameObject.SetActive(false);
+                                TargetList[icon].Check.gameObject.SetActive(true);
                             }
                         }
 
@@ -383,13 +387,13 @@ public class UIGameStatus : MonoBehaviour
                     case LevelTargetType.CollectBlockItem:
                         TargetIngr.SetActive(true);
 
-                        if (i < TargetList.Count)
+                        if (icon >= 0)
                         {
-                            TargetList[i].Count.text = ((int)(Level.Targets[i].Count - targets[i].Value)).ToString();
+                            TargetList[icon].Count.text = ((int)(Level.Targets[i].Count - targets[i].Value)).ToString();
                             if (targets[i].Complete)
                             {
-                                TargetList[i].Count.gameObject.SetActive(false);
-                                TargetList[i].Check.gameObject.SetActive(true);
+                                TargetList[icon].Count.gameObject.SetActive(false);
+                                TargetList[icon].Check.gameObject.SetActive(true);
                             }
                         }
 
@@ -402,13 +406,13 @@ public class UIGameStatus : MonoBehaviour
                     case LevelTargetType.CollectSpecialPair:
                         TargetIngr.SetActive(true);
 
-                        if (i < TargetList.Count)
+                        if (icon >= 0)
                         {
-                            TargetList[i].Count.text = ((int)(Level.Targets[i].Count - targets[i].Value)).ToString();
+                            TargetList[icon].Count.text = ((int)(Level.Targets[i].Count - targets[i].Value)).ToString();
                             if (targets[i].Complete)
                             {
-                                TargetList[i].Count.gameObject.SetActive(false);
-                                TargetList[i].Check.gameObject.SetActive(true);
+                                TargetList[icon].Count.gameObject.SetActive(false);
+                                TargetList[icon].Check.gameObject.SetActive(true);
                             }
                         }
 

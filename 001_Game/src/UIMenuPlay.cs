@@ -130,6 +130,12 @@ public class UIMenuPlay : UIBehaviour<UIMenuPlay>
         Boosters.StopPlay();
     }
 
+    protected override void OnDestroy()
+    {
+        base.OnDestroy();
+        GameModeBase.OnGameInit -= AddBuff;
+    }
+
     // Update is called once per frame
     void Update()
     {

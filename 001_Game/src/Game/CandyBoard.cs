@@ -290,7 +290,12 @@ namespace Game
         /// </summary>
         public void InitCandyMask(GameStatus status)
         {
-            // create mask
+            // create mask; the previous level's mask is released first
+            if (CandyMask.sprite != null)
+            {
+                Destroy(CandyMask.sprite.texture);
+                Destroy(CandyMask.sprite);
+            }
             Sprite maskSprite = CreateCandyMask(status);
             CandyMask.sprite = maskSprite;
             CandyMask.type = Image.Type.Simple;

@@ -834,7 +834,7 @@ namespace Game
 
         /// <summary>
         /// Builds "type_name_value_goal;" per target for analytics. The last 4 characters of the
-        /// name are removed, and value is -1 when it does not apply.
+        /// name are removed (a shorter name leaves nothing), and value is -1 when it does not apply.
         /// </summary>
         public string GetTargetType()
         {
@@ -888,7 +888,7 @@ namespace Game
                         str = string.Empty;
                         break;
                 }
-                string strt = strType +"_"+ str.Remove(str.Length -4,4) + "_" + value + "_" + target.Count + ";";
+                string strt = strType +"_"+ str.Remove(Mathf.Max(str.Length -4,0)) + "_" + value + "_" + target.Count + ";";
                 targetType += strt;
             }
             return targetType;
@@ -950,7 +950,7 @@ namespace Game
                         str = string.Empty;
                         break;
                 }
-                string strt = strType +"_"+ str.Remove(str.Length -4,4) + "_" + value + "_" + target.Value + ";";
+                string strt = strType +"_"+ str.Remove(Mathf.Max(str.Length -4,0)) + "_" + value + "_" + target.Value + ";";
                 collectNum += strt;
             }
             return collectNum;

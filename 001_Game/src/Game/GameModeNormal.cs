@@ -38,10 +38,10 @@ namespace Game
             // The best score only ever rises; an equal or lower score leaves it as it was.
             Level.BestScore.Value = Status.Score > Level.BestScore?Status.Score:Level.BestScore;
             // Stars are sticky: a lower score never clears a star already earned, and a score
-            // exactly equal to the threshold does not earn it.
-            Level.Star1.Value = Status.Score > Level.Score1 ? true : Level.Star1;
-            Level.Star2.Value = Status.Score > Level.Score2 ? true : Level.Star2;
-            Level.Star3.Value = Status.Score > Level.Score3 ? true : Level.Star3;
+            // equal to the threshold earns it, as Status.Star shows.
+            Level.Star1.Value = Status.Score >= Level.Score1 ? true : Level.Star1;
+            Level.Star2.Value = Status.Score >= Level.Score2 ? true : Level.Star2;
+            Level.Star3.Value = Status.Score >= Level.Score3 ? true : Level.Star3;
 
             // Only levels with GeneralIndex 6 or above count toward ads. The first such win shows
             // none, because the count is 0; an ad then shows on counts 3, 6, 9, and so on.

@@ -84,8 +84,7 @@ namespace Game
         {
             get
             {
-                // Uses >=, unlike the strictly greater test in GameModeNormal.GameWin. A score
-                // equal to Score3 shows 3 stars here but does not set Star3 there.
+                // Uses >=, as GameModeNormal.GameWin does when it saves the stars.
                 if (Score >= Level.Score3)
                 {
                     return 3;

@@ -56,9 +56,8 @@ namespace Game
 
             var levelData = GameModeBase.Ins.Level;
 
-            // The row-major index picks between two sprites; because the index uses the level
-            // width, an even width makes each column one colour instead of a checker pattern.
-            var idx = (int)Y * levelData.Width + (int)X;
+            // The parity of X + Y picks between two sprites, a checker pattern at any level width.
+            var idx = (int)Y + (int)X;
             Ground.sprite = idx % 2 != 0 ? GameSetting.Sprite.Ground1 : GameSetting.Sprite.Ground2;
 
             var showDropBottom = Data.IsDropBottom && Data.IsBottom && levelData.ShowDropArrow;

@@ -890,7 +890,7 @@ namespace Game
                 for (var y = supplyHeight; y >= 0; y--)
                 {
                     var localPos = new Vector3(moveX, ground.transform.localPosition.y + CandyBoard.ItemHeight * y, 0);
-                    var worldPos = candyItem.transform.localToWorldMatrix * localPos;
+                    var worldPos = candyItem.transform.parent.TransformPoint(localPos);
                     candyItem.MovePosList.Add(worldPos);
                 }
 
@@ -1643,8 +1643,8 @@ namespace Game
                     var candyData = CandyDatas[switchPos.Value.x, switchPos.Value.y];
                     var empty = candyData == null || candyData.IsEliminated;
                     var valid = candyData == null || 
-                                candyData.Type == MatchCandyType.Wrapped1 &&
-                                candyData.Type == MatchCandyType.Wrapped2;
+                                candyData.Type != MatchCandyType.Wrapped1 &&
+                                candyData.Type != MatchCandyType.Wrapped2;
                     if (valid && empty) result = switchPos;
                 }
             }
@@ -1749,14 +1749,14 @@ namespace Game
         }
 
         /// <summary>
-        /// True when the two differ by one on either axis; a diagonal pair therefore counts as
+        /// True when the two are one step apart on each axis at most; a diagonal pair counts as
         /// neighbours too.
         /// </summary>
         public static bool IsNeighbour(CandyData data1, CandyData data2)
         {
             var valueX = Mathf.Abs(data1.X - data2.X);
             var valueY = Mathf.Abs(data1.Y - data2.Y);
-            var isNeighbour = valueX == 1 || valueY == 1;
+            var isNeighbour = Mathf.Max(valueX, valueY) == 1;
             return isNeighbour;
         }
 
@@ -1764,7 +1764,7 @@ namespace Game
         {
             var valueX = Mathf.Abs(data1.X - data2.X);
             var valueY = Mathf.Abs(data1.Y - data2.Y);
-            var isNeighbour = valueX == 1 || valueY == 1;
+            var isNeighbour = Mathf.Max(valueX, valueY) == 1;
             return isNeighbour;
         }
 

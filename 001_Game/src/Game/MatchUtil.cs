@@ -559,9 +559,9 @@ namespace Game
             GameModeBase.Ins.Delay(delegate
             {
                 TweenPosition.Begin(fromCandy.Item.AnimaTweenPos, fromCandy.Item.gameObject
-                    , centerPos, preTime, GameSetting.Anime.MatchSpecialPairMergeCurve, true);
+                    , centerPos, mergeTime, GameSetting.Anime.MatchSpecialPairMergeCurve, true);
                 TweenPosition.Begin(toCandy.Item.AnimaTweenPos, toCandy.Item.gameObject
-                    , centerPos, preTime, GameSetting.Anime.MatchSpecialPairMergeCurve, true);
+                    , centerPos, mergeTime, GameSetting.Anime.MatchSpecialPairMergeCurve, true);
             }
             , preTime + 0.01f);
 

@@ -20,7 +20,7 @@ namespace Game
             {
                 // Writes each Key and Value from the Task array of the Task config as an error
                 // log, so they show in the console.
-                Debug.LogError(data.Key + "/t" + data.Value);
+                Debug.LogError(data.Key + "\t" + data.Value);
             }
         }
 

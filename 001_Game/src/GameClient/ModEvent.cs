@@ -52,8 +52,7 @@ namespace GameClient
 
 			if (dic.ContainsKey(eventEnum))
 			{
-				// Removing the last delegate leaves a null entry. InvokeListener would then call a
-				// null act, and that call goes through Error.Run.
+				// Removing the last delegate leaves a null entry, which InvokeListener skips.
 				dic[eventEnum] -= listener;
 			}
 		}
@@ -139,7 +138,7 @@ namespace GameClient
 		private void InvokeListener(Dictionary<EventEnum, Action<EventEnum, object[]>> dic, EventEnum listenerEnum, EventEnum eventEnum, object[] args)
 		{
 			Action<EventEnum, object[]> act;
-			if(!dic.TryGetValue(listenerEnum, out act)) return;
+			if(!dic.TryGetValue(listenerEnum, out act) || act == null) return;
 
 			// Listener exceptions go through Error.Run, so one failing send does not break its
 			// caller.

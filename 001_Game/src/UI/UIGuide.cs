@@ -32,15 +32,16 @@ namespace UI
         }
 
         /// <summary>
-        /// The start and complete events carry identical parameters, so the two cannot be told
-        /// apart in analytics. The level is reported one-based and needs an active game mode.
+        /// The start and complete events differ only in their State. The level is reported
+        /// one-based and needs an active game mode.
         /// </summary>
         public void GuideAnalysisStart(GuideAction guide)
         {
             AnalysisManager.Instance.Event("Guide",
                 "Type", guide.Key,
                 "Step", guide.Index,
-                "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1);
+                "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1,
+                "State", "Start");
         }
 
         public void GuideAnalysisComplete(GuideAction guide)
@@ -48,7 +49,8 @@ namespace UI
             AnalysisManager.Instance.Event("Guide",
                 "Type", guide.Key,
                 "Step", guide.Index,
-                "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1);
+                "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1,
+                "State", "Complete");
         }
     }
 }

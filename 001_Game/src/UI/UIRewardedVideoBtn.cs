@@ -278,7 +278,7 @@ namespace UI
         /// </summary>
         public void GetReward(string itemKey, int rewardValue)
         {
-            AnalysisManager.Instance.Event(itemKey, "GetFromAD", PlayerData.Ins.AnalysisUserID, rewardValue);
+            AnalysisManager.Instance.Event(itemKey, "GetFromAD", PlayerData.Ins != null ? PlayerData.Ins.AnalysisUserID : null, rewardValue);
 
             int lastValue = SaveData.Get(itemKey, 0);
             int newValue = lastValue + rewardValue;

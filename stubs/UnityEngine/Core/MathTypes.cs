@@ -115,6 +115,7 @@ namespace UnityEngine
 	{
 		public const float PI = (float)Math.PI;
 		public static float Abs(float f) => Math.Abs(f);
+		public static float Sign(float f) => f >= 0f ? 1f : -1f;
 		public static int Abs(int i) => Math.Abs(i);
 		public static float Pow(float f, float p) => (float)Math.Pow(f, p);
 		public static float Sin(float f) => (float)Math.Sin(f);

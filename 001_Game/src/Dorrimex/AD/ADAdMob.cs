@@ -120,6 +120,11 @@ namespace Dorrimex.AD
         /// <param name="offPos"></param>
         public void ShowNativeBanner(Vector3 offPos)
         {
+            if (RemoveAD && ADConfig.Ins.RemoveADBanner)
+            {
+                ADDebug.Log("Remove AD : Native Banner");
+                return;
+            }
             // Converts a screen-pixel point into an offset from the screen centre in 160-dpi
             // units, the same units as ScreenWidth and ScreenHeight below. Y is negated because
             // Unity screen Y grows upward while the ad position grows downward. Example: a
@@ -339,7 +344,7 @@ namespace Dorrimex.AD
                 // event carries the loaded state as read when that deferred action runs.
                 UnityThread.ExecuteUpdate(() =>
                 {
-                    AnalysisManager.Instance.Event("AD_RewardedVideo_Reward");
+                    AnalysisManager.Instance.Event("AD_RewardedVideo_Load");
                     OnRewardVideoLoaded();
                     Client.Event.Send(EventEnum.RewardVedioReady, _rewardBasedVideo.IsLoaded());
                 });

@@ -17,6 +17,7 @@ namespace Dorrimex.AD
     public class ADAndroidBase : ADBase
     {
         private AndroidHelper _androidHelper;
+        private Action<bool> _rewardCallback = delegate { };
 
         public const string CODE_SUCCESS = "0";
         public const string CODE_FAIL = "-1";
@@ -98,6 +99,9 @@ namespace Dorrimex.AD
         /// <param name="msg">成功为 0</param>
         public void OnJavaShowRewardedVideo(string msg)
         {
+            // The callback that ShowRewardedVideo was given runs before the OnRewardVideo
+            // subscribers.
+            _rewardCallback(msg == CODE_SUCCESS);
             OnRewardVideo(msg == CODE_SUCCESS);
         }
 
@@ -181,6 +185,7 @@ namespace Dorrimex.AD
 
         public override void ShowRewardedVideo(Action<bool> callback)
         {
+            _rewardCallback = callback;
             AndroidHelper.Invoke("showRewardedVideo");
         }
 

@@ -3,12 +3,13 @@
  * ShowNativeAd starts a coroutine that sends a request and then checks every frame until the load
  * callback sets _unifiedNativeAdLoaded. RefreshUnifiedNativeAd then binds the assets in one of two
  * ways: as a single sized image when MainSpriteOnly is set, or as icon, image, headline, body and
- * call-to-action views. A failed load resets both flags and starts a new request straight away, so
- * loading repeats until one succeeds.
+ * call-to-action views. A failed load resets both flags and starts a new request after ReloadTime
+ * seconds, so loading repeats until one succeeds.
  */
 using System.Collections;
 using System.Collections.Generic;
 using System;
+using Dorrimex.Util;
 using GoogleMobileAds.Api;
 using UnityEngine;
 using UnityEngine.UI;
@@ -51,6 +52,11 @@ namespace Dorrimex.AD
         private UnifiedNativeAd _unifiedNativeAd; //统一Native广告
 
         private Coroutine _loadCoroutine;
+
+        /// <summary>
+        /// Seconds to wait before retrying a failed load.
+        /// </summary>
+        public float ReloadTime = 5f;
 
         #region abstract implement
 
@@ -100,8 +106,9 @@ namespace Dorrimex.AD
 
         protected void RefreshUnifiedNativeAd()
         {
-            // Any exception while binding is logged, not thrown; the loaded flag then keeps its
-            // value, and the coroutine still clears the loading flag.
+            // Any exception while binding is logged, not thrown, and a main-image area left blank
+            // is hidden again; the loaded flag then keeps its value, and the coroutine still
+            // clears the loading flag.
             try
             {
                 if (MainSpriteOnly)
@@ -173,6 +180,7 @@ namespace Dorrimex.AD
             catch (Exception e)
             {
                 ADDebug.Error("Unified NativeAd Show Failed : "+e);
+                if (MainSpriteOnly) NativeArea.gameObject.SetActive(false);
             }
         }
 
@@ -233,8 +241,7 @@ namespace Dorrimex.AD
             // request as still pending.
             _unifiedNativeAdLoading = false;
             _unifiedNativeAdLoaded = false;
-            // Retries at once with no delay.
-            LoadNativeAd();
+            this.ExecuteDelay(LoadNativeAd, ReloadTime);
         }
 
     }

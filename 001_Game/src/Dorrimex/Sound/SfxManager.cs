@@ -30,6 +30,7 @@ namespace Dorrimex.Sound
         protected Dictionary<SfxType, AudioSource> AudioSources = new Dictionary<SfxType, AudioSource>();
         protected Dictionary<SfxType, AudioMixerGroup> AudioMixerGroups = new Dictionary<SfxType, AudioMixerGroup>();
         private Dictionary<string, int> ClipDic = new Dictionary<string, int>();
+        private Coroutine _bgmFadeOut, _bgmStop;
 
         protected override void Awake()
         {
@@ -153,11 +154,11 @@ namespace Dorrimex.Sound
         /// </summary>
         private void ChoosePlay(SfxType type, AudioClip clip, float singleVolume = 1)
         {
-            // The first request stores 0 rather than 1, so three calls in a frame count 0, 1, 2
-            // and the callbacks bring it to 1, 0, -1; only the one reaching 0 plays.
+            // Three calls in a frame count 1, 2, 3 and the callbacks bring it to 2, 1, 0; only the
+            // one reaching 0 plays.
             if (!ClipDic.ContainsKey(clip.name))
             {
-                ClipDic.Add(clip.name, 0);
+                ClipDic.Add(clip.name, 1);
             }
             else
             {
@@ -175,8 +176,9 @@ namespace Dorrimex.Sound
 
         public void PlayBGM(SfxEnum bgm, bool loop = true, float inTime = 1f)
         {
-            // A change of track fades the old one out over half the fade-in time before the new
-            // clip starts; asking for the same track just restarts it.
+            // A change of track starts fading the old one out over half the fade-in time; the new
+            // clip then takes the source at once and cancels that fade-out and its stop. Asking
+            // for the same track just restarts it.
             if (bgm!=CurrentBgm)
             {
                 CurrentBgm = bgm;
@@ -196,6 +198,12 @@ namespace Dorrimex.Sound
         {
             if (clip == null) return;
 
+            // A pending PauseBGM would otherwise fade out and stop the clip started here.
+            if (_bgmStop != null)
+            {
+                StopCoroutine(_bgmFadeOut);
+                StopCoroutine(_bgmStop);
+            }
             BGMSource.clip = clip;
             BGMSource.loop = loop;
             BGMSource.Play();
@@ -205,10 +213,10 @@ namespace Dorrimex.Sound
         }
         public void PauseBGM(float outTime = 1f)
         {
-            StartCoroutine(_BGMFade(outTime, 0f));
+            _bgmFadeOut = StartCoroutine(_BGMFade(outTime, 0f));
             // Stops the source once the fade has had time to finish; the last argument is passed
             // to ExecuteDelay unchanged.
-            this.ExecuteDelay(() =>
+            _bgmStop = this.ExecuteDelay(() =>
             {
                 BGMSource.Stop();
             }, outTime, true);
@@ -221,13 +229,12 @@ namespace Dorrimex.Sound
             float value = GetVolume(SfxType.BGM);
             float diff = targetValue - value;
 
-            // The loop runs only while the volume is below the target, so a fade downwards skips
-            // it and jumps straight to the target.
-            while ((targetValue-value) > 0.000001f)
+            // The loop runs while the volume is still short of the target in the fade's direction,
+            // so it fades both up and down.
+            while (Mathf.Sign(diff) * (targetValue-value) > 0.000001f)
             {
-                // The step is scaled by time, so a larger time gives a faster fade: with diff 1
-                // and time 2, one second of frames covers about twice the distance.
-                value += diff * Time.unscaledDeltaTime * time;
+                // Each frame covers its share of diff, so the fade takes time seconds.
+                value += diff * Time.unscaledDeltaTime / time;
                 SetVolume(SfxType.BGM, value);
                 yield return null;
             }

@@ -94,7 +94,9 @@ namespace TorviVio.CrossAd
 
         protected void SetImage(Texture2D texture)
         {
-            // A new sprite is made on each switch, with its pivot at the bottom-left corner.
+            // A new sprite is made on each switch, with its pivot at the bottom-left corner; the
+            // one it replaces is released.
+            if (Image.sprite != null) Destroy(Image.sprite);
             Image.sprite = Sprite.Create(texture, new Rect(0, 0, texture.width, texture.height), Vector2.zero);
         }
 
