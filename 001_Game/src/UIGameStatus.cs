@@ -161,8 +161,8 @@ public class UIGameStatus : MonoBehaviour
     }
 
     /// <summary>
-    /// Empties the goal icons and the list that indexes them. This keeps TargetList aligned with
-    /// the status targets for the next level.
+    /// Empties the goal icons and the list that holds them, so the next level starts with only its
+    /// own icons.
     /// </summary>
     private void ShowTargetClear()
     {
