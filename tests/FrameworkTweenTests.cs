@@ -23,6 +23,12 @@ namespace Tests
             TweenScale.Begin(go, new Vector3(3, 3, 3), 1);
             go.transform.Rotate(new Vector3(0, 0, 90), 1);
             TweenCanvasGroupAlpha.Begin(go.AddComponent<TweenCanvasGroupAlpha>(), go, 0, 1);
+            var now = Tween.Position(new GameObject("Now").transform, Vector3.zero, new Vector3(100, 0, 0), 0);
+            var other = new GameObject("Other");
+            var retarget = new GameObject("Retarget").AddComponent<TweenScale>();
+            retarget.SetTarget(other);                  // after its Awake
+            retarget.To = new Vector3(2, 2, 2);
+            retarget.Play();
 
             Engine.Advance(0.5f);
             Assert.InRange(go.transform.position.x, 47f, 53f);
@@ -30,6 +36,8 @@ namespace Tests
             Assert.InRange(go.transform.eulerAngles.z, 43f, 47f);
             Assert.InRange(group.alpha, 0.45f, 0.55f);
             Assert.Equal(0, finished);
+            Assert.Equal(100, now.transform.position.x, 3);  // no duration: at its end at once
+            Assert.False(now.IsPlaying);
 
             Engine.Advance(0.6f);
             Assert.Equal(100, go.transform.position.x, 3);
@@ -38,6 +46,8 @@ namespace Tests
             Assert.Equal(0, group.alpha, 3);
             Assert.Equal(1, finished);
             Assert.False(move.IsPlaying);
+            Assert.Equal(2, other.transform.localScale.x, 3);
+            Assert.Equal(1, retarget.transform.localScale.x, 3);
             Assert.Empty(Engine.Errors);
         }
 
@@ -65,6 +75,11 @@ namespace Tests
             Engine.Advance(0.5f);
             Assert.Equal(0, pingPongOnce.transform.position.x, 3);
             Assert.True(loop.IsPlaying);
+
+            loop.Stop();
+            loop.SetEnd();                              // a stopped tween is only set
+            Assert.Equal(100, loop.transform.position.x, 3);
+            Assert.False(loop.IsPlaying);
             Assert.Empty(Engine.Errors);
         }
 

@@ -55,7 +55,7 @@ namespace Dorrimex.UI.Tween
 
     public virtual float Factor()
     {
-      // Cleared first so that the grouped, delay and zero-duration paths all leave NowFactor at 0,
+      // Cleared first so that the grouped and delay paths both leave NowFactor at 0,
       // which is the value TweenUpdate reads instead of the return value.
       NowFactor = 0;
       if (IsInGroup)
@@ -69,69 +69,71 @@ namespace Dorrimex.UI.Tween
         DelayTimer += RealTime;
         return 0;
       }
-      if (Mathf.Abs(Duration) < 0.000001f)
-      {
-        // Returns before RunTime advances, which avoids dividing by a near-zero Duration below.
-        return 0.001f;
-      }
       float run = RealTime;
       // Example: Duration 2, RunTime 1.5 and a step of 0.1 give 1.6 going forward (factor 0.8) or
       // 1.4 going backward (factor 0.7).
       RunTime += IsPlayBackword ? -run : run;
-      float factor = RunTime / Duration;
-      switch (PlayType)
+      // A near-zero Duration is not divided by: the tween is at its end at once (at its start when
+      // playing backward), so it ends as its PlayType says.
+      float factor = Mathf.Abs(Duration) < 0.000001f ? (IsPlayBackword ? 0 : 1) : RunTime / Duration;
+      // The end behaviour belongs to playback: a stopped or paused tween that is only set (SetStart,
+      // SetEnd, SetSchedule) takes the value and neither restarts nor fires its events.
+      if (IsPlaying)
       {
-        case PlayType.Once:
-          if (factor >= 1)
-          {
-            Stop();
-          }
-          // Playing backward, Once stops on reaching the start instead of the end.
-          if (factor <= 0 && IsPlayBackword)
-          {
-            Stop();
-          }
-          break;//Once
-        case PlayType.RepeatForever:
-        case PlayType.Loop:
-          if (factor >= 1)
-          {
-            // Restart goes through Stop, so in the generic subclass OnFinish and then OnStart fire
-            // on every lap, and the delay is skipped because Stop marks it as elapsed for non-Once
-            // types.
-            PlayCount++;
-            Restart();
-          }
-          break;//Loop
-        case PlayType.PingPong:
-          if (factor >= 1)
-          {
-            // PlayBackword snaps RunTime to Duration and reverses direction; reaching 0 again
-            // counts one round trip.
-            PlayBackword();
-          }
-          if (factor <= 0)
-          {
-            PlayCount++;
-            Restart();
-          }
-          break;//PingPong
-        case PlayType.PingPongOnce:
-          if (factor >= 1)
-          {
-            PlayBackword();
-          }
-          if (factor <= 0)
-          {
-            PlayCount++;
-            // PlayCount is at least 1 right after the increment, so the first return to the start
-            // always stops the tween.
-            if (PlayCount >= 1)
+        switch (PlayType)
+        {
+          case PlayType.Once:
+            if (factor >= 1)
             {
               Stop();
             }
-          }
-          break;//PingPongOnce   
+            // Playing backward, Once stops on reaching the start instead of the end.
+            if (factor <= 0 && IsPlayBackword)
+            {
+              Stop();
+            }
+            break;//Once
+          case PlayType.RepeatForever:
+          case PlayType.Loop:
+            if (factor >= 1)
+            {
+              // Restart goes through Stop, so in the generic subclass OnFinish and then OnStart fire
+              // on every lap, and the delay is skipped because Stop marks it as elapsed for non-Once
+              // types.
+              PlayCount++;
+              Restart();
+            }
+            break;//Loop
+          case PlayType.PingPong:
+            if (factor >= 1)
+            {
+              // PlayBackword snaps RunTime to Duration and reverses direction; reaching 0 again
+              // counts one round trip.
+              PlayBackword();
+            }
+            if (factor <= 0)
+            {
+              PlayCount++;
+              Restart();
+            }
+            break;//PingPong
+          case PlayType.PingPongOnce:
+            if (factor >= 1)
+            {
+              PlayBackword();
+            }
+            if (factor <= 0)
+            {
+              PlayCount++;
+              // PlayCount is at least 1 right after the increment, so the first return to the start
+              // always stops the tween.
+              if (PlayCount >= 1)
+              {
+                Stop();
+              }
+            }
+            break;//PingPongOnce   
+        }
       }
 
       // Overshoot past either end is clamped before easing, so a factor of 1.05 becomes 1.
@@ -412,7 +414,7 @@ namespace Dorrimex.UI.Tween
     public TComponent Component
     {
       // Fetched lazily from Target, which can differ from this GameObject after SetTarget; Awake
-      // instead fills it from this component's own GameObject.
+      // instead fills it from this component's own GameObject, and SetTarget clears it.
       get { return _component ?? (_component = Target.GetComponent<TComponent>()); }
       internal set { _component = value; }
     }
@@ -423,6 +425,12 @@ namespace Dorrimex.UI.Tween
     {
       base.Awake();
       Component = GetComponent<TComponent>();
+    }
+
+    public override void SetTarget(GameObject target)
+    {
+      base.SetTarget(target);
+      Component = null;
     }
 
     public override void Play()
