@@ -53,6 +53,7 @@ namespace Tests
             ui.Back();
             Assert.False(top.gameObject.activeSelf);
             Assert.True(dialog.gameObject.activeSelf);
+            Assert.Same(dialog, ui.Current);
             ui.Back();
             Assert.Equal(0, ui.Dialog.ShowCount);
             Assert.Equal(2, ui.Menu.ShowCount);
@@ -69,6 +70,13 @@ namespace Tests
             Assert.Equal(0, ui.Dialog.ShowCount);
             Assert.Equal(1, ui.Menu.ShowCount);
             Assert.True(first.gameObject.activeSelf);
+
+            ui.Dialog.Show("UIRate");
+            var rate = ui.Current;
+            ui.Dialog.Show("UIRate");
+            ui.Dialog.Unload(ui.Current);               // a second copy goes: Ins stays on the first
+            Engine.Frame();
+            Assert.Same(rate, UIRate.Ins);
             Assert.Empty(Engine.Errors);
         }
     }

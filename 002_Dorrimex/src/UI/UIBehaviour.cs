@@ -220,13 +220,13 @@ namespace Dorrimex.UI
     public class UIBehaviour<T> : UIBehaviour where T : UIBehaviour<T>
     {
         /// <summary>
-        /// Shared by all instances of T; set by the first T to awake and cleared in OnDestroy.
+        /// Shared by all instances of T; set by the first T to awake and cleared in its OnDestroy.
         /// </summary>
         protected static T Instance;
 
         /// <summary>
-        /// Set by OnDestroy so that Ins returns null instead of searching or preloading during
-        /// teardown; the next Awake of a T clears it.
+        /// Set by the stored instance's OnDestroy so that Ins returns null instead of searching or
+        /// preloading during teardown; the next Awake of a T clears it.
         /// </summary>
         private static bool _isAppQuiting = false;
 
@@ -272,6 +272,9 @@ namespace Dorrimex.UI
 
         protected virtual void OnDestroy()
         {
+            // Only the stored instance clears it; another T going leaves Ins on the live one.
+            if (Instance != this)
+                return;
             Instance = null;
             _isAppQuiting = true;
         }

@@ -43,8 +43,8 @@ namespace Dorrimex.UI
         }
 
         /// <summary>
-        /// Returns the topmost visible screen: the last shown dialog, else the last shown menu,
-        /// else whatever the Tip pool's Current last held.
+        /// Returns the topmost visible screen: the top dialog, else the top menu, else whatever
+        /// the Tip pool's Current last held.
         /// </summary>
         public UIBehaviour Current
         {

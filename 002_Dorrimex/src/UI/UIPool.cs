@@ -51,7 +51,7 @@ namespace Dorrimex.UI
             get { return ShowList.Count; }
         }
         /// <summary>
-        /// Set only in Show, to the copy just pushed.
+        /// Set in Show to the copy just pushed, and in Back to the new top (null once none is left).
         /// </summary>
         public UIBehaviour Current { get; internal set; }
 
@@ -98,12 +98,14 @@ namespace Dorrimex.UI
                 return;
 
             // There are three cases. The top screen goes through Back, so the one beneath is
-            // restored. A buried screen is removed and the stack re-sorted. A hidden copy leaves
-            // HideList. The object is destroyed in every case, even if neither list held it.
+            // restored, and then leaves the HideList that Back put it in. A buried screen is
+            // removed and the stack re-sorted. A hidden copy leaves HideList. The object is
+            // destroyed in every case, even if neither list held it.
             var index = ShowList.IndexOf(ui);
             if (index >= 0 && index == ShowList.Count - 1)
             {
                 Back();
+                HideList.Remove(ui);
             }
             else if(index >= 0)
             {
@@ -184,6 +186,7 @@ namespace Dorrimex.UI
             Pool.Despawn(ui.gameObject);
             ShowList.Remove(ui);
             HideList.Add(ui);
+            this.Current = ShowList.Last();
             ui.SendMessage("OnUIDespawn", SendMessageOptions.DontRequireReceiver);
             UIController.Ins.OnHide.Invoke(ui);
 
