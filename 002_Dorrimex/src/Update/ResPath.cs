@@ -2,8 +2,9 @@
  * Gives the folder for downloaded updates, which is Update under persistentDataPath, and the
  * folder for bundled assets, which is streamingAssetsPath. It also gives the path of the version
  * file and string helpers that turn file paths into resource keys, hashed file names and paths
- * with new extensions. Both folder properties create their directory when it is missing, so
- * callers can write there at once. GetResPath and GetEncryptFilePath finish through
+ * with new extensions. UpdatePath creates its directory when it is missing, so callers can write
+ * there at once; AssetBundlePath does so only in the editor, as a build's streaming assets are
+ * inside the package or read-only. GetResPath and GetEncryptFilePath finish through
  * FormatAssetPath, so their results use '/' separators.
  */
 using System;
@@ -39,8 +40,10 @@ namespace Dorrimex.Update
             get
             {
                 string path = Application.streamingAssetsPath;
+#if UNITY_EDITOR
                 if (!Directory.Exists(path))
                     Directory.CreateDirectory(path);
+#endif
                 return path;
             }
         }
@@ -74,13 +77,13 @@ namespace Dorrimex.Update
         }
 
         /// <summary>
-        /// E.g. "a/b.txt" with ".asset" gives "a/b.asset". A path with no dot just gets the
-        /// extension appended.
+        /// E.g. "a/b.txt" with ".asset" gives "a/b.asset". A path whose file name has no dot (as
+        /// "a.b/c") just gets the extension appended.
         /// </summary>
         public static string ReExtension(string path, string extension)
         {
             var idx = path.LastIndexOf('.');
-            if(idx > -1)
+            if(idx > path.LastIndexOfAny(new[] { '/', '\\' }))
             {
                 path = path.Substring(0, idx);
             }

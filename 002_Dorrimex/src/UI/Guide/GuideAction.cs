@@ -111,8 +111,13 @@ namespace Dorrimex.UI.Guide
                 UIGuideMask.Ins.gameObject.SetActive(true);
                 UIGuideMask.Ins.ClearHighlight();
             }
-            // Index is reset together with Step, so a restarted guide begins again at the first
-            // step. OnStart fires only after the first step is already running.
+            // A running step is stopped first. Index is reset together with Step, so a restarted
+            // guide begins again at the first step. OnStart fires only after the first step is
+            // already running.
+            if (Step != null)
+            {
+                StopStep(Step);
+            }
             Step = Steps.First();
             Index = 0;
             StartStep(Step);
