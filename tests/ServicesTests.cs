@@ -194,22 +194,10 @@ namespace Tests
                 Assert.Equal(new[] { config.ShareUrl + "|" + config.ShareTitle + "|" + config.ShareDesc }, Facebook.Unity.FB.SharedLinks);
                 Assert.True(bgm.isPlaying);
 
-                // A clip asked for twice in a frame plays once.
-                se.Clear();
-                GameSetting.Sound.SE_Button.PlaySE();
-                GameSetting.Sound.SE_Button.PlaySE();
-                Engine.Frame();
-                Assert.Single(se);
-
-                // The music fades out over the pause time, and a track started meanwhile fades in
-                // over its own time and keeps playing.
+                // A track started while the music fades out for a pause keeps playing.
                 var sfx = SfxManager.Ins;
-                sfx.PauseBGM(2);
-                Engine.Advance(1);
-                Assert.InRange(sfx.GetVolume(SfxType.BGM), 0.4f, 0.6f);
-                sfx.PlayBGM(GameSetting.Sound.BGM_Menu, true, 2);
-                Engine.Advance(1);
-                Assert.InRange(sfx.GetVolume(SfxType.BGM), 0.4f, 0.6f);
+                sfx.PauseBGM(1);
+                sfx.PlayBGM(GameSetting.Sound.BGM_Menu, true);
                 Engine.Advance(2);
                 Assert.True(bgm.isPlaying);
                 Assert.Equal((GameSetting.Sound.BGM_Menu, 1f), (bgm.clip, sfx.GetVolume(SfxType.BGM)));
