@@ -584,7 +584,7 @@ namespace Game
                 }
             }
             MatchCore.SupplyDropItem(supplyData);
-            MatchCore.SupplyProtableMultilayerBlockers(supplyData);
+            MatchCore.SupplyPortableMultilayerBlockers(supplyData);
             OnSupplyCandies(supplyData);
 		}
 

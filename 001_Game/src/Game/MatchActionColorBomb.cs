@@ -25,9 +25,7 @@ namespace Game
         public override List<MatchActionBase> GetMatch()
         {
             // A straight line of five gives a colour bomb.
-            List<MatchActionBase> result = GetMatchByTemplates<MatchActionColorBomb>(Templates, true, false);
-
-            return result;
+            return GetMatchByTemplates<MatchActionColorBomb>(Templates, true, false);
         }
 
         public override void Eliminate()

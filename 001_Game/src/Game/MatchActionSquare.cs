@@ -19,9 +19,7 @@ namespace Game
         {
             // A 2x2 block of one colour. No square candy exists, so the match only clears its
             // four candies.
-            List<MatchActionBase> result = GetMatchByTemplates<MatchActionSquare>(Templates, true, false);
-
-            return result;
+            return GetMatchByTemplates<MatchActionSquare>(Templates, true, false);
         }
     }
 }

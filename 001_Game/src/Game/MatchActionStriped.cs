@@ -26,9 +26,7 @@ namespace Game
         public override List<MatchActionBase> GetMatch()
         {
             // A straight line of four gives a striped candy.
-            List<MatchActionBase> result = GetMatchByTemplates<MatchActionStriped>(Templates, true, false);
-
-            return result;
+            return GetMatchByTemplates<MatchActionStriped>(Templates, true, false);
         }
 
         public override void Eliminate()

@@ -39,7 +39,6 @@ namespace Game
 
         public override void Eliminate()
         {
-            CandyData candyData = FromCandy;
             CandyData bombCandy = ToCandy;
             //碰撞时间
             float time = 0;
@@ -74,7 +73,7 @@ namespace Game
                     GameModeBase.Ins.Delay(() =>
                     {
                         //变为条纹
-                        MatchAxisType axisType = (MatchAxisType)(RandUtil.RandInt(0, 100) > 49 ? 0 : 1);
+                        MatchAxisType axisType = RandUtil.RandInt(0, 100) > 49 ? MatchAxisType.Horizontal : MatchAxisType.Vertical;
                         MatchUtil.Change(temp, MatchCandyType.Striped, colorValue, 1, 1, axisType);
                         temp.Item.SpawnFx(GameSetting.Fx.EliminateColorBombTarget);
                         MonoSingleton<SfxManager>.Ins.PlayOneShot(SfxType.SE, Setting.Se);

@@ -41,7 +41,6 @@ namespace Game
             float time = 0;
 
             CandyData candyData = From;
-            CandyData bombCandy = To;
 
             Color color = candyData.Color;
             //移动碰撞

@@ -60,24 +60,24 @@ namespace Game
                 MatchUtil.AddScore(candy, Score.EliminateOtherScore, color);
             };
 
-            float timeBottom = 0;
-            timeBottom = MatchUtil.EliminateLine(candyData, MatchAxisType.Horizontal, specialPairTime, callback);
-            times.Add(timeBottom);
-            MatchUtil.SpwanFx(Setting.Fx, MatchCore.GroundItems[i, j].transform.position, 0, specialPairTime);
+            float lineTime = 0;
+            lineTime = MatchUtil.EliminateLine(candyData, MatchAxisType.Horizontal, specialPairTime, callback);
+            times.Add(lineTime);
+            MatchUtil.SpawnFx(Setting.Fx, MatchCore.GroundItems[i, j].transform.position, 0, specialPairTime);
             // The neighbouring lines are passed by coordinate, so an index off the board is
             // allowed here. The effect calls below check the bounds themselves before they index
             // GroundItems.
-            timeBottom = MatchUtil.EliminateLine(i, j - 1, MatchAxisType.Horizontal, specialPairTime, false, callback);
-            times.Add(timeBottom);
+            lineTime = MatchUtil.EliminateLine(i, j - 1, MatchAxisType.Horizontal, specialPairTime, false, callback);
+            times.Add(lineTime);
             if (j - 1 >= 0) //加特效
             {
-                MatchUtil.SpwanFx(Setting.Fx, MatchCore.GroundItems[i, j - 1].transform.position, 0, specialPairTime);
+                MatchUtil.SpawnFx(Setting.Fx, MatchCore.GroundItems[i, j - 1].transform.position, 0, specialPairTime);
             }
-            timeBottom = MatchUtil.EliminateLine(i, j + 1, MatchAxisType.Horizontal, specialPairTime, false, callback);
-            times.Add(timeBottom);
+            lineTime = MatchUtil.EliminateLine(i, j + 1, MatchAxisType.Horizontal, specialPairTime, false, callback);
+            times.Add(lineTime);
             if (j + 1 < MatchCore.Height) //加特效
             {
-                MatchUtil.SpwanFx(Setting.Fx, MatchCore.GroundItems[i, j + 1].transform.position, 0, specialPairTime);
+                MatchUtil.SpawnFx(Setting.Fx, MatchCore.GroundItems[i, j + 1].transform.position, 0, specialPairTime);
             }
 
             // The column wave waits for the longest of the three row clears.
@@ -86,20 +86,20 @@ namespace Game
             time += delayTime;
             time += GameSetting.Anime.MatchThreeTime;
 
-            timeBottom = MatchUtil.EliminateLine(candyData, MatchAxisType.Vertical, specialPairTime + delayTime, callback);
-            times.Add(timeBottom);
-            MatchUtil.SpwanFx(Setting.Fx, MatchCore.GroundItems[i, j].transform.position, 90, specialPairTime + delayTime);
-            timeBottom = MatchUtil.EliminateLine(i - 1, j, MatchAxisType.Vertical, specialPairTime + delayTime, false, callback);
-            times.Add(timeBottom);
+            lineTime = MatchUtil.EliminateLine(candyData, MatchAxisType.Vertical, specialPairTime + delayTime, callback);
+            times.Add(lineTime);
+            MatchUtil.SpawnFx(Setting.Fx, MatchCore.GroundItems[i, j].transform.position, 90, specialPairTime + delayTime);
+            lineTime = MatchUtil.EliminateLine(i - 1, j, MatchAxisType.Vertical, specialPairTime + delayTime, false, callback);
+            times.Add(lineTime);
             if (i - 1 >= 0)//加特效
             {
-                MatchUtil.SpwanFx(Setting.Fx, MatchCore.GroundItems[i - 1, j].transform.position, 90, specialPairTime + delayTime);
+                MatchUtil.SpawnFx(Setting.Fx, MatchCore.GroundItems[i - 1, j].transform.position, 90, specialPairTime + delayTime);
             }
-            timeBottom = MatchUtil.EliminateLine(i + 1, j, MatchAxisType.Vertical, specialPairTime + delayTime, false, callback);
-            times.Add(timeBottom);
+            lineTime = MatchUtil.EliminateLine(i + 1, j, MatchAxisType.Vertical, specialPairTime + delayTime, false, callback);
+            times.Add(lineTime);
             if (i + 1 < MatchCore.Width)
             {
-                MatchUtil.SpwanFx(Setting.Fx, MatchCore.GroundItems[i + 1, j].transform.position, 90, specialPairTime + delayTime);
+                MatchUtil.SpawnFx(Setting.Fx, MatchCore.GroundItems[i + 1, j].transform.position, 90, specialPairTime + delayTime);
             }
             delayTime = times.Max();
             time += delayTime;

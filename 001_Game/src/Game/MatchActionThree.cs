@@ -25,8 +25,7 @@ namespace Game
         public override List<MatchActionBase> GetMatch()
         {
             // A plain line of three, with no special candy spawned.
-            var result = GetMatchByTemplates<MatchActionThree>(Templates, true, false);
-            return result;
+            return GetMatchByTemplates<MatchActionThree>(Templates, true, false);
         }
     }
 }

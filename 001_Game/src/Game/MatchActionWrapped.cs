@@ -62,9 +62,7 @@ namespace Game
         public override List<MatchActionBase> GetMatch()
         {
             // An L or T shape of five gives a wrapped candy.
-            List<MatchActionBase> result = GetMatchByTemplates<MatchActionWrapped>(Templates, true, false);
-
-            return result;
+            return GetMatchByTemplates<MatchActionWrapped>(Templates, true, false);
         }
 
         public override void Eliminate()

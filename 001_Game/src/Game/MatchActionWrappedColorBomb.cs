@@ -40,7 +40,6 @@ namespace Game
         public override void Eliminate()
         {
             CandyBoard.Ins.Shake(GameSetting.Anime.SpecialCandyMatchShakeArgs, GameSetting.Anime.SpecialCandyMatchShakeTime);
-            CandyData candyData = FromCandy;
             CandyData bombCandy = ToCandy;
             //碰撞时间
             float time = 0;

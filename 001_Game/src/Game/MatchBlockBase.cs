@@ -156,11 +156,11 @@ namespace Game
                     targetPos = target.transform.GetChild(0).position;
                 }
             }
-            var camDis = Vector3.Distance(CandyBoard.Ins.transform.position, targetPos);
+            var boardDis = Vector3.Distance(CandyBoard.Ins.transform.position, targetPos);
             var dis = Vector3.Distance(blockItem.transform.position, targetPos);
             // Nearer blocks fly faster: at half the board-to-goal distance the time is 0.75 of
             // CollectFlyTime, with a floor of 0.5 only at zero distance.
-            var flyTime = GameSetting.Anime.CollectFlyTime * Mathf.LerpUnclamped(0.5f, 1f, dis / camDis);
+            var flyTime = GameSetting.Anime.CollectFlyTime * Mathf.LerpUnclamped(0.5f, 1f, dis / boardDis);
             var disTime = 0.15f;
             FxBoard.Ins.SpawnFx(Setting.FxCollect, blockData.Item.transform.position);
             GameModeBase.Ins.Delay(() =>

@@ -48,9 +48,7 @@ namespace Game
             if (MatchCore.Status.BlockCloneHandleCreateClone) return 0f;
             if (!MatchCore.Status.BlockCloneHandleOperate) return 0f;
 
-            float result = ReplaceCandyItem();
-
-            return result;
+            return ReplaceCandyItem();
         }
         /// <summary>
         /// The flag is set only when a live block is eliminated, so a repeat call on an already
@@ -198,8 +196,7 @@ namespace Game
 
             // Covers the shrink plus the grow. The extra 0.01 keeps the next step strictly after
             // the last tween.
-            float result = GameSetting.Anime.SpawnTime + GameSetting.Anime.EliminateTime + 0.01f;
-            return result;
+            return GameSetting.Anime.SpawnTime + GameSetting.Anime.EliminateTime + 0.01f;
         }
         #endregion
     }

@@ -42,9 +42,7 @@ namespace Game
             if (MatchCore.Status.BlockCloneHandleCreateClone) return 0f;
             if (!MatchCore.Status.BlockCloneHandleOperate) return 0f;
 
-            float result = MatchBlockClone.ReplaceCandyItem();
-
-            return result;
+            return MatchBlockClone.ReplaceCandyItem();
         }
         #endregion
     }

@@ -341,13 +341,13 @@ namespace Game
                             targetPos = temp.transform.GetChild(0).position;
             }
 
-            float dis1 = Vector3.Distance(CandyBoard.Ins.transform.position, targetPos);
-            float dis2 = Vector3.Distance(item.transform.position, targetPos);
+            float boardDistance = Vector3.Distance(CandyBoard.Ins.transform.position, targetPos);
+            float itemDistance = Vector3.Distance(item.transform.position, targetPos);
 
             // The flight time scales with distance, between half and full CollectFlyTime. Example:
             // an item at the board's own distance from the target gets the full time, and one at
             // distance 0 gets half.
-            float flyTime = GameSetting.Anime.CollectFlyTime * Mathf.LerpUnclamped(0.5f, 1, dis2 / dis1);
+            float flyTime = GameSetting.Anime.CollectFlyTime * Mathf.LerpUnclamped(0.5f, 1, itemDistance / boardDistance);
             float disTime = 0.15f;
 
             candyData.Item.SpawnFx(candyData.Setting.GetFxCollect(candyData.Value), candyData.Axis == MatchAxisType.Vertical ? 90 : 0);

@@ -136,7 +136,7 @@ namespace Game
         /// Candies are visited first, including ones that can't be cleared, then each ground and
         /// its top block, in row-major order.
         /// </summary>
-        public static void ForEcahEverything(Action<CandyData> onCandy, Action<GroundData> onGround, Action<BlockData> onBlock)
+        public static void ForEachEverything(Action<CandyData> onCandy, Action<GroundData> onGround, Action<BlockData> onBlock)
         {
             ForEachCandy(candyData =>
             {
@@ -314,8 +314,7 @@ namespace Game
         public static int GetRandColorIndex(LevelData level)
         {
             var count = level != null && level.ColorLimit > 0 ? (int)level.ColorLimit : GameSetting.Sprite.Colorful.Count - 1;
-            var value = RandUtil.RandInt(1, count + 1);
-            return value;
+            return RandUtil.RandInt(1, count + 1);
         }
 
         /// <summary>
@@ -417,9 +416,7 @@ namespace Game
         public static CandyItem SpawnCandyItem(MatchCandyType type, int x, int y, int value, MatchAxisType axis)
         {
             var candyData = CreateCandyData(Level, type, x, y, value, axis);
-            var candyItem = SpawnCandyItem(candyData, x, y);
-
-            return candyItem;
+            return SpawnCandyItem(candyData, x, y);
         }
         
         /// <summary>
@@ -489,9 +486,7 @@ namespace Game
         public static BlockItem SpawnBlockItem(MatchBlockType type, int x, int y, int value)
         {
             var blockData = CreateBlockData(Level, type, x, y, value, false);
-            var blockItem = SpawnBlockItem(blockData, x, y);
-
-            return blockItem;
+            return SpawnBlockItem(blockData, x, y);
         }
         
         public static void DespawnBlockItem(BlockItem blockItem, float delayDespawnTime = 0)
@@ -649,7 +644,7 @@ namespace Game
             }
 
             SupplyDropItem(supplyCandies);
-            SupplyProtableMultilayerBlockers(supplyCandies);
+            SupplyPortableMultilayerBlockers(supplyCandies);
             
             GameModeBase.OnSupplyCandies(supplyCandies);
 
@@ -682,7 +677,7 @@ namespace Game
         
         public static List<CandyData> GetCandyDropLeftRight(List<CandyData> candyDatas, List<CandyData> movedCandyList, bool includeMoved = false)
         {
-            var directDownCandies = candyDatas.FindAll(candyData =>
+            var diagonalDropCandies = candyDatas.FindAll(candyData =>
             {
                 if (includeMoved == false && movedCandyList.Contains(candyData)) return false;
 
@@ -690,18 +685,18 @@ namespace Game
                 return drop.DropDirection == MatchDirectionType.LeftDown || drop.DropDirection == MatchDirectionType.RightDown;
             });
             
-            return directDownCandies;
+            return diagonalDropCandies;
         }
         
         /// <summary>
-        /// Moves a piece one cell toward its drop target, or records a wait when forceWiat is set
+        /// Moves a piece one cell toward its drop target, or records a wait when forceWait is set
         /// or no target exists; returns true when the piece moved or counted a wait step. For a
         /// straight drop of more than one cell the piece waits until WaitStepCount reaches the
         /// distance, then replaces its queued wait positions with each cell it passes. For example,
         /// with moveY 3 the piece waits two rounds, then drops 2 placeholder entries and appends 3
         /// cell positions, so its list still grows by one per round.
         /// </summary>
-        public static bool Drop(CandyData candyData, bool forceWiat = false)
+        public static bool Drop(CandyData candyData, bool forceWait = false)
         {
             var drop = MatchDrop.GetDrop(candyData);
             // First throws when the list holds no non-null cell, so the null check below only
@@ -709,7 +704,7 @@ namespace Game
             var groundData = drop.DropableGroundList.First(ground => ground != null);
             var candyItem = candyData.Item;
             
-            if (forceWiat || groundData == null)
+            if (forceWait || groundData == null)
             {
                 var pos = GroundItems[candyData.X, candyData.Y].transform.position;
                 candyItem.MovePosList.Add(pos);
@@ -865,7 +860,7 @@ namespace Game
         /// </summary>
         public static int DoSupply(int step, int supplyHeight, List<CandyData> supplyCandies)
         {
-            var eliminatedList = GetCandies(null, true, true);
+            var boardCandies = GetCandies(null, true, true);
             var emptyCount = 0;
 
             for (var x = 0; x < Width; x++)
@@ -900,13 +895,13 @@ namespace Game
 
             // On the first step, with no pieces on the board at all, this runs one drop pass in
             // drop-priority order.
-            if (step == 0 && eliminatedList.Count == 0)
+            if (step == 0 && boardCandies.Count == 0)
             {
-                eliminatedList = GetCandies();
-                eliminatedList = SortWithDropPriority(eliminatedList);
-                for (var i = 0; i < eliminatedList.Count; i++)
+                boardCandies = GetCandies();
+                boardCandies = SortWithDropPriority(boardCandies);
+                for (var i = 0; i < boardCandies.Count; i++)
                 {
-                    var candyData = eliminatedList[i];
+                    var candyData = boardCandies[i];
                     Drop(candyData);
                 }
             }
@@ -1007,7 +1002,7 @@ namespace Game
         /// with value 1, using the level's probability. Run after drop items, so drop items are
         /// never converted.
         /// </summary>
-        public static void SupplyProtableMultilayerBlockers(List<CandyData> supplyCandies)
+        public static void SupplyPortableMultilayerBlockers(List<CandyData> supplyCandies)
         {
             for (var i = 0; i < supplyCandies.Count; i++)
             {
@@ -1180,26 +1175,22 @@ namespace Game
 
         public static bool CheckCollect(LevelTargetBase levelTarget, CandyData candyData)
         {
-            var collected = LevelTargetCollectCandyItem.Check(levelTarget, candyData);
-            return collected;
+            return LevelTargetCollectCandyItem.Check(levelTarget, candyData);
         }
 
         public static bool CheckCollect(LevelTargetBase levelTarget, BlockData blockData)
         {
-            var collected = LevelTargetCollectBlockItem.Check(levelTarget, blockData);
-            return collected;
+            return LevelTargetCollectBlockItem.Check(levelTarget, blockData);
         }
 
         public static bool CheckCollect(LevelTargetBase levelTarget, MatchActionBase matchAction)
         {
-            var collected = LevelTargetCollectMatch.Check(levelTarget, matchAction);
-            return collected;
+            return LevelTargetCollectMatch.Check(levelTarget, matchAction);
         }
 
         public static bool CheckCollect(LevelTargetBase levelTarget, MatchActionSpecialPairBase matchAction)
         {
-            var collected = LevelTargetCollectSpecialPair.Check(levelTarget, matchAction);
-            return collected;
+            return LevelTargetCollectSpecialPair.Check(levelTarget, matchAction);
         }
 
         public static bool CheckMatch()
@@ -1446,7 +1437,7 @@ namespace Game
         {
             var time = 0f;
             
-            ForEcahEverything(candyData =>
+            ForEachEverything(candyData =>
             {
                 var t = candyData.Logic.BeforeMatch(candyData);
                 if (t > time) time = t;
@@ -1463,7 +1454,7 @@ namespace Game
         {
             var time = 0f;
             
-            ForEcahEverything(candyData =>
+            ForEachEverything(candyData =>
             {
                 var t = candyData.Logic.AfterMatch(candyData);
                 if (t > time) time = t;
@@ -1480,7 +1471,7 @@ namespace Game
         {
             var time = 0f;
             
-            ForEcahEverything(candyData =>
+            ForEachEverything(candyData =>
             {
                 var t = candyData.Logic.OnOperate(candyData);
                 if (t > time) time = t;
@@ -1497,7 +1488,7 @@ namespace Game
         {
             var time = 0f;
             
-            ForEcahEverything(candyData =>
+            ForEachEverything(candyData =>
             {
                 var t = candyData.Logic.OnTurnOver(candyData);
                 if (t > time) time = t;
@@ -1679,40 +1670,38 @@ namespace Game
         public static float SpawnWithMatch(MatchActionBase matchAction, MatchCandyType type, float delayTime = 0)
         {
             var matchCandy = MatchCandyDic.GetValue(type);
-            var time = matchCandy.SpawnWithMatch(matchAction, delayTime);
-            return time;
+            return matchCandy.SpawnWithMatch(matchAction, delayTime);
         }
 
         public static float Spawn(MatchCandyType type, int x, int y, int value, MatchAxisType axis, float delayTime = 0f)
         {
             var item = MatchCore.SpawnCandyItem(type, x, y, value, axis);
-            var time = item.Data.Logic.Spawn(item.Data, delayTime);
-            return time;
+            return item.Data.Logic.Spawn(item.Data, delayTime);
         }
         
         /// <summary>
-        /// Both moves pass clearOrginal false, so each cell is overwritten by the incoming piece
+        /// Both moves pass clearOriginal false, so each cell is overwritten by the incoming piece
         /// and neither cell ends up empty.
         /// </summary>
         public static void Switch(CandyData candy1, CandyData candy2, bool test = false)
         {
             var originalX = candy1.X;
             var originalY = candy1.Y;
-            MoveTo(candy1, GroundDatas[candy2.X, candy2.Y], clearOrginal:false, test:test);
-            MoveTo(candy2, GroundDatas[originalX, originalY], clearOrginal:false, test:test);
+            MoveTo(candy1, GroundDatas[candy2.X, candy2.Y], clearOriginal:false, test:test);
+            MoveTo(candy2, GroundDatas[originalX, originalY], clearOriginal:false, test:test);
         }
 
         /// <summary>
-        /// Updates both the view and the data arrays for a move; with clearOrginal false the old
+        /// Updates both the view and the data arrays for a move; with clearOriginal false the old
         /// cell is left as it is, which Switch needs because its second move writes into that cell.
         /// </summary>
-        public static void MoveTo(CandyData candyData, GroundData groundData, bool clearOrginal = true, bool test = false)
+        public static void MoveTo(CandyData candyData, GroundData groundData, bool clearOriginal = true, bool test = false)
         {
             var x = candyData.X;
             var y = candyData.Y;
             var candyItem = candyData.Item;
             
-            if (x >= 0 && y >= 0 && clearOrginal)
+            if (x >= 0 && y >= 0 && clearOriginal)
             {
                 CandyItems[x, y] = null;
                 Status.Candy[x, y] = null;
@@ -1756,16 +1745,14 @@ namespace Game
         {
             var valueX = Mathf.Abs(data1.X - data2.X);
             var valueY = Mathf.Abs(data1.Y - data2.Y);
-            var isNeighbour = Mathf.Max(valueX, valueY) == 1;
-            return isNeighbour;
+            return Mathf.Max(valueX, valueY) == 1;
         }
 
         public static bool IsNeighbour(GroundData data1, GroundData data2)
         {
             var valueX = Mathf.Abs(data1.X - data2.X);
             var valueY = Mathf.Abs(data1.Y - data2.Y);
-            var isNeighbour = Mathf.Max(valueX, valueY) == 1;
-            return isNeighbour;
+            return Mathf.Max(valueX, valueY) == 1;
         }
 
         /// <summary>
@@ -1833,8 +1820,7 @@ namespace Game
             y += plusY;
             if (x < 0 || x >= Level.Width || y < 0 || y >= Level.Height) return null;
 
-            var nextCandyData = CandyDatas[x, y];
-            return nextCandyData;
+            return CandyDatas[x, y];
         }
         
         /// <summary>
@@ -1907,8 +1893,7 @@ namespace Game
                 sumX += candy.X;
                 sumY += candy.Y;
             }
-            var pos = new Vector2Int(sumX / candies.Length, sumY / candies.Length);
-            return pos;
+            return new Vector2Int(sumX / candies.Length, sumY / candies.Length);
         }
 
         /// <summary>
@@ -1948,8 +1933,7 @@ namespace Game
                 {
                     if (drop2.DropDirection == MatchDirectionType.LeftDown || drop2.DropDirection == MatchDirectionType.RightDown)
                     {
-                        var positive = RandUtil.RandInt(0, 100) > 49 ? -1 : 1;
-                        return positive;
+                        return RandUtil.RandInt(0, 100) > 49 ? -1 : 1;
                     }
                 }
                 

@@ -10,7 +10,7 @@ namespace Game
     /// </summary>
     public class MatchDrop
     {
-        public CandyData DropItem;
+        public CandyData Candy;
         public GroundData[] DropableGroundList;
         public bool PassTeleporter;
 
@@ -36,10 +36,10 @@ namespace Game
 
                 // After a teleporter the target column can differ from the candy's column, so the
                 // move is still treated as straight down.
-                if (ground.X == DropItem.X || PassTeleporter)
+                if (ground.X == Candy.X || PassTeleporter)
                     return MatchDirectionType.Down;
 
-                if (ground.X < DropItem.X)
+                if (ground.X < Candy.X)
                     return MatchDirectionType.LeftDown;
 
                 return MatchDirectionType.RightDown;
@@ -55,7 +55,7 @@ namespace Game
             MatchDrop matchDrop = candyData.DropData;
             if (matchDrop == null)
             {
-                matchDrop = new MatchDrop() { DropItem = candyData, DropableGroundList = new GroundData[3] };
+                matchDrop = new MatchDrop() { Candy = candyData, DropableGroundList = new GroundData[3] };
                 candyData.DropData = matchDrop;
             }
             else
@@ -100,12 +100,12 @@ namespace Game
                     var ground1 = MatchCore.GroundDatas[x, i];
                     if (ground1 == null) continue;
 
-                    bool c1 = MatchCore.CheckGroundCanDrop(ground1, true);
-                    bool c2 = MatchCore.CheckGroundCanPass(ground1, true);
+                    bool canDrop = MatchCore.CheckGroundCanDrop(ground1, true);
+                    bool canPass = MatchCore.CheckGroundCanPass(ground1, true);
 
-                    if (c2)
+                    if (canPass)
                     {
-                        if (c1)
+                        if (canDrop)
                         {
                             matchDrop.DropableGroundList[0] = ground1;
                             break;

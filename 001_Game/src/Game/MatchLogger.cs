@@ -23,8 +23,7 @@ namespace Game
             // The setting is read on every call, so toggling it at runtime takes effect at once.
             if (DebugLog)
             {
-                string white = MarkupExtension.ToMarkup("[Match]\t", Color.white);
-                Debug.Log(white + log);
+                Debug.Log(MarkupExtension.ToMarkup("[Match]\t", Color.white) + log);
             }
         }
 

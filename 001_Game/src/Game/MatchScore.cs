@@ -41,7 +41,7 @@ namespace Game
             Text.text = score.ToString();
             Text.color = color;
 
-            PlayerAnima(position);
+            PlayAnima(position);
 
             // The delay runs on ScoreBoard, so it still fires while this object changes state; the
             // extra 0.01 s lets the tweens finish first.
@@ -49,12 +49,12 @@ namespace Game
         }
 
 
-        public void PlayerAnima(Vector3 positon)
+        public void PlayAnima(Vector3 position)
         {
-            transform.position = positon;
+            transform.position = position;
 
-            AnimaMoveTween.From = positon;
-            AnimaMoveTween.To = positon + Vector3.up * 0.5f;
+            AnimaMoveTween.From = position;
+            AnimaMoveTween.To = position + Vector3.up * 0.5f;
             AnimaMoveTween.Duration = ShowTime;
             AnimaMoveTween.WorldSpace = true;
             // Restart clears state from the previous use of this pooled instance.

@@ -26,8 +26,7 @@ namespace Game
             {
                 float timeH = EliminateLine(candyData, MatchAxisType.Horizontal, delayTime, onEliminate);
                 float timeV = EliminateLine(candyData, MatchAxisType.Vertical, delayTime, onEliminate);
-                float time = (timeH > timeV) ? timeH : timeV;
-                return time;
+                return (timeH > timeV) ? timeH : timeV;
             }
 
             // The small offset makes even a zero delay go through the scheduled path in
@@ -162,8 +161,7 @@ namespace Game
             {
                 float timeH = EliminateLine(x, y, MatchAxisType.Horizontal, delayTime, eliminateSelf, onEliminate);
                 float timeV = EliminateLine(x, y, MatchAxisType.Vertical, delayTime, eliminateSelf, onEliminate);
-                float time = (timeH > timeV) ? timeH : timeV;
-                return time;
+                return (timeH > timeV) ? timeH : timeV;
             }
 
             float retTime = 0f;
@@ -355,13 +353,13 @@ namespace Game
             {
                 for (int j = -distance; j <= distance; j++)
                 {
-                    int xOff = i + x;
-                    int yOff = j + y;
+                    int cellX = i + x;
+                    int cellY = j + y;
 
-                    if (xOff < 0 || xOff > MatchCore.Width - 1) continue;
-                    if (yOff < 0 || yOff > MatchCore.Height - 1) continue;
+                    if (cellX < 0 || cellX > MatchCore.Width - 1) continue;
+                    if (cellY < 0 || cellY > MatchCore.Height - 1) continue;
 
-                    GroundItem groundItem = MatchCore.GroundDatas[xOff, yOff].Item;
+                    GroundItem groundItem = MatchCore.GroundDatas[cellX, cellY].Item;
                     if (!groundItem.Lock)
                     {
                         // The range hint effect is shown on every unlocked ground in the square,
@@ -369,12 +367,12 @@ namespace Game
                         groundItem.SpawnFx(GameSetting.Fx.GroundRangeTip, groundItem.transform, 0f, 0f, 10);
                     }
 
-                    CandyData candyObj = MatchCore.CandyDatas[xOff, yOff];
+                    CandyData candyObj = MatchCore.CandyDatas[cellX, cellY];
                     if (candyObj == null)
                     {
                         // Blocks are hit at the largest delay found so far, so their timing
                         // depends on the order the square is scanned.
-                        MatchCore.EliminateBlockForce(xOff, yOff, retTime);
+                        MatchCore.EliminateBlockForce(cellX, cellY, retTime);
                         continue;
                     }
 
@@ -383,7 +381,7 @@ namespace Game
                     BlockData TopBlock = candyObj.Ground.TopBlock;
                     if (TopBlock != null && TopBlock.IsCoverCandy)
                     {
-                        MatchCore.EliminateBlockForce(xOff, yOff, retTime);
+                        MatchCore.EliminateBlockForce(cellX, cellY, retTime);
                     }
                     else
                     {
@@ -520,9 +518,9 @@ namespace Game
 
         /// <summary>
         /// Two special candies move apart, then meet at a point between them and shrink together.
-        /// If elminiatePair is set, both are cleared once the merge ends.
+        /// If eliminatePair is set, both are cleared once the merge ends.
         /// </summary>
-        public static float MatchSpecialPair(CandyData fromCandy, CandyData toCandy, bool elminiatePair = true)
+        public static float MatchSpecialPair(CandyData fromCandy, CandyData toCandy, bool eliminatePair = true)
         {
             Vector3 fromPos = fromCandy.Item.transform.position;
             Vector3 toPos = toCandy.Item.transform.position;
@@ -572,13 +570,13 @@ namespace Game
             }
             , preTime + mergeTime);
 
-            SpwanFx(GameSetting.Fx.MatchSpecialPair, centerPos, rotation, 0f, 10);
+            SpawnFx(GameSetting.Fx.MatchSpecialPair, centerPos, rotation, 0f, 10);
 
             SfxManager.Ins.PlayOneShot(SfxType.SE, GameSetting.Sound.SE_MatchSpecial_1, 1f);
 
             float retTime = preTime + mergeTime;
 
-            if (elminiatePair)
+            if (eliminatePair)
             {
                 //把自己升级到8*8
                 if (fromCandy.Type == MatchCandyType.Wrapped1)
@@ -661,7 +659,7 @@ namespace Game
             GameStatus status = MatchCore.Status;
 
             //增加分数
-            status.Score += (cInt)score;
+            status.Score += score;
 
             //显示得分
             Vector3 pos = candyData.Item.Ground.transform.position;
@@ -679,7 +677,7 @@ namespace Game
             GameStatus status = MatchCore.Status;
 
             //增加分数
-            status.Score += (cInt)score;
+            status.Score += score;
 
             //显示得分
             Vector3 pos = blockData.Item.Ground.transform.position;
@@ -690,7 +688,7 @@ namespace Game
 
         }
 
-        public static void SpwanFx(GameObject prefab, Vector3 pos, float rotation = 0f
+        public static void SpawnFx(GameObject prefab, Vector3 pos, float rotation = 0f
             , float delayTime = 0f, int sortingOffset = 10)
         {
             FxBoard.Ins.SpawnFx(prefab, pos, rotation, delayTime, sortingOffset);
