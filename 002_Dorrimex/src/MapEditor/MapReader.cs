@@ -18,8 +18,7 @@ namespace Dorrimex.MapEditor
         {
             // Resources.Load gives null when no TextAsset exists at the path, and the overload
             // below then returns a null map.
-            UnityEngine.TextAsset assets = Resources.Load<TextAsset>(path);
-            return MapReader.Load(assets);
+            return Load(Resources.Load<TextAsset>(path));
         }
 
         public static Map Load(TextAsset asset)
@@ -34,7 +33,7 @@ namespace Dorrimex.MapEditor
                 return null;
             }
 
-            Dictionary<string, string> configDic = GetConfigDic(text);
+            Dictionary<string, string> configDic = GetSectionDic(text);
             Map map = new Map();
             string configText = configDic.GetValue("Config");
             Dictionary<string, string> configInfoDic = MapReader.GetParamDic(configText);
@@ -60,28 +59,28 @@ namespace Dorrimex.MapEditor
             string mapText = configDic.GetValue("Map");
             // The Map section holds one labelled sub-section per layer, so it goes through the
             // same section splitter a second time.
-            Dictionary<string, string> SourceLayerDataDic = GetConfigDic(mapText);
+            Dictionary<string, string> SourceLayerDataDic = GetSectionDic(mapText);
 
             map.Layers = new List<MapLayer>();
             foreach (string layerName in SourceLayerDataDic.Keys)
             {
                 string layerText = SourceLayerDataDic[layerName];
                 MapItem[] items = GetMapMatirx(layerText);
-                MapLayer ML = new MapLayer { Name = layerName, Items = items, Map = map };
+                MapLayer layer = new MapLayer { Name = layerName, Items = items, Map = map };
                 // Each cell gets back references to its map and layer, so code holding one cell
                 // can reach both.
-                for (int i = 0; i < ML.Items.Length; i++)
+                for (int i = 0; i < layer.Items.Length; i++)
                 {
-                    MapItem item = ML.Items[i];
+                    MapItem item = layer.Items[i];
                     item.Map = map;
-                    item.Layer = ML;
+                    item.Layer = layer;
                 }
-                map.Layers.Add(ML);
+                map.Layers.Add(layer);
                 // The mask layer is picked by exact, case-sensitive name match against
                 // map.Config.MaskLayer; if no layer matches, MaskLayer is never assigned.
-                if (ML.Name == map.Config.MaskLayer)
+                if (layer.Name == map.Config.MaskLayer)
                 {
-                    map.MaskLayer = ML;
+                    map.MaskLayer = layer;
                 }
             }
             return map;
@@ -92,15 +91,15 @@ namespace Dorrimex.MapEditor
         /// label, so each label must appear twice. For example, [Config], a Width:9 line, [Config]
         /// yields key Config holding the Width:9 line. Lines must end with CRLF.
         /// </summary>
-        private static Dictionary<string, string> GetConfigDic(string text)
+        private static Dictionary<string, string> GetSectionDic(string text)
         {
-            string[] layers = text.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-            Dictionary<string, string> SourceLayerDataDic = new Dictionary<string, string>();
+            string[] lines = text.Split(new string[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
+            Dictionary<string, string> sections = new Dictionary<string, string>();
             // Labels nested inside a section, such as layer names inside Map, also become entries
             // of this outer dictionary.
-            for (int i = 0; i < layers.Length; ++i)
+            for (int i = 0; i < lines.Length; ++i)
             {
-                string line = layers[i].Trim();
+                string line = lines[i].Trim();
                 bool isLabel = line.StartsWith("[");
                 if (!isLabel) continue;
                 int labelStartIdx = line.IndexOf("[", StringComparison.Ordinal);
@@ -116,11 +115,11 @@ namespace Dorrimex.MapEditor
 
                 // A label that appears only once has no closing match and is dropped.
                 if (endIndex < 0) continue;
-                string layerText = text.Substring(startIndex + label.Length, endIndex - startIndex - label.Length);
+                string sectionText = text.Substring(startIndex + label.Length, endIndex - startIndex - label.Length);
 
-                SourceLayerDataDic[labelName] = layerText;
+                sections[labelName] = sectionText;
             }
-            return SourceLayerDataDic;
+            return sections;
         }
 
         private static Dictionary<string, string> GetParamDic(string text)

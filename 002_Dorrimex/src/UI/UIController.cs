@@ -127,9 +127,8 @@ namespace Dorrimex.UI
         {
             // Dialog is searched first, popping dialogs on the way; Menu is tried only when Dialog
             // reports that the target was not reached.
-            var isDone = Dialog.BackTo(ui);
-            if (!isDone)
-                isDone = Menu.BackTo(ui);
+            if (!Dialog.BackTo(ui))
+                Menu.BackTo(ui);
         }
         #endregion                
 

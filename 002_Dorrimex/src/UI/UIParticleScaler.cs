@@ -1,9 +1,9 @@
 /*
  * Scales every child particle system by the ratio of the screen's aspect ratio to the design
  * aspect ratio. Load runs once: it reads the design size from the UIController, then records each
- * particle system and its starting local scale, including those on inactive objects. Adapter
+ * particle system and its starting local scale, including those on inactive objects. Adapt
  * multiplies each recorded starting scale by that factor, so repeated calls from OnEnable or
- * SetDesignSize never compound. Adapter calls Load first if nothing is recorded yet.
+ * SetDesignSize never compound. Adapt calls Load first if nothing is recorded yet.
  */
 using UnityEngine;
 using System.Collections.Generic;
@@ -30,20 +30,20 @@ namespace Dorrimex.UI
 
         public void OnEnable()
         {
-            Adapter();
+            Adapt();
         }
 
         public void SetDesignSize(Vector2 size)
         {
             this.DesignSize = size;
-            Adapter();
+            Adapt();
         }
 
         public void SetDesignSize(float width, float height)
         {
             this.DesignSize.x = width;
             this.DesignSize.y = height;
-            Adapter();
+            Adapt();
         }
 
 
@@ -66,7 +66,7 @@ namespace Dorrimex.UI
             }
         }
 
-        public void Adapter()
+        public void Adapt()
         {
 
 

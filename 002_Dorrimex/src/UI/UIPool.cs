@@ -132,8 +132,7 @@ namespace Dorrimex.UI
         {
             // The spawned copy is removed from HideList if it was a pooled one, then pushed on top
             // of ShowList.
-            var obj = Pool.Spawn(prefab);
-            var ui = obj.GetOrAddComponent<UIBehaviour>();
+            var ui = Pool.Spawn(prefab).GetOrAddComponent<UIBehaviour>();
 
             if (HideList.Contains(ui))
                 HideList.Remove(ui);
@@ -156,8 +155,7 @@ namespace Dorrimex.UI
             // unless AllowOverlay is set, B is deactivated and reported through OnHide.
             if (ShowList.Count >= 2)
             {
-                var prev = ShowList[ShowList.Count - 2];
-                ui.Previous = prev;
+                ui.Previous = ShowList[ShowList.Count - 2];
             }
 
             if (!AllowOverlay && ShowList.Count >= 2)

@@ -16,8 +16,7 @@ namespace Dorrimex.UI
     {
         public static void Sort(GameObject obj)
         {
-            var sorting = obj.GetOrAddComponent<UISorting>();
-            sorting.AutoSort(true);
+            obj.GetOrAddComponent<UISorting>().AutoSort(true);
         }
 
         public static void Sort(GameObject obj, int offset)

@@ -72,8 +72,7 @@ namespace Dorrimex.Update
             var ext = Path.GetExtension(path);
             var dir = Path.GetDirectoryName(path);
             var newfilename = MD5Util.GetMD5(filename) + ext;
-            var enpath = FormatAssetPath(Path.Combine(dir, newfilename));
-            return enpath;
+            return FormatAssetPath(Path.Combine(dir, newfilename));
         }
 
         /// <summary>

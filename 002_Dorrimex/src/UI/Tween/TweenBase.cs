@@ -44,7 +44,7 @@ namespace Dorrimex.UI.Tween
     public int PlayCount { get; protected set; }
     internal bool IsInGroup;
 
-    protected float RealTime
+    protected float DeltaTime
     {
       // Uses the fixed step for FixedUpdate and Time.smoothDeltaTime otherwise; with TimeScale off
       // the unscaled variant is used, so the tween keeps moving while Time.timeScale is 0.
@@ -66,10 +66,10 @@ namespace Dorrimex.UI.Tween
       {
         // The delay counts up before RunTime moves, and the factor stays 0 meanwhile, so the value
         // sits at From.
-        DelayTimer += RealTime;
+        DelayTimer += DeltaTime;
         return 0;
       }
-      float run = RealTime;
+      float run = DeltaTime;
       // Example: Duration 2, RunTime 1.5 and a step of 0.1 give 1.6 going forward (factor 0.8) or
       // 1.4 going backward (factor 0.7).
       RunTime += IsPlayBackword ? -run : run;
@@ -77,7 +77,7 @@ namespace Dorrimex.UI.Tween
       // playing backward), so it ends as its PlayType says.
       float factor = Mathf.Abs(Duration) < 0.000001f ? (IsPlayBackword ? 0 : 1) : RunTime / Duration;
       // The end behaviour belongs to playback: a stopped or paused tween that is only set (SetStart,
-      // SetEnd, SetSchedule) takes the value and neither restarts nor fires its events.
+      // SetEnd, SetProgress) takes the value and neither restarts nor fires its events.
       if (IsPlaying)
       {
         switch (PlayType)
@@ -149,10 +149,10 @@ namespace Dorrimex.UI.Tween
     }
 
 
-    public virtual void SetSchedule(float schedule)
+    public virtual void SetProgress(float progress)
     {
-      float value = Mathf.Clamp01(schedule);
-      // Example: Duration 2 and schedule 0.25 give RunTime 0.5. TweenUpdate then runs Factor,
+      float value = Mathf.Clamp01(progress);
+      // Example: Duration 2 and progress 0.25 give RunTime 0.5. TweenUpdate then runs Factor,
       // which can add one more step, or hold the factor at 0 while a delay is pending.
       RunTime = Duration * value;
       TweenUpdate();
@@ -452,9 +452,7 @@ namespace Dorrimex.UI.Tween
       // Factor leaves its result in NowFactor, which is read next, mapped through Evaluate and
       // written to the component by SetValue.
       Factor();
-      float factor = NowFactor;
-      TValue value = Evaluate(factor);
-      SetValue(value);
+      SetValue(Evaluate(NowFactor));
     }
 
     public virtual void SetNowFrom()

@@ -13,9 +13,9 @@ namespace Dorrimex.UI.Tween
     {
       CurrentRange(factor);
 
-      float q = CurrentFactor(factor);
+      float localFactor = CurrentFactor(factor);
 
-      return CurrentFrom * (1 - q) + CurrentTo * q;
+      return CurrentFrom * (1 - localFactor) + CurrentTo * localFactor;
     }
   }
 }

@@ -18,8 +18,7 @@ namespace Dorrimex.UI.Tween
     {
       // Starts from the world position, not from localPosition.
       Vector3 from = transform.position;
-      TweenPosition tween = Move(transform, from, to, duration, curve);
-      return tween;
+      return Move(transform, from, to, duration, curve);
     }
 
     /// <summary>
@@ -27,8 +26,7 @@ namespace Dorrimex.UI.Tween
     /// </summary>
     public static TweenPosition Move(this Transform transform, Vector3 from, Vector3 to, float duration, AnimationCurve curve = null)
     {
-      TweenPosition tween = Tween.Position(transform, from, to, duration, curve);
-      return tween;
+      return Tween.Position(transform, from, to, duration, curve);
     }
     #endregion
 
@@ -42,8 +40,7 @@ namespace Dorrimex.UI.Tween
       // Starts from the world Euler angles, which Unity reports in the 0 to 360 range on each
       // axis.
       Vector3 from = transform.eulerAngles;
-      TweenRotation tween = Rotate(transform, from, to, duration, curve);
-      return tween;
+      return Rotate(transform, from, to, duration, curve);
     }
 
     /// <summary>
@@ -51,8 +48,7 @@ namespace Dorrimex.UI.Tween
     /// </summary>
     public static TweenRotation Rotate(this Transform transform, Vector3 from, Vector3 to, float duration, AnimationCurve curve = null)
     {
-      TweenRotation tween = Tween.Rotation(transform, from, to, duration, curve);
-      return tween;
+      return Tween.Rotation(transform, from, to, duration, curve);
     }
 
     /// <summary>
@@ -61,8 +57,7 @@ namespace Dorrimex.UI.Tween
     public static TweenRotation Rotate(this Transform transform, Quaternion to, float duration, AnimationCurve curve = null)
     {
       Quaternion from = transform.rotation;
-      TweenRotation tween = Rotate(transform, from, to, duration, curve);
-      return tween;
+      return Rotate(transform, from, to, duration, curve);
     }
 
     /// <summary>
@@ -76,8 +71,7 @@ namespace Dorrimex.UI.Tween
       // tween receives these values instead of the quaternions.
       Vector3 toV = to.eulerAngles;
 
-      TweenRotation tween = Tween.Rotation(transform, fromV, toV, duration, curve);
-      return tween;
+      return Tween.Rotation(transform, fromV, toV, duration, curve);
     }
     #endregion
 
@@ -89,8 +83,7 @@ namespace Dorrimex.UI.Tween
     {
       // Starts from localScale, unlike Move, which reads the world position.
       Vector3 from = transform.localScale;
-      TweenScale tween = Scale(transform, from, to, duration, curve);
-      return tween;
+      return Scale(transform, from, to, duration, curve);
     }
 
     /// <summary>
@@ -98,8 +91,7 @@ namespace Dorrimex.UI.Tween
     /// </summary>
     public static TweenScale Scale(this Transform transform, Vector3 from, Vector3 to, float duration, AnimationCurve curve = null)
     {
-      TweenScale tween = Tween.Scale(transform, from, to, duration, curve);
-      return tween;
+      return Tween.Scale(transform, from, to, duration, curve);
     }
     #endregion
   }
