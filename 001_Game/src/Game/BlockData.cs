@@ -139,8 +139,7 @@ namespace Game
             {
                 // A block covers the candy only if its type is listed in TopSortingOrder.
                 int index = GameSetting.Block.TopSortingOrder.IndexOf(Type);
-                bool result = index >= 0 ? true : false;
-                return result;
+                return index >= 0;
             }
         }
 
@@ -163,8 +162,7 @@ namespace Game
         /// </summary>
         public static BlockData Copy(BlockData block)
         {
-            BlockData newBlock = new BlockData() { X = block.X, Y = block.Y, Type = block.Type, Value = block.Value };
-            return newBlock;
+            return new BlockData() { X = block.X, Y = block.Y, Type = block.Type, Value = block.Value };
         }
 
         #endregion

@@ -143,11 +143,9 @@ namespace Game
                         item.name = "Block_" + x + "_" + y + "_" + block.Type;
 
                         Vector2 pos = CalcCellPosition(x, y);
-                        float ox = pos.x;
-                        float oy = pos.y;
                         item.X = x;
                         item.Y = y;
-                        item.transform.localPosition = new Vector3(ox, oy, 0);
+                        item.transform.localPosition = new Vector3(pos.x, pos.y, 0);
 
                         item.Init(block);
 
@@ -296,8 +294,7 @@ namespace Game
                 Destroy(CandyMask.sprite.texture);
                 Destroy(CandyMask.sprite);
             }
-            Sprite maskSprite = CreateCandyMask(status);
-            CandyMask.sprite = maskSprite;
+            CandyMask.sprite = CreateCandyMask(status);
             CandyMask.type = Image.Type.Simple;
         }
 
@@ -315,10 +312,10 @@ namespace Game
             int ratio = 2;
 
             // Create a texture the size of the level, ARGB32 format
-            Texture2D green = new Texture2D(levelData.Width * blockWidth / ratio, levelData.Height * blockHeight / ratio, TextureFormat.ARGB32, false);
+            Texture2D maskTexture = new Texture2D(levelData.Width * blockWidth / ratio, levelData.Height * blockHeight / ratio, TextureFormat.ARGB32, false);
 
             Color clearColor = Color.clear;
-            Color lockColor = Color.white;
+            Color openColor = Color.white;
 
             // set the pixel values
             for (int x = 0; x < levelData.Width; x++)
@@ -330,24 +327,22 @@ namespace Game
                     GroundData ground = levelData.Ground[x, levelData.Height - 1 - y];
                     // Every cell in the level must have a ground entry, since a null ground here
                     // would throw.
-                    Color color = ground.Lock ? clearColor : lockColor;
-                    for (int row = 0; row < blockWidth / ratio; row++)
+                    Color color = ground.Lock ? clearColor : openColor;
+                    for (int px = 0; px < blockWidth / ratio; px++)
                     {
-                        for (int col = 0; col < blockHeight / ratio; col++)
+                        for (int py = 0; py < blockHeight / ratio; py++)
                         {
-                            green.SetPixel(x * (blockWidth / ratio) + row, y * (blockHeight / ratio) + col, color);
+                            maskTexture.SetPixel(x * (blockWidth / ratio) + px, y * (blockHeight / ratio) + py, color);
                         }
                     }
                 }
             }
 
             // Apply all SetPixel calls
-            green.Apply();
+            maskTexture.Apply();
 
-            Sprite mask = null;
             // Create a sprite out of the texture
-            mask = Sprite.Create(green, new Rect(0.0f, 0.0f, green.width, green.height), Vector2.zero);
-            return mask;
+            return Sprite.Create(maskTexture, new Rect(0.0f, 0.0f, maskTexture.width, maskTexture.height), Vector2.zero);
         }
 
         public void Shake(TweenShakeArgs shakeArgs, float duration)

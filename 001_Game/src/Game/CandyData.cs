@@ -203,8 +203,7 @@ namespace Game
         /// </summary>
         public static CandyData Copy(CandyData candy)
         {
-            CandyData newCandy = new CandyData() { X = candy.X, Y = candy.Y, Type = candy.Type, Value = candy.Value, Power = candy.Power, Axis = candy.Axis, IsGuideHighlightCandy = candy.IsGuideHighlightCandy, IsGuideOperateCandy = candy.IsGuideOperateCandy, RandomValue = candy.RandomValue, CountDown = candy.CountDown, CountDownValue = candy.CountDownValue };
-            return newCandy;
+            return new CandyData() { X = candy.X, Y = candy.Y, Type = candy.Type, Value = candy.Value, Power = candy.Power, Axis = candy.Axis, IsGuideHighlightCandy = candy.IsGuideHighlightCandy, IsGuideOperateCandy = candy.IsGuideOperateCandy, RandomValue = candy.RandomValue, CountDown = candy.CountDown, CountDownValue = candy.CountDownValue };
         }
 
         #endregion
@@ -223,8 +222,7 @@ namespace Game
         {
             get
             {
-                bool flag = IsActived && !WaitForNextTurn;
-                return flag;
+                return IsActived && !WaitForNextTurn;
             }
         }
 

@@ -23,8 +23,7 @@ namespace Game
         {
             get
             {
-                Vector2 pos = CandyBoard.Ins.CalcCellPosition(X, Y);
-                return pos;
+                return CandyBoard.Ins.CalcCellPosition(X, Y);
             }
         }
 
@@ -382,9 +381,8 @@ namespace Game
 
             if (hasDrop && dropBounce)
             {
-                float delayTime = totalTime;
                 // The bounce is delayed to begin as the fall ends.
-                DropBounce(delayTime);
+                DropBounce(totalTime);
             }
 
             return totalTime;
@@ -498,8 +496,7 @@ namespace Game
         public bool CheckCanDrop()
         {
             MatchDrop drop = MatchDrop.GetDrop(Data, true);
-            bool lookingToDrop = drop.CanDrop;
-            return lookingToDrop;
+            return drop.CanDrop;
         }
 
         public MovePoint GetDropPoint()
@@ -629,8 +626,7 @@ namespace Game
 
         public override string ToString()
         {
-            string rtn = name.ToMarkup(Color) + "\t" + Data;
-            return rtn;
+            return name.ToMarkup(Color) + "\t" + Data;
         }
 
         #region Debug

@@ -59,8 +59,7 @@ namespace Game
         public T GetObject<T>(string key)
         {
             string jsonContent = Json[key].ToString();
-            T obj = JsonMapper.ToObject<T>(jsonContent);
-            return obj;
+            return JsonMapper.ToObject<T>(jsonContent);
         }
     }
 

@@ -144,7 +144,7 @@ namespace Game
 			this.Level.PlayCount++;
 			GamePhase = GamePhase.Gaming;
 			Client.Event.Send (EventEnum.GameStart, this.Level);
-            AnalysisManager.Instance.Event("Level", "Level", (int)Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
+            AnalysisManager.Instance.Event("Level", "Level", Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
                 "State", "Start", "Step", Ins.Status.Step, "Time",Ins.Status.Time,"Star", Ins.Status.Star,"CollectType",this.GetTargetType(), "Collect",this.GetCurrentNum());
 		}
 
@@ -248,7 +248,7 @@ namespace Game
 				Status.MatchTurnCombo++;
                 if (Status.MatchTurnCombo > 1 && Status.MatchTurnCombo <= GameSetting.Sound.SE_MatchCombo.Count + 1)
 				{
-		        	MonoSingleton<SfxManager>.Ins.PlayOneShot(SfxType.SE, GameSetting.Sound.SE_MatchCombo[(int)Status.MatchTurnCombo-2], 1f);
+		        	MonoSingleton<SfxManager>.Ins.PlayOneShot(SfxType.SE, GameSetting.Sound.SE_MatchCombo[Status.MatchTurnCombo-2], 1f);
 				}
 			}
 
@@ -337,8 +337,8 @@ namespace Game
 				return;
 			}
 
-			int matchCount = MatchCore.DropAndSupply()+1;
-			dropDelayTime = matchCount * GameSetting.Anime.DropIntervialTime;
+			int dropStepCount = MatchCore.DropAndSupply()+1;
+			dropDelayTime = dropStepCount * GameSetting.Anime.DropIntervialTime;
 			this.Delay(AfterDrop, dropDelayTime + 0.1f);
 		}
 
@@ -722,7 +722,7 @@ namespace Game
 		public virtual void GameWin()
 		{
 			Client.Event.Send (EventEnum.GameWin);
-            AnalysisManager.Instance.Event("Level", "Level", (int)Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
+            AnalysisManager.Instance.Event("Level", "Level", Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
                 "State", "Win", "Step", Ins.Status.CompleteStep, "Time",Ins.Status.Time,"Star", Ins.Status.Star,"CollectType",this.GetTargetType(), "Collect",this.GetCurrentNum());
 
 		}
@@ -730,7 +730,7 @@ namespace Game
 		public virtual void GameFail()
 		{
 			Client.Event.Send (EventEnum.GameFail);
-            AnalysisManager.Instance.Event("Level", "Level", (int)Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
+            AnalysisManager.Instance.Event("Level", "Level", Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
                 "State", "Fail", "Step", Ins.Status.Step, "Time",Ins.Status.Time,"Star", Ins.Status.Star,"CollectType",this.GetTargetType(), "Collect",this.GetCurrentNum());
 
 		}
@@ -743,7 +743,7 @@ namespace Game
 		{
             GameComplete();
 			Client.Event.Send (EventEnum.GameFail);
-            AnalysisManager.Instance.Event("Level", "Level", (int)Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
+            AnalysisManager.Instance.Event("Level", "Level", Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
                 "State", "Fail", "Step", Ins.Status.Step, "Time",Ins.Status.Time,"Star", Ins.Status.Star,"CollectType",this.GetTargetType(), "Collect",this.GetCurrentNum());
 
 		}
@@ -771,7 +771,7 @@ namespace Game
 			ScoreBoard.StopAllAnimas();
 			GameInit(Level, GameStart);
             // Logged after GameInit, so Step, Time and Star are the freshly reset values.
-            AnalysisManager.Instance.Event("Level", "Level", (int)Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
+            AnalysisManager.Instance.Event("Level", "Level", Ins.Status.Level.GeneralIndex + 1, "Type", Ins.Status.Level.Type, 
                 "State", "Restart", "Step", Ins.Status.Step, "Time",Ins.Status.Time,"Star", Ins.Status.Star,"CollectType",this.GetTargetType(), "Collect",this.GetCurrentNum());
 		}
 
@@ -850,7 +850,6 @@ namespace Game
                 switch (target.Type)
                 {
                     case LevelTargetType.Score:
-                        var levelTargetScore = target as LevelTargetScore;
                         str = "Score";
                         strType = "Score";
                         break;
@@ -888,8 +887,7 @@ namespace Game
                         str = string.Empty;
                         break;
                 }
-                string strt = strType +"_"+ str.Remove(Mathf.Max(str.Length -4,0)) + "_" + value + "_" + target.Count + ";";
-                targetType += strt;
+                targetType += strType +"_"+ str.Remove(Mathf.Max(str.Length -4,0)) + "_" + value + "_" + target.Count + ";";
             }
             return targetType;
         }
@@ -912,7 +910,6 @@ namespace Game
                 switch (target.Type)
                 {
                     case LevelTargetType.Score:
-                        var levelTargetScore = target as LevelTargetScore;
                         str = "Score";
                         strType = "Score";
                         break;
@@ -950,8 +947,7 @@ namespace Game
                         str = string.Empty;
                         break;
                 }
-                string strt = strType +"_"+ str.Remove(Mathf.Max(str.Length -4,0)) + "_" + value + "_" + target.Value + ";";
-                collectNum += strt;
+                collectNum += strType +"_"+ str.Remove(Mathf.Max(str.Length -4,0)) + "_" + value + "_" + target.Value + ";";
             }
             return collectNum;
         }

@@ -110,8 +110,7 @@ namespace Game
             {
                 // True as soon as no steps remain, whether or not every target is complete; check
                 // LevelTargetComplete first when both matter.
-                bool result = StepRemain <= 0;
-                return result;
+                return StepRemain <= 0;
             }
         }
 

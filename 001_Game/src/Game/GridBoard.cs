@@ -254,8 +254,7 @@ namespace Game
         {
             var posX = (x - Width / 2f) * ItemWidth + ItemWidth / 2f;
             var posY = -(y - Height / 2f) * ItemHeight - ItemHeight / 2f;
-            var pos = new Vector2(posX, posY);
-            return pos;
+            return new Vector2(posX, posY);
         }
     }
 }

@@ -68,14 +68,14 @@ namespace Game
         /// </summary>
         public virtual Dorrimex.Security.cInt X
         {
-            get { return (Dorrimex.Security.cInt)Data.X; }
-            set { Data.X = (int)value; }
+            get { return Data.X; }
+            set { Data.X = value; }
         }
 
         public virtual Dorrimex.Security.cInt Y
         {
-            get { return (Dorrimex.Security.cInt)Data.Y; }
-            set { Data.Y = (int)value; }
+            get { return Data.Y; }
+            set { Data.Y = value; }
         }
 
         public virtual void Init(TData data)

@@ -185,8 +185,7 @@ namespace Game
                 CandyData candy = MatchCore.CandyDatas[X, Y];
                 // Reads MatchCore.CandyDatas rather than Status.Candy; an eliminated candy never
                 // blocks.
-                bool candyResult = (candy != null && !candy.IsEliminated && candy.Setting.BlockSpecialCandy);
-                return candyResult;
+                return candy != null && !candy.IsEliminated && candy.Setting.BlockSpecialCandy;
             }
         }
 
@@ -212,9 +211,7 @@ namespace Game
 
             for (int i = 0; i < ground.Blocks.Count; i++)
             {
-                BlockData block = ground.Blocks[i];
-                BlockData item = BlockData.Copy(block);
-                newGround.Blocks.Add(item);
+                newGround.Blocks.Add(BlockData.Copy(ground.Blocks[i]));
             }
 
             return newGround;

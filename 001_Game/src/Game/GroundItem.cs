@@ -57,7 +57,7 @@ namespace Game
             var levelData = GameModeBase.Ins.Level;
 
             // The parity of X + Y picks between two sprites, a checker pattern at any level width.
-            var idx = (int)Y + (int)X;
+            var idx = Y + X;
             Ground.sprite = idx % 2 != 0 ? GameSetting.Sprite.Ground1 : GameSetting.Sprite.Ground2;
 
             var showDropBottom = Data.IsDropBottom && Data.IsBottom && levelData.ShowDropArrow;

@@ -94,7 +94,7 @@ namespace Game
 			{
 				if (string.IsNullOrEmpty(_levelName))
 				{
-					_levelName = ((int)GeneralIndex + 1).ToString();
+					_levelName = (GeneralIndex + 1).ToString();
 				}
 				return _levelName;
 			}
@@ -147,7 +147,7 @@ namespace Game
 			get
 			{
 				// The first level has no previous level and gets null.
-				int index = (int)GeneralIndex - 1;
+				int index = GeneralIndex - 1;
 				return index < 0 ? null : GameSetting.Level.LevelDatas[index];
 			}
 		}
@@ -156,7 +156,7 @@ namespace Game
 		{
 			get
 			{
-				int index = (int)GeneralIndex + 1;
+				int index = GeneralIndex + 1;
 				return index >= GameSetting.Level.LevelDatas.Count ? null : GameSetting.Level.LevelDatas[index];
 			}
 		}
@@ -292,8 +292,8 @@ namespace Game
 				Targets.Add(param);
 			}
 
-			// Drop arrows are shown only for a candy-collect target whose Value1 is 1000.
-			ShowDropArrow = Targets.Find(target => target.Type == LevelTargetType.CollectCandyItem && target.Value1 == 1000) != null;
+			// Drop arrows are shown only for a candy-collect target whose Value1 is DropItem.
+			ShowDropArrow = Targets.Find(target => target.Type == LevelTargetType.CollectCandyItem && target.Value1 == (int)MatchCandyType.DropItem) != null;
 
 			// 锁与底部
 			layer = layerDic.GetValue("Lock");

@@ -12,7 +12,7 @@ namespace Game
 			Value = 0;
 			BlockType = (MatchBlockType)(int)param.Value1;
 			BlockValue = param.Value2;
-			Count = (int)param.Count;
+			Count = param.Count;
 		}
 		public override EventEnum Event
 		{
@@ -81,7 +81,7 @@ namespace Game
 			Value = 0;
 			CandyType = (MatchCandyType)(int)param.Value1;
 			CandyValue = param.Value2;
-			Count = (int)param.Count;
+			Count = param.Count;
 		}
 		public override EventEnum Event
 		{
@@ -135,7 +135,7 @@ namespace Game
 				{
 					return false;
 				}
-				if ((int)target.CandyValue > 0 && candyData.Value == target.CandyValue)
+				if (target.CandyValue > 0 && candyData.Value == target.CandyValue)
 				{
 					return true;
 				}
@@ -154,7 +154,7 @@ namespace Game
 				case MatchCandyType.Normal:
 				case MatchCandyType.Striped:
 				case MatchCandyType.DropItem:
-					bool c1 = (candyData.Type == target.CandyType && (int)target.CandyValue > 0 && candyData.Value == target.CandyValue);
+					bool c1 = (candyData.Type == target.CandyType && target.CandyValue > 0 && candyData.Value == target.CandyValue);
 					// A CandyValue of 0 means any value of the matching type counts.
 					bool c2 = (candyData.Type == target.CandyType && target.CandyValue == 0);
 					if (c1 || c2)

@@ -20,7 +20,7 @@ namespace Game
             CandyType = (MatchCandyType)(int)param.Value1;
             CandyValue = param.Value2;
             // 集合元素数目
-            Count = (int)param.Count;
+            Count = param.Count;
         }
 
         public override EventEnum Event => EventEnum.EliminateCandy;
@@ -32,9 +32,9 @@ namespace Game
         public override void OnEvent(EventEnum eventType, params object[] args)
         {
             var candyData = args[0].CastType<CandyData>();
-            // Both sides are compared as cInt, so the stored Value2 must use the same encoding as
-            // CandyData.Value.
-            if (candyData.Type == MatchCandyType.DropItem && (cInt)candyData.Value == CandyValue)
+            // The stored Value2 is compared with CandyData.Value as it is, so it must use the same
+            // encoding.
+            if (candyData.Type == MatchCandyType.DropItem && candyData.Value == CandyValue)
             {
                 // Increments by one per cleared candy, so a single event never advances more than
                 // one.

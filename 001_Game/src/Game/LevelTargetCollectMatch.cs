@@ -14,7 +14,7 @@ namespace Game
             MatchActionType = (MatchActionType)(int)param.Value1;
             SpecailPairType = (MatchActionSpecialPairType)(int)param.Value2;
             // 集合元素数目
-            Count = (int)param.Count;
+            Count = param.Count;
         }
 
         public override EventEnum Event => EventEnum.CollectMatch;

@@ -17,7 +17,7 @@ namespace Game
             MatchCandyType1 = (MatchCandyType)(int)param.Value1;
             MatchCandyType2 = (MatchCandyType)(int)param.Value2;
             // 集合元素数目
-            Count = (int)param.Count;
+            Count = param.Count;
         }
 
         public override EventEnum Event => EventEnum.CollectSpecialPair;

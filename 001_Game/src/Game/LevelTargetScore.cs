@@ -12,7 +12,7 @@ namespace Game
             // 当前值
             Value = 0;
             // 集合元素数目
-            Count = (int)param.Count;
+            Count = param.Count;
         }
 
         public override EventEnum Event => EventEnum.ScoreChange;
@@ -23,8 +23,7 @@ namespace Game
         /// </summary>
         public override void OnEvent(EventEnum eventType, params object[] args)
         {
-            var count = args[0].CastType<int>();
-            Value = count;
+            Value = args[0].CastType<int>();
         }
     }
 }

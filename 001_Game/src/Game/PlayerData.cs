@@ -44,8 +44,7 @@ namespace Game
             {
                 // This is built fresh on each read, so it changes every second with the current
                 // UTC time.
-                string ret = UserID + "_" + RegisterTime + "+" + System.DateTime.UtcNow.ToString("yyyyMMdd-HHmmss");
-                return ret;
+                return UserID + "_" + RegisterTime + "+" + System.DateTime.UtcNow.ToString("yyyyMMdd-HHmmss");
             }
         }
 

@@ -78,8 +78,7 @@ namespace Game
             {
                 // Input is taken only while the game runs, the board waits for an operation and
                 // the level goal is not yet met.
-                bool isGaming = Game.GamePhase == GamePhase.Gaming && Game.ActionPhase == ActionPhase.Operate && !Game.Status.LevelTargetComplete;
-                return isGaming;
+                return Game.GamePhase == GamePhase.Gaming && Game.ActionPhase == ActionPhase.Operate && !Game.Status.LevelTargetComplete;
             }
         }
 
@@ -192,8 +191,8 @@ namespace Game
                         }
                         // A locked ground on either side blocks the swap and only plays the
                         // wrong-swap sound.
-                        bool match = !CurrentItem.Ground.Data.LockOperate && !candy.Ground.LockOperate;
-                        if (match)
+                        bool canOperate = !CurrentItem.Ground.Data.LockOperate && !candy.Ground.LockOperate;
+                        if (canOperate)
                         {
                             var canMatch = MatchCore.CheckMatchByMove(CurrentItem.Data, direction);
                             Match(CurrentItem, candy.Item, canMatch);
@@ -283,9 +282,9 @@ namespace Game
                     Game.Status.Step++;
                     Client.Event.Send(GameClient.EventEnum.MatchOperate, candy1, candy2);
                     // Step analytics are sent only for the first two levels by general index.
-                    if ((int)GameModeBase.Ins.Status.Level.GeneralIndex < 2)
+                    if (GameModeBase.Ins.Status.Level.GeneralIndex < 2)
                     {
-                        AnalysisManager.Instance.Event("LevelStep", "Level", (int)GameModeBase.Ins.Status.Level.GeneralIndex + 1, "Step", GameModeBase.Ins.Status.Step);
+                        AnalysisManager.Instance.Event("LevelStep", "Level", GameModeBase.Ins.Status.Level.GeneralIndex + 1, "Step", GameModeBase.Ins.Status.Step);
                     }
                     MatchCore.OnOperate();
                     Game.SetActionPhase(ActionPhase.Match);
