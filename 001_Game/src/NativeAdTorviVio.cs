@@ -28,7 +28,7 @@ public class NativeAdTorviVio : MonoBehaviour
     /// <summary>
     /// 原始边框尺寸
     /// </summary>
-    float Width, Heigh;
+    float Width, Height;
 
     void Start()
     {
@@ -73,7 +73,7 @@ public class NativeAdTorviVio : MonoBehaviour
 
         // The frame size is read from Rect on every call and used to fit static images.
         Width = Rect.rect.size.x;
-        Heigh = Rect.rect.size.y;
+        Height = Rect.rect.size.y;
 
         GetNativeAd();
         if (NativeData != null)
@@ -89,17 +89,17 @@ public class NativeAdTorviVio : MonoBehaviour
             {
                 case CrossAdAssetType.StaticImage:
                     AdTex = NativeData.AssetList[0].Texture;
-                    MainImage.texture = (Texture)AdTex;
+                    MainImage.texture = AdTex;
                     if (AdTex != null)
                     {
                         // Fits the texture inside the frame and keeps its aspect ratio: a texture
                         // no wider for its height than the frame fills the frame height, a wider
                         // one fills its width. Example: in a 400x300 frame, a 200x400 texture
                         // becomes 150x300 and an 800x200 texture becomes 400x100.
-                        if (AdTex.width * Heigh <= AdTex.height * Width)
+                        if (AdTex.width * Height <= AdTex.height * Width)
                         {
-                            RectImage.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Heigh);
-                            RectImage.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Heigh * AdTex.width / AdTex.height);
+                            RectImage.SetSizeWithCurrentAnchors(RectTransform.Axis.Vertical, Height);
+                            RectImage.SetSizeWithCurrentAnchors(RectTransform.Axis.Horizontal, Height * AdTex.width / AdTex.height);
                         }
                         else
                         {

@@ -26,7 +26,7 @@ public static class ObjectPool
             get { return _spawnList.Count; }
         }
 
-        public int DespawnInssCount
+        public int DespawnInsCount
         {
             get { return _despawnList.Count; }
         }
@@ -71,7 +71,7 @@ public static class ObjectPool
             return result;
         }
 
-        public void Despawn(T ins, bool destory = false)
+        public void Despawn(T ins, bool destroy = false)
         {
             if (ins == null)
             {
@@ -86,8 +86,8 @@ public static class ObjectPool
                 throw new Exception("Instance not in this pool.");
             }
 
-            // With destory true the instance leaves the pool and is not kept for reuse.
-            if (destory == false)
+            // With destroy true the instance leaves the pool and is not kept for reuse.
+            if (destroy == false)
             {
                 _despawnList.Add(ins);
             }
@@ -111,9 +111,7 @@ public static class ObjectPool
     {
         // Pools are keyed by typeof(T), so Spawn<Base> and Spawn<Derived> fill separate pools.
         var pool = PoolDic.GetOrAdd(typeof (T), new ObjectPoolList<T>()) as ObjectPoolList<T>;
-        T ins = pool.Spawn();
-
-        return ins;
+        return pool.Spawn();
     }
 
     public static void Despawn<T>(T ins) where T : class, new()

@@ -71,8 +71,8 @@ public class UIGameRealFailed : UIBehaviour<UIGameRealFailed>
     /// </summary>
     public void OnRewardAddExtra()
     {
-        var iLevelData = GameModeBase.Ins.Status.Level;
-        iLevelData.StepLimit += 5;
+        var level = GameModeBase.Ins.Status.Level;
+        level.StepLimit += 5;
         GameModeBase.Ins.Status.Enable();
         UIController.Ins.Current.Back();
         GameModeBase.Ins.GameResume();

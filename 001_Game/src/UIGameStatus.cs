@@ -41,7 +41,7 @@ public class UIGameStatus : MonoBehaviour
     public Slider Slider;
     public GameObject PauseBtn;
     public GameObject EffectStarBar;
-    private RectTransform rect;
+    private RectTransform sliderRect;
     private bool isFirstPlay = true;
     public AnimationCurve StarCurve;
     private float _widthStar;
@@ -100,7 +100,7 @@ public class UIGameStatus : MonoBehaviour
         // depend on them.
         _widthStar = Star.rect.width;
         _widthStar2 = Star2Rect.rect.width;
-        rect = Slider.gameObject.GetComponent<RectTransform>();
+        sliderRect = Slider.gameObject.GetComponent<RectTransform>();
         ShowLevelStart();
         ShowTarget();
         // It subscribes to UIGameFailed rather than UIGameRealFailed; OnDestroy removes it.
@@ -149,14 +149,14 @@ public class UIGameStatus : MonoBehaviour
     /// </summary>
     void LevelDataSet(GameClient.EventEnum eventType, params object[] args)
     {
-        var iLevelData = (LevelData)args[0];
+        var level = (LevelData)args[0];
         _widthStar = Star.rect.width;
         _widthStar2 = Star2Rect.rect.width;
         ShowLevelStart();
         ShowTarget();
-        if (PlayerData.Ins.InsertList.Contains((int)(iLevelData.GeneralIndex)))
+        if (PlayerData.Ins.InsertList.Contains(level.GeneralIndex))
         {
-            PlayerData.Ins.InsertList.Remove((int)iLevelData.GeneralIndex);
+            PlayerData.Ins.InsertList.Remove(level.GeneralIndex);
         }
     }
 
@@ -327,11 +327,11 @@ public class UIGameStatus : MonoBehaviour
         {
             var unit = (float)(int)Level.Score1 / (int)Level.Score3;
             var curve = StarCurve.Evaluate(unit);
-            float x = -((float)_widthStar / 2.0f) + unit * _widthStar * curve;
+            float x = -(_widthStar / 2.0f) + unit * _widthStar * curve;
             star1Box.localPosition = new Vector3(x, 0, 0);
             unit = (float)(int)Level.Score2 / (int)Level.Score3;
             curve = StarCurve.Evaluate(unit);
-            x = -((float)_widthStar / 2.0f) + unit * _widthStar * curve;
+            x = -(_widthStar / 2.0f) + unit * _widthStar * curve;
             star2Box.localPosition = new Vector3(x, 0, 0);
         }
     }
@@ -354,13 +354,13 @@ public class UIGameStatus : MonoBehaviour
             for (int i = 0; i < targets.Count; i++)
             {
                 // TargetList holds icons for the collect goals only, so each goal looks up its own.
-                var icon = TargetList.FindIndex(t => t.Target == targets[i]);
+                var iconIndex = TargetList.FindIndex(t => t.Target == targets[i]);
                 switch (targets[i].Type)
                 {
                     case LevelTargetType.Score:
                         ScoreText.text = GameModeBase.Ins.Status.Score.ToString();
 
-                        if ((int)GameModeBase.Ins.Status.Score >= (int)Level.Targets[i].Count)
+                        if (GameModeBase.Ins.Status.Score >= Level.Targets[i].Count)
                         {
                             if (!ScoreCheck.activeSelf)
                             {
@@ -373,13 +373,13 @@ public class UIGameStatus : MonoBehaviour
                         TargetIngr.SetActive(true);
 
 
-                        if (icon >= 0)
+                        if (iconIndex >= 0)
                         {
-                            TargetList[icon].Count.text = ((int)(Level.Targets[i].Count - targets[i].Value)).ToString();
+                            TargetList[iconIndex].Count.text = (Level.Targets[i].Count - targets[i].Value).ToString();
                             if (targets[i].Complete)
                             {
-                                TargetList[icon].Count.gameObject.SetActive(false);
-                                TargetList[icon].Check.gameObject.SetActive(true);
+                                TargetList[iconIndex].Count.gameObject.SetActive(false);
+                                TargetList[iconIndex].Check.gameObject.SetActive(true);
                             }
                         }
 
@@ -387,13 +387,13 @@ public class UIGameStatus : MonoBehaviour
                     case LevelTargetType.CollectBlockItem:
                         TargetIngr.SetActive(true);
 
-                        if (icon >= 0)
+                        if (iconIndex >= 0)
                         {
-                            TargetList[icon].Count.text = ((int)(Level.Targets[i].Count - targets[i].Value)).ToString();
+                            TargetList[iconIndex].Count.text = (Level.Targets[i].Count - targets[i].Value).ToString();
                             if (targets[i].Complete)
                             {
-                                TargetList[icon].Count.gameObject.SetActive(false);
-                                TargetList[icon].Check.gameObject.SetActive(true);
+                                TargetList[iconIndex].Count.gameObject.SetActive(false);
+                                TargetList[iconIndex].Check.gameObject.SetActive(true);
                             }
                         }
 
@@ -406,13 +406,13 @@ public class UIGameStatus : MonoBehaviour
                     case LevelTargetType.CollectSpecialPair:
                         TargetIngr.SetActive(true);
 
-                        if (icon >= 0)
+                        if (iconIndex >= 0)
                         {
-                            TargetList[icon].Count.text = ((int)(Level.Targets[i].Count - targets[i].Value)).ToString();
+                            TargetList[iconIndex].Count.text = (Level.Targets[i].Count - targets[i].Value).ToString();
                             if (targets[i].Complete)
                             {
-                                TargetList[icon].Count.gameObject.SetActive(false);
-                                TargetList[icon].Check.gameObject.SetActive(true);
+                                TargetList[iconIndex].Count.gameObject.SetActive(false);
+                                TargetList[iconIndex].Check.gameObject.SetActive(true);
                             }
                         }
 
@@ -469,9 +469,9 @@ public class UIGameStatus : MonoBehaviour
             {
                 // The effect is placed at the slider's left edge plus Slider.value times the bar
                 // width.
-                var x = rect.GetLeftTopCorner(true).x +
-                        (rect.GetRightTopCorner(true).x - rect.GetLeftTopCorner(true).x) * Slider.value;
-                var y = rect.position.y;
+                var x = sliderRect.GetLeftTopCorner(true).x +
+                        (sliderRect.GetRightTopCorner(true).x - sliderRect.GetLeftTopCorner(true).x) * Slider.value;
+                var y = sliderRect.position.y;
                 EffectStarBar.transform.position = new Vector3(x, y, 0);
             }
 

@@ -115,7 +115,7 @@ public class UIMenuPlay : UIBehaviour<UIMenuPlay>
             {
                 AnalysisManager.Instance.Event("RewardVideo",
                    "Type", "UIMenuPlay",
-                   "Level", (int)(Level.GeneralIndex + 1),
+                   "Level", Level.GeneralIndex + 1,
                    "State", "Ready");
                 AnimationAdsBtn.Play();
             }
@@ -168,14 +168,14 @@ public class UIMenuPlay : UIBehaviour<UIMenuPlay>
             // Once the buff is applied the flag is cleared, so a single reward never buffs twice.
             if (candyDatasAll.Count > 0)
             {
-                Chanage(candyDatasAll);
+                Change(candyDatasAll);
                 _isReward = false;
             }
             else
             {
-                // Chanage is subscribed before Finish so the candies change before Finish
+                // Change is subscribed before Finish so the candies change before Finish
                 // unsubscribes both and clears the flag.
-                GameModeBase.OnSupplyCandies += Chanage;
+                GameModeBase.OnSupplyCandies += Change;
                 GameModeBase.OnSupplyCandies += Finish;
             }
         }
@@ -186,7 +186,7 @@ public class UIMenuPlay : UIBehaviour<UIMenuPlay>
     /// Draws without replacement from a pool of two striped, two wrapped and one colour bomb. With
     /// at most five candies picked, the pool never runs out.
     /// </summary>
-    public void Chanage(List<CandyData> supplyCandies)
+    public void Change(List<CandyData> supplyCandies)
     {
         var candyDatasAll = supplyCandies.FindAll(candy => candy.Type == MatchCandyType.Normal);
         candyDatasAll = candyDatasAll.RandSort().First(5) as List<CandyData>;
@@ -228,7 +228,7 @@ public class UIMenuPlay : UIBehaviour<UIMenuPlay>
 
     public void Finish(List<CandyData> supplyCandies)
     {
-        GameModeBase.OnSupplyCandies -= Chanage;
+        GameModeBase.OnSupplyCandies -= Change;
         GameModeBase.OnSupplyCandies -= Finish;
         _isReward = false;
     }
@@ -314,10 +314,7 @@ public class UIMenuPlay : UIBehaviour<UIMenuPlay>
 
                         CollectTarget target2 = t1.GetOrAddComponent<CollectTarget>();
 
-                        var tbase = targets[i];
-
-
-                        var blockTarget = tbase as LevelTargetCollectBlockItem;
+                        var blockTarget = targets[i] as LevelTargetCollectBlockItem;
                         target2.Target = blockTarget;
                         target2.Image.sprite = GameSetting.Sprite.BlockDic[blockTarget.BlockType].Sprite;
                         target2.Count.text = blockTarget.Count.ToString();

@@ -36,7 +36,7 @@ namespace GameClient
 
             // _104 to _105
             Update_104_105_LevelSaveDataUpdate();
-            Update_UnlcokNewLevels();
+            Update_UnlockNewLevels();
 
             // complete update and save current version
             CurrentVersion.Value = currentVersion;
@@ -49,7 +49,7 @@ namespace GameClient
         /// compared, so "1.2" vs "1.2.1" gives false; "1.10" vs "1.9" gives true because each part
         /// is compared as a number.
         /// </summary>
-        public static Boolean CheckVerson(String version1, String version2)
+        public static Boolean CheckVersion(String version1, String version2)
         {
             var v1 = version1.Split('.');
             var v2 = version2.Split('.');
@@ -121,7 +121,7 @@ namespace GameClient
         /// On every version change, this fills any locked gaps below the highest unlocked level. It
         /// also unlocks the next level when that highest one is already passed.
         /// </summary>
-        public static void Update_UnlcokNewLevels()
+        public static void Update_UnlockNewLevels()
         {
             // fresh player will be set later
             if (string.IsNullOrEmpty(CurrentVersion)) return;
@@ -159,7 +159,7 @@ namespace GameClient
                 }
             }
 
-            Log(Application.version + " Unlcok New Level Update");
+            Log(Application.version + " Unlock New Level Update");
         }
 
         public static void Log(string msg)

@@ -149,11 +149,11 @@ namespace UI
             if (Game.GameModeBase.Ins == null)
             {
                 if(UIMenuPlay.Ins.Level != null)
-                    AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", (int)(UIMenuPlay.Ins.Level.GeneralIndex + 1), "State", "Open");
+                    AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", UIMenuPlay.Ins.Level.GeneralIndex + 1, "State", "Open");
             }
             else
             {
-                AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", (int)(Game.GameModeBase.Ins.Level.GeneralIndex + 1), "State", "Open");
+                AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", Game.GameModeBase.Ins.Level.GeneralIndex + 1, "State", "Open");
             }
         }
 
@@ -204,18 +204,18 @@ namespace UI
             if (Game.GameModeBase.Ins == null)
             {
                 if (UIMenuPlay.Ins.Level != null)
-                    AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", (int)(UIMenuPlay.Ins.Level.GeneralIndex + 1), "State", "Show");
+                    AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", UIMenuPlay.Ins.Level.GeneralIndex + 1, "State", "Show");
             }
             else
             {
-                AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", (int)(Game.GameModeBase.Ins.Level.GeneralIndex + 1), "State", "Show");
+                AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", Game.GameModeBase.Ins.Level.GeneralIndex + 1, "State", "Show");
             }
 
-            // The callback does nothing when ret2 is false, so a skipped or failed ad grants
+            // The callback does nothing when rewarded is false, so a skipped or failed ad grants
             // nothing and sends no Success event.
-            ADManager.Instance.ShowRewardedVideo((bool ret2) =>
+            ADManager.Instance.ShowRewardedVideo((bool rewarded) =>
             {
-                if (ret2)
+                if (rewarded)
                 {
                     switch (Type)
                     {
@@ -230,7 +230,6 @@ namespace UI
                             // at index 1, so 5 is granted. A roll of 30 stops at index 0 and
                             // grants 1.
                             int chanceResult = RandUtil.RandInt(0, 100);
-                            var dict = RewardChanceValueTable;
 
                             // Starts at -1 because the do-while increments before reading, so the
                             // first pass examines entry 0.
@@ -240,12 +239,12 @@ namespace UI
                             do
                             {
                                 selected++;
-                                v = (int)(dict[selected].x);
+                                v = (int)(RewardChanceValueTable[selected].x);
                                 chance += v;
                             }
                             while (chance < chanceResult);
 
-                            int value = (int)(dict[selected].y);
+                            int value = (int)(RewardChanceValueTable[selected].y);
                             GetReward(ItemKey, value);
                             break;
                     }
@@ -255,11 +254,11 @@ namespace UI
                     if (Game.GameModeBase.Ins == null)
                     {
                         if (UIMenuPlay.Ins.Level != null)
-                            AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", (int)(UIMenuPlay.Ins.Level.GeneralIndex + 1), "State", "Success");
+                            AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", UIMenuPlay.Ins.Level.GeneralIndex + 1, "State", "Success");
                     }
                     else
                     {
-                        AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", (int)(Game.GameModeBase.Ins.Level.GeneralIndex + 1), "State", "Success");
+                        AnalysisManager.Instance.Event("RewardVideo", "Type", UIController.Ins.Current.UIName, "Level", Game.GameModeBase.Ins.Level.GeneralIndex + 1, "State", "Success");
                     }
 
                     // Listeners run only after the saved value is updated, and the button is
@@ -287,8 +286,7 @@ namespace UI
 
             if (PlayerData.Ins != null)
             {
-                Action<int> method = SaveParam<int>.GetCallback(itemKey);
-                method(newValue);
+                SaveParam<int>.GetCallback(itemKey)(newValue);
             }
         }
         #endregion

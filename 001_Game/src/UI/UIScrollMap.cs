@@ -25,7 +25,7 @@ namespace UI
         public int LoopStartIndex;
         public List<List<LevelData>> LevelDataList { get; private set; }
 
-        public int PageCout
+        public int PageCount
         {
             get { return LevelDataList.Count; }
         }
@@ -68,7 +68,7 @@ namespace UI
         /// </summary>
         public int GetPageIndex(int dataIndex)
         {
-            return PageCout - dataIndex - 1;
+            return PageCount - dataIndex - 1;
         }
 
         /// <summary>
@@ -82,7 +82,7 @@ namespace UI
                 return;
             }
 
-            InitInsetList();
+            InitInsertList();
 
             var levelDatas = GameSetting.Level.LevelDatas;
             int pageIndex = 0;
@@ -184,7 +184,7 @@ namespace UI
         public int GetNumberOfCells(EnhancedScroller scroller)
         {
             // in this example, we just pass the number of our data elements
-            return PageCout;
+            return PageCount;
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace UI
         /// Adds every unlocked, never-played level to the player's InsertList, skipping ones
         /// already in it.
         /// </summary>
-        public void InitInsetList()
+        public void InitInsertList()
         {
             var levelDatas = GameSetting.Level.LevelDatas;
             for (int i = 0; i < levelDatas.Count; i++)

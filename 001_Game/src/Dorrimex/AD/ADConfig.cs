@@ -153,8 +153,7 @@ namespace Dorrimex.AD
         {
             get
             {
-                var url = string.Format("market://details?id={0}", PackageName);
-                return url;
+                return string.Format("market://details?id={0}", PackageName);
             }
         }
     }

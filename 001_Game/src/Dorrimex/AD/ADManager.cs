@@ -21,8 +21,7 @@ namespace Dorrimex.AD
         /// </summary>
         private static void CreateSdkInstance()
         {
-            string gameObjName = "ADManager";
-            var go = new GameObject(gameObjName);
+            var go = new GameObject("ADManager");
             GameObject.DontDestroyOnLoad(go);
             go.hideFlags = HideFlags.HideInHierarchy;
             ADDebug.Log("AD AdMob.");

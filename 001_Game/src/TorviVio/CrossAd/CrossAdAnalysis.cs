@@ -35,11 +35,11 @@ namespace TorviVio.CrossAd
             }
             IsSending = true;
 
-            // The range is captured now; events recorded while the upload runs land at eeIndex or
+            // The range is captured now; events recorded while the upload runs land at endIndex or
             // later and stay queued.
-            int seIndex = EventCache.StartIndex;
-            int eeIndex = EventCache.EndIndex;
-            int eventCount = eeIndex - seIndex;
+            int startIndex = EventCache.StartIndex;
+            int endIndex = EventCache.EndIndex;
+            int eventCount = endIndex - startIndex;
             // With nothing pending, the guard is released and no request is made.
             if (eventCount <= 0)
             {
@@ -51,7 +51,7 @@ namespace TorviVio.CrossAd
 
             for (int i = 0; i < eventCount; i++)
             {
-                EventData eventData = EventCache.GetEvent(i + seIndex);
+                EventData eventData = EventCache.GetEvent(i + startIndex);
                 eventList.Add(eventData);
             }
             data.EventList = eventList;
@@ -65,18 +65,18 @@ namespace TorviVio.CrossAd
                     // to 7 and events 7 and 8 wait for the next send.
                     for (int i = 0; i < eventCount; i++)
                     {
-                        EventCache.RemoveEvent(i + seIndex);
+                        EventCache.RemoveEvent(i + startIndex);
                     }
-                    int newstart = EventCache.EndIndex;
+                    int currentEnd = EventCache.EndIndex;
                     // If nothing arrived during the upload, the queue is empty, so both indices
                     // return to 0 and numbering restarts.
-                    if (newstart == eeIndex)
+                    if (currentEnd == endIndex)
                     {
                         EventCache.StartIndex = 0;
                         EventCache.EndIndex = 0;
                     } else
                     {
-                        EventCache.StartIndex = eeIndex;
+                        EventCache.StartIndex = endIndex;
                     }
 
                     Debugger.Log("Send " + eventList.Count + " event to server Success!");
@@ -197,8 +197,7 @@ namespace TorviVio.CrossAd
             // Each event is one PlayerPrefs string keyed "CrossAd.Event" plus its index, holding
             // the JSON that SetEvent wrote.
             string json = PlayerPrefs.GetString("CrossAd.Event" + index);
-            EventData ret = Dorrimex.Data.Json.JsonUtil.ToObject<EventData>(json);
-            return ret;
+            return Dorrimex.Data.Json.JsonUtil.ToObject<EventData>(json);
         }
 
         public static void SetEvent(int index, EventData eventData)

@@ -41,21 +41,20 @@ namespace TorviVio.CrossAd
             int pending = ad.AssetList.Count;
             foreach (var asset in ad.AssetList)
             {
-                var adAsset = asset;
-                NetUtil.Get(adAsset.Url, null, (success, text, data) =>
+                NetUtil.Get(asset.Url, null, (success, text, data) =>
                 {
                     if (!success)
                     {
-                        Debugger.Error("Load asset fail : " + adAsset.Url + "\t" + text);
+                        Debugger.Error("Load asset fail : " + asset.Url + "\t" + text);
                         return;
                     }
                     try
                     {
-                        adAsset.Load(data);
+                        asset.Load(data);
                     }
                     catch (Exception e)
                     {
-                        Debugger.Error("Decode asset fail : " + adAsset.Url + "\t" + e.Message);
+                        Debugger.Error("Decode asset fail : " + asset.Url + "\t" + e.Message);
                         return;
                     }
                     pending--;
