@@ -154,10 +154,10 @@ namespace Game
 				case MatchCandyType.Normal:
 				case MatchCandyType.Striped:
 				case MatchCandyType.DropItem:
-					bool c1 = (candyData.Type == target.CandyType && target.CandyValue > 0 && candyData.Value == target.CandyValue);
+					bool sameValue = (candyData.Type == target.CandyType && target.CandyValue > 0 && candyData.Value == target.CandyValue);
 					// A CandyValue of 0 means any value of the matching type counts.
-					bool c2 = (candyData.Type == target.CandyType && target.CandyValue == 0);
-					if (c1 || c2)
+					bool anyValue = (candyData.Type == target.CandyType && target.CandyValue == 0);
+					if (sameValue || anyValue)
 					{
 						return true;
 					}
