@@ -72,7 +72,7 @@ public class UIGameFailed : UIBehaviour<UIGameFailed> {
             }
             //根据有无广告来分析打赏统计次数
             if (ADManager.Instance.IsRewardedVideoReady())
-                AnalysisManager.Instance.Event("RewardVideo", "Type", "UIGameFailed", "Level", (int)GameModeBase.Ins.Status.Level.GeneralIndex + 1, "State", "Ready");
+                AnalysisManager.Instance.Event("RewardVideo", "Type", "UIGameFailed", "Level", GameModeBase.Ins.Status.Level.GeneralIndex + 1, "State", "Ready");
 
         }
     }

@@ -51,7 +51,7 @@ public class UIGamePause : UIBehaviour<UIGamePause>
                 UIMenuPlay.Ins.Show();
                 // Level numbers are reported one-based, as GeneralIndex counts from zero.
                 AnalysisManager.Instance.Event("Level",
-                    "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1,
+                    "Level", GameModeBase.Ins.Status.Level.GeneralIndex + 1,
                     "Type", GameModeBase.Ins.Status.Level.Type,
                     "State", "Restart",
                     "Step", GameModeBase.Ins.Status.Step,
@@ -74,7 +74,7 @@ public class UIGamePause : UIBehaviour<UIGamePause>
                 // The quit event is logged before leaving the level, while GameModeBase.Ins.Status
                 // still holds this level's values.
                 AnalysisManager.Instance.Event("Level",
-                    "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1,
+                    "Level", GameModeBase.Ins.Status.Level.GeneralIndex + 1,
                     "Type", GameModeBase.Ins.Status.Level.Type,
                     "State", "Quit",
                     "Step", GameModeBase.Ins.Status.Step,

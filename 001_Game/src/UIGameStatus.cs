@@ -313,7 +313,7 @@ public class UIGameStatus : MonoBehaviour
 
     public void ShowLevelStart()
     {
-        LevelText.text = "Lv." + ((int)Level.GeneralIndex + 1).ToString();
+        LevelText.text = "Lv." + (Level.GeneralIndex + 1).ToString();
 
         LimitText.text = Level.StepLimit.ToString();
 

@@ -40,7 +40,7 @@ namespace UI
             AnalysisManager.Instance.Event("Guide",
                 "Type", guide.Key,
                 "Step", guide.Index,
-                "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1,
+                "Level", GameModeBase.Ins.Status.Level.GeneralIndex + 1,
                 "State", "Start");
         }
 
@@ -49,7 +49,7 @@ namespace UI
             AnalysisManager.Instance.Event("Guide",
                 "Type", guide.Key,
                 "Step", guide.Index,
-                "Level", (int) GameModeBase.Ins.Status.Level.GeneralIndex + 1,
+                "Level", GameModeBase.Ins.Status.Level.GeneralIndex + 1,
                 "State", "Complete");
         }
     }
